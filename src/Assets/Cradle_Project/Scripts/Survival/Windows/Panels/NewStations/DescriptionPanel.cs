@@ -1,0 +1,21 @@
+using Survival.Widgets;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Survival.Windows.Panels.NewStations
+{
+    public class DescriptionPanel : MonoBehaviour
+    {
+        [SerializeField] private Text _level;
+        [SerializeField] private Image _icon;
+        [SerializeField] private Text _description;
+        
+        
+        public void Set(string level, string icon, string description)
+        {
+            _level.text = level;
+            Other.UISupport.UISupport.SetSprite(_icon, icon);
+            _description.text = description;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Survival.Ai.Enemy.Models;
+using UnityEngine;
+
+namespace Survival.Islands.Data.Enemies
+{
+	[CreateAssetMenu(menuName = "Enemy/Managers", fileName = "Managers")]
+	public class Managers : ScriptableObject
+	{
+		[SerializeField]
+		private EnemyManagerData[] _enemiesManagersData;
+
+		public EnemyManagerData Get(string uid)
+		{
+			EnemyManagerData manager = GetEnemiesManagers().Find(m => m.Uid == uid);
+			if (manager == null)
+			{
+				Debug.LogError($"[Survival.Islands.Data.Enemies.Managers] can't find manager for enemy with uid = " + uid + ".\nAnd return null.");
+			}
+
+			return manager;
+		}
+
+		public List<EnemyManagerData> GetEnemiesManagers()
+		{
+			return _enemiesManagersData.ToList();
+		}
+	}
+
+	[Serializable]
+	public class EnemyManagerData
+	{
+		public string Uid;
+		public TypeManager Manager;
+	}
+}

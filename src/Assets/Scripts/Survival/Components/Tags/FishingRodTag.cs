@@ -1,0 +1,10 @@
+using Construct.Intereface;
+using UnityEngine;
+
+namespace Survival.Components.Tags
+{
+    public class FishingRodTag : MonoBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,17 @@
+using Installers;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.ShowFreeCoins
+{
+    [CreateAssetMenu(menuName = "Survival/ShowFreeCoins", fileName = "ShowFreeCoinsPrefabsInstaller")]
+    public class ShowFreeCoinsPrefabInstaller : BaseViewInstaller
+    {
+        [SerializeField] private ShowFreeCoinsPanel _freeCoinsPanel;
+
+        public override void InstallBindings()
+        {
+            this.BindInterfaceWindow<ShowFreeCoinsPanel>(_freeCoinsPanel);
+        }
+    }
+}

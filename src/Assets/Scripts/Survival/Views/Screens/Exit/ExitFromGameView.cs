@@ -1,0 +1,34 @@
+using Survival.Views.UIView;
+using System;
+using UnityEngine;
+
+namespace Survival.Views {
+    public class UIExitFromGameView : UIPopupWindow2Buttons {
+
+        #region SERIALIZE FIELD
+
+        [SerializeField] private GameObject _main;
+        [SerializeField] private GameObject _crossPromoMain;
+
+        #endregion
+
+        #region PUBLIC API
+
+        public override void Listen(Action onClose, Action onCancel, Action onOk) {
+            _close.Listen(onClose);
+            _cancel.Listen(onCancel);
+            _ok.Listen(onOk);
+            transform.SetAsLastSibling();
+        }
+        
+        public void QuitGame() {
+            Application.Quit();
+        }
+        
+        #endregion
+        
+        #region PRIVATE API
+        #endregion
+
+    }
+}

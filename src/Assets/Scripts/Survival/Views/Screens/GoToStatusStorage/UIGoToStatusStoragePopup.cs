@@ -1,0 +1,44 @@
+using System;
+using Survival.Widgets.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Survival.Views.UIView {
+    public class UIGoToStatusStoragePopup : SlidingWindowPrefab {
+		#region SERIALIZE FIELD
+        
+		[SerializeField] private Text _header;
+        
+		[SerializeField] private Text _description;
+        
+		[SerializeField] private global::Survival.Widgets.UI.Button.UISimpleButton _okButton;
+        
+		[SerializeField] private global::Survival.Widgets.UI.Button.UISimpleButton _closeButton;
+
+		[SerializeField] private Text _buttonText;
+
+		#endregion
+
+
+		#region PUBLIC API
+
+		public void Listen(Action onOk, Action onClose) {
+			_okButton.Listen(onOk);
+			_closeButton.Listen(onClose);
+			ListenClose(onClose);
+		}
+
+		public override void Unlisten() {
+			_closeButton.Unlisten();
+			_okButton.Unlisten();
+		}
+
+		public void Refresh(string header, string description, string button) {
+			_header.text = header;
+			_description.text = description;
+			_buttonText.text = button;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,55 @@
+using DG.Tweening;
+using UnityEngine;
+
+namespace Survival.Widgets
+{
+    public class PulsingIcon : MonoBehaviour
+    {
+        [SerializeField]
+        private Transform _sprite;
+
+        private float _duration;
+
+        private bool _playing;
+
+        private Sequence _tween;
+
+        public void Pulse(float value)
+        {
+            if (_playing)
+            {
+                return;
+            }
+
+            _playing = true;
+            _duration = Mathf.Max(0.25f, value);
+            _tween = DOTween.Sequence()
+                .Append(_sprite.DOScale(1.2f, _duration / 2).SetEase(Ease.InExpo))
+                .Append(_sprite.DOScale(1, _duration / 2).SetEase(Ease.OutExpo).OnComplete(Reset));
+        }
+
+        public void UnPulse(float value)
+        {
+            if (_playing)
+            {
+                return;
+            }
+
+            _playing = true;
+            _duration = Mathf.Max(0.25f, value);
+            _tween = DOTween.Sequence()
+                .Append(_sprite.DOScale(0.9f, _duration / 2).SetEase(Ease.InExpo))
+                .Append(_sprite.DOScale(1, _duration / 2).SetEase(Ease.OutExpo).OnComplete(Reset));
+        }
+
+        public void Kill()
+        {
+            _tween.Kill(false);
+        }
+
+        public void Reset()
+        {
+            _playing = false;
+        }
+    }
+}

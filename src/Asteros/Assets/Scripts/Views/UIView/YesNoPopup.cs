@@ -1,0 +1,47 @@
+using System;
+using Survival.Widgets.UI.Button;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Survival.Views.UIView
+{
+    public class YesNoPopup : SlidingWindowPrefab
+    {
+        [SerializeField]
+        private Text _description;
+
+        [SerializeField]
+        private Text _header;
+
+        [SerializeField]
+        private UISimpleButton _yesButton;
+
+        [SerializeField]
+        private UISimpleButton _closeButton;
+
+        [SerializeField]
+        private UISimpleButton _noButton;
+
+        public void Listen(Action onYes,Action onNo)
+        {
+            _closeButton.Listen(onNo);
+            _noButton.Listen(onNo);
+            _yesButton.Listen(onYes);
+            ListenClose(onNo);
+        }
+
+        public override void Unlisten()
+        {
+            _closeButton.Unlisten();
+            _noButton.Unlisten();
+            _yesButton.Unlisten();
+        }
+
+        public void Refresh(string description, string header)
+        {
+            _description.text = description;
+            _header.text = header.ToUpper();
+        }
+    }
+}

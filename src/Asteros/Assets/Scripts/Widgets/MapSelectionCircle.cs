@@ -1,0 +1,24 @@
+using DG.Tweening;
+using UnityEngine;
+
+namespace Survival.Widgets
+{
+    public class MapSelectionCircle : MonoBehaviour
+    {
+        [SerializeField]
+        private AnimationCurve _animation;
+
+        [SerializeField]
+        private float _duration;
+
+        [SerializeField]
+        private float _scale=0.9f;
+        
+        public void OnEnable()
+        {
+            transform.DOKill(false);
+            transform.localScale = new Vector3(_scale,_scale,_scale);
+            transform.DOScale(6, _duration).SetEase(_animation).SetLoops(9999);
+        }
+    }
+}

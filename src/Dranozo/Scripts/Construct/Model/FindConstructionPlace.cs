@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace Construct.Model
+{
+    public class FindConstructionPlace : Signal<string, FindConstructionPlace>{}
+}

@@ -1,0 +1,38 @@
+using Containers.Controllers;
+using Things.Models;
+using Survival.Views;
+using Survival.Windows;
+
+namespace Survival.Activities
+{
+	public class Consume : IActivity
+	{
+		private readonly StackContainer _container;
+		private readonly Consumator _consumator;
+		private bool _isCheck;
+
+		public Consume(StackContainer container, Consumator consumator)
+		{
+			_container = container;
+			_consumator = consumator;
+		}
+
+		public string Icon { get { return "function_icon_07"; } }
+
+		public int Priority { get { return 0; } }
+
+		public bool IsActual(ScreenState state)
+		{
+			_isCheck = state != ScreenState.Pause && _container.Selected() != null && _consumator.Consumable(_container.Selected().Thing);
+			return _isCheck;
+		}
+
+		public void Act()
+		{
+			_consumator.Consume(_container.Selected());
+			_container.Storage.Fire();
+		}
+
+		public bool Check() { return _isCheck; }
+	}
+}

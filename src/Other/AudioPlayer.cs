@@ -1,0 +1,39 @@
+using UnityEngine;
+
+namespace Other
+{
+    [RequireComponent(typeof(AudioSource))]
+    public class AudioPlayer : MonoBehaviour
+    {
+        public bool IsPlay
+        {
+            get { return _source.isPlaying; }
+        }
+        
+        public string ClipName { get; private set; }
+
+        [SerializeField]
+        private AudioClip _consume;
+
+        private AudioSource _source;
+
+        public void Awake()
+        {
+            _source = GetComponent<AudioSource>();
+        }
+
+        public void Play(AudioClip clip)
+        {
+            if (clip != null)
+            {
+                ClipName = clip.name;
+                _source.PlayOneShot(clip);
+            }
+        }
+
+        public void PlayConsume()
+        {
+            Play(_consume);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Survival.Islands.Data
+{
+    public class IslandGameObject : MonoBehaviour
+    {
+        public Transform PlayerPoint;
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+namespace Survival.GlobalMap.Data {
+    [Serializable]
+    public class PlaceInt : PlaceBase {
+        [SerializeField]
+        private int _uid;
+
+        public PlaceInt(int uid, bool open = true, int count = 0) : base(open, count) {
+            _uid = uid;
+        }
+
+        public int Uid => _uid;
+    }
+}

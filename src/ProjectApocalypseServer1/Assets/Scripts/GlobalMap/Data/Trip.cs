@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+
+namespace Survival.GlobalMap.Data {
+    [Serializable]
+    public class Trip
+    {
+        public int Start;
+        public int Finish;
+        public int IdTimer;
+
+        public Trip(int start = 0, int finish = 0, int timer = 0) {
+            Start = start;
+            Finish = finish;
+            IdTimer = timer;
+        }
+
+        public void ResetTrip() {
+            Start = 0;
+            Finish = 0;
+            IdTimer = 0;
+        }
+
+        public override string ToString() {
+            return $"from {Start} to {Finish} _ timerId-{IdTimer}";
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Acme.Localization;
+using Survival.GlobalMap.Data;
+using Zenject;
+
+namespace Survival.GlobalMap {
+    public class GlobalMapSignals
+    {
+        public StartSwimSingal StartSwim;
+        public EndSwimSignal EndSwim;
+
+        public class StartSwimSingal : Signal<int,int, StartSwimSingal>{}
+        public class EndSwimSignal : Signal<int, EndSwimSignal>{}
+        
+
+        public GlobalMapSignals(StartSwimSingal startSwim, EndSwimSignal endSwim) {
+            StartSwim = startSwim;
+            EndSwim = endSwim;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Zenject;
+using Push.Local;
+
+namespace Installers
+{
+    [CreateAssetMenu(fileName = "LocalPushSettings", menuName = "LocalPush/Settings")]
+    public class LocalPushSettingsInstaller : ScriptableObjectInstaller<LocalPushSettingsInstaller>
+    {
+        [SerializeField]
+        private LocalPushManager.Settings _settings;
+
+        public override void InstallBindings()
+        {
+            Container.BindInstance(_settings);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Acme.Gui.Statemachine.Interfaces;
+using Survival.Signals;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.UIController
+{
+    public class LocationController
+    {
+        
+    }
+}

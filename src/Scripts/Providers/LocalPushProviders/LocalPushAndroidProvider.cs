@@ -1,0 +1,43 @@
+using UnityEngine;
+using UPushlibrary;
+
+namespace Push.Local
+{
+	public class LocalPushAndroidProvider : ILocalPush
+	{
+		private const int ID_COUNT = 6;
+
+
+		public LocalPushAndroidProvider()
+		{
+		}
+
+		public void SendPush(LocalPushIDs id, string title, string message, long delay)
+		{
+		}
+
+		public void SendPush(int id, string title, string message, long delay)
+		{
+		}
+
+		public void SendRepeatPush(LocalPushIDs id, string title, string message, long startDelay, long repeatDelay)
+		{
+		}
+
+		public void SendPushInHour(LocalPushIDs id, string title, string message, int hour)
+		{
+		}
+
+		public void CancelPush(LocalPushIDs id)
+		{
+		}
+
+		public void CancelPush(int id)
+		{
+		}
+
+		public void CancelAllPush()
+		{
+		}
+	}
+}

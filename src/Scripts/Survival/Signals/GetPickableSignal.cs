@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class GetPickable : Signal<int, GetPickable> { }
+}

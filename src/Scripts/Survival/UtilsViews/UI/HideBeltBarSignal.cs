@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class HideBeltBar : Signal<bool, HideBeltBar>{}
+}

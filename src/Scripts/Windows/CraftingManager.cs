@@ -1,0 +1,109 @@
+#region Imports
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Acme.Analytics;
+using Acme.Gui.Abstractions;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
+using Statistics.Signals;
+using Survival.Helpers;
+using Survival.Interfaces;
+using Survival.Views;
+using Survival.Windows.Panels;
+using Other;
+using Zenject;
+
+#endregion
+
+namespace Survival.Windows
+{
+    public class CraftingManager : AbstractWindowManager, IOpen<string>, IRootWindow
+    {
+        #region Properties
+
+        private readonly UICraftingView _view;
+        private readonly OnBack _onBack;
+        private readonly List<ICrafting> _panels;
+        private readonly AnalyticsManager _analitics;
+        private readonly ICrafting _recipes;
+        private readonly ICrafting _info;
+        private readonly StatisticsInc _statisticsInc;
+        private readonly InterstitialController _interstitialController;
+        private readonly HealthManager _healthManager;
+        private DateTime _openTime;
+
+        #endregion
+
+        #region Constructors
+
+        public CraftingManager(
+            UICraftingView view,
+            OnBack onBack,
+            List<ICrafting> panels,
+            AnalyticsManager analitics,
+            StatisticsInc statisticsInc,
+            InterstitialController interstitialController,
+            HealthManager healthManager
+        ) : base(view)
+        {
+            _panels = panels;
+            _analitics = analitics;
+            _recipes = Find("Recipes");
+            _info = Find("CraftInfo");
+            _view = view;
+            _onBack = onBack;
+            _statisticsInc = statisticsInc;
+            _interstitialController = interstitialController;
+            _healthManager = healthManager;
+        }
+
+        #endregion
+
+        #region Methods
+
+        public override void Listen()
+        {
+            _view.AttachRecipes(_recipes);
+            _view.AttachInfo(_info);
+            _view.Listen(Close);
+            _info.Listen();
+            _recipes.Listen();
+            _openTime = DateTime.Now;
+            _view.AttachTop(_healthManager);
+        }
+
+        public override void Unlisten()
+        {
+            _view.Unlisten();
+            _recipes.Unlisten();
+            _info.Unlisten();
+        }
+
+        private void Close()
+        {
+            var time = TimeManager.RoundTime((DateTime.Now - _openTime).TotalSeconds);
+            var additional = new Dictionary<string, object>
+            {
+                {"Time", time}
+            };
+            _analitics.Event("window.look.craft", additional);
+            _statisticsInc.Fire("interface.craft.exit");
+            _onBack.Fire();
+            _interstitialController.Show();
+        }
+
+        private ICrafting Find(string search)
+        {
+            return _panels.Single(x => x.Uid == search);
+        }
+
+        public void Open(string value)
+        {
+            ((RecipesManager) _recipes).FocusOnRecipie(value);
+        }
+
+        #endregion
+    }
+}

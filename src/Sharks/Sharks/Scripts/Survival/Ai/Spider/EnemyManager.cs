@@ -1,0 +1,130 @@
+using UnityEngine;
+using Zenject;
+using Acme.Analytics;
+using Survival.Ai.Components;
+using Survival.Components;
+using Survival.Ai.Components.Interfaces;
+using System;
+using Survival.Ai.Enemy.Interfaces;
+using Survival.Ai.Enemy.Models;
+using Survival.Signals;
+
+namespace Survival.Ai.Spider {
+	public class EnemyManager : IEnemyManager, IDestroy {
+		[Inject] private AnalyticsManager _analytics;
+		[Inject] protected readonly AddExpirience _addExpirience;
+		[Inject] EnemyCreate _enemyCreate;
+		[Inject] EnemyDestroy _enemyDestroy;
+
+		private EnemyModel _model;
+		private GameObject _obj;
+		private DropContainerComponent _dropContainer;
+		private EnemyMarker _enemyMarker;
+		private IEnemyController _brain;
+
+		public string GetUid {
+			get {
+				return GetTruncateUid + _obj.GetInstanceID();
+			}
+		}
+
+		public string GetTruncateUid {
+			get {
+				return _model.Uid;
+			}
+		}
+
+		public EnemyModel GetModel {
+			get {
+				return _model;
+			}
+		}
+
+		public GameObject GetObject {
+			get {
+				return _obj;
+			}
+		}
+
+		public void Pause() {
+
+			_brain.Pause = true;
+
+		}
+
+		public void Resume() {
+
+			_brain.Pause = false;
+
+		}
+
+		public void Destroy() {
+			_brain.Destroy();
+			_enemyMarker.DestroyMarker();
+		}
+
+		public void Initialiaze(GameObject obj, EnemyModel model) {
+			_obj = obj;
+			_model = model.Clone();
+            
+			if(model.Index.Uid == "SpittingSpider") {
+				_brain = new SpittingSpiderBrain(_obj, _model);
+			} else {
+				_brain = new SpiderBrain(_obj, _model);
+			}
+            
+			_dropContainer = _obj.GetComponent<DropContainerComponent>();
+            
+			_enemyMarker = _obj.GetComponent<EnemyMarker>();
+
+			if(_enemyMarker == null) {
+				Debug.LogErrorFormat("[{0}] can't find {1} in prefab {2}", GetType(), typeof(EnemyMarker), _obj.name);
+				_obj.AddComponent<EnemyMarker>();
+				_enemyMarker = _obj.GetComponent<EnemyMarker>();
+			}
+
+			_enemyMarker.Initialize(_model.Uid, _model.MarkerIcon);
+		}
+
+		public void StartEnemy() {
+			_analytics.Event("fight.start");
+			_enemyCreate.Fire(this);
+		}
+        
+		public void DoDamage(float damage) {
+			
+			if(_brain.Damage(damage)) {
+				OnDie();
+			}
+
+		}
+
+		private void OnDie() {
+            
+			MakeDropContainer();
+
+			_enemyMarker.DestroyMarker();
+
+			_addExpirience.Fire(GetModel.Exp);
+		}
+
+		private void MakeDropContainer() {
+
+			_dropContainer.enabled = true;
+			_obj.layer = LayerMask.NameToLayer("DropContainer");
+			Transform collider = _obj.transform.Find("MoveCollider");
+
+			if(collider != null) {
+				collider.GetComponent<CapsuleCollider>().enabled = false;
+			}
+
+			CharacterController character = _obj.GetComponent<CharacterController>();
+
+			if(character != null) {
+				character.enabled = false;
+			}
+
+			_enemyDestroy.Fire(this);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using Things.Models;
+
+namespace Survival.Signals
+{
+    public class CollectItems : Zenject.Signal<string, Item, int, CollectItems>
+    {
+        
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Signals
+{
+    public class OpenDropContainer : Zenject.Signal<int, OpenDropContainer>
+    {
+        
+    }
+}

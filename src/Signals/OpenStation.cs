@@ -1,0 +1,6 @@
+using Survival.Components;
+
+namespace Survival.Signals
+{
+    public class OpenStation : Zenject.Signal<UIStationComponent, OpenStation> { }
+}

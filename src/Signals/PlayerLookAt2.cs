@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Survival.Signals
+{
+    public class LockInput : Zenject.Signal<float, LockInput>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Signals
+{
+    public class PlayerOnIsland : Zenject.Signal<bool, PlayerOnIsland>
+    {
+        
+    }
+}

@@ -1,0 +1,13 @@
+using Things.Models;
+
+namespace Survival.Signals
+{
+    public class RecipeSelect : Zenject.Signal<Recipe, RecipeSelect>
+    {
+    }
+
+    public class RecipeStudyInProgress : Zenject.Signal<bool, RecipeStudyInProgress>
+    {
+        
+    }
+}

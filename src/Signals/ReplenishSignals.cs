@@ -1,0 +1,6 @@
+namespace Survival.Signals
+{
+    public class TestSpawnPickable : Zenject.Signal<string, TestSpawnPickable>
+    {
+    }
+}

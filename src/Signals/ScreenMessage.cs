@@ -1,0 +1,8 @@
+using Survival.Views.PrimitiveView.Models;
+
+namespace Survival.Signals
+{
+    public class ScreenMessage : Zenject.Signal<ItemAdd, ScreenMessage>
+    {
+    }
+}

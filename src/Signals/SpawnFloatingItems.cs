@@ -1,0 +1,6 @@
+namespace Survival.Signals
+{
+    public class RenewSpawnFloatingItems : Zenject.Signal<RenewSpawnFloatingItems>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Survival.Signals
+{
+    public class TestAdvSwitch : Zenject.Signal<bool, TestAdvSwitch>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Signals
+{
+    public class LowStatusSignal : Zenject.Signal<bool, string, LowStatusSignal>
+    {
+        
+    }
+}

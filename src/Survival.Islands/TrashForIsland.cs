@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace DefaultNamespace.Survival.Islands
+{
+    [System.Serializable]
+    public class TrashForIsland
+    {
+        public string Uid;
+        [HideInInspector] public int Place;
+
+        public TrashForIsland(string uid, int place)
+        {
+            Uid = uid;
+            Place = place;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using Acme.Gui.Signals;
+using Acme.Gui.Abstractions;
+using Acme.Gui.Interfaces;
+using DefaultNamespace;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.Controllers.Processes.Windows.BuyMore
+{
+        public class BuyMoreManager : AbstractWindowManager, IPopUp
+        {
+                private readonly BuyMoreView _view;
+                private readonly ProcessesManager _processesManager;
+                private readonly OnBack _back;
+                private readonly AdvertiseShow _advertise;
+                private int _advertiseIndex;
+
+                public BuyMoreManager(BuyMoreView view, ProcessesManager processesManager,
+                        OnBack back, AdvertiseShow advertise) : base(view)
+                {
+                        _view = view;
+                        _processesManager = processesManager;
+                        _back = back;
+                        _advertise = advertise;
+                }
+
+                public override void Listen()
+                {
+                        _view.SetTimers(_processesManager.GetTimesInTimers());
+                        _view.Listen(OnClick, OnClose, _processesManager.GetCostsInTimers());
+                }
+
+                private void OnClose()
+                {
+                        _back.Fire();
+                }
+
+                private void OnClick(int index)
+                {
+                        Debug.Log("Click " + index);
+                        if (_processesManager.GetTimer(index).Cost == 0)
+                        {
+                                _advertiseIndex = index;
+                                _advertise.ShowVideo("addprocess", OnCompleteVideo);
+                        }
+                        else
+                        {
+                                _processesManager.BuyProcess(index);
+                        }
+                }
+
+                private void OnCompleteVideo(Advertising.Enums.Result result)
+                {
+                        if (result != Advertising.Enums.Result.success)
+                                return;
+                        _processesManager.BuyProcess(_advertiseIndex);
+                        OnClose();
+                }
+        }
+}

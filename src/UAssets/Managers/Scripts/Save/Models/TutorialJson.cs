@@ -1,0 +1,10 @@
+using System;
+
+namespace Save.Models
+{
+    [Serializable]
+    public class TutorialJson
+    {
+        public bool IsTutorialDone;
+    }
+}
