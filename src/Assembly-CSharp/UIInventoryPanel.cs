@@ -14,7 +14,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using Vector3 = System.Numerics.Vector3;
-using _Project.CodeBase.Utility;
 using InteractableInterface.StandartView;
 
 

@@ -10,7 +10,6 @@ using Survival.Models;
 using Survival.Views;
 using Survival.Views.Panels;
 using UnityEngine;
-using Util;
 using Zenject;
 
 namespace Markers

@@ -1,4 +1,3 @@
-using Acme.Gui.Statemachine.Interfaces;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;

@@ -1,5 +1,4 @@
 using System;
-using Building.Model;
 using Containers.Models;
 using Zenject;
 

@@ -1,6 +1,5 @@
 using System;
 using Acme.Analytics;
-using Acme.Cloud.DataService.Enums;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Signals;
 using Adrvertise;
@@ -10,8 +9,6 @@ using Other;
 using Spreadsheets.Stepables;
 using Survival.Models;
 using Survival.Signals;
-using Survival.Spreadsheets;
-using Survival.Spreadsheets.AbTest;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.Audio;

@@ -8,14 +8,12 @@ namespace Survival.Activities
     using Models;
     using Other;
     using Setting.Models;
-    using Signal;
     using Signals;
     using Statistics.Signals;
     using Things.Enums;
     using UnityEngine;
     using Utils;
     using Survival.Weapon.Models;
-    using Survival.Weapon.Signals;
     using Windows;
     using Acme.Utils;
 

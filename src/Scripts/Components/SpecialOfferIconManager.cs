@@ -4,7 +4,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Cloud.DataService.Interfaces;
 using DefaultNamespace;
-using Survival.Market;
 
 namespace Survival.SpecialOfferModul
 {

@@ -17,7 +17,7 @@ namespace Installers
 
     using Containers;
     using Containers.Controllers;
-    using Containers.Models.Storage;
+    using static Containers.Models.Storage;
 
     using Other;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Acme.Analytics;
 using Acme.Gui.Abstractions;
+using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Containers.Controllers;
 using DefaultNamespace;

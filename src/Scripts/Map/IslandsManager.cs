@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Analytics;
-using Acme.Gui.Enumerators;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Joys;
-using Survival.Controllers.States;
 using Survival.Map.Model;
 using Survival.MapEvents;
-using Survival.Other;
+using Other;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.Playables;
@@ -24,9 +22,6 @@ namespace Survival.Map
     using Views;
     using Acme.Helpers;
     using Acme.Plugins.Extensions;
-    using Acme.Scripts.Systems.ServicesLocator;
-    using Acme.Scripts.Systems.ServicesProvider;
-    using Acme.Localization.Core;
     using DG.Tweening;
 
     public partial class IslandsManager: IPanel

@@ -8,7 +8,6 @@ using Zenject;
 namespace Survival.Map
 {
     using MapEvents;
-    using Panels;
 
     public class BoatLocationController: ILocation , IPanel
     {

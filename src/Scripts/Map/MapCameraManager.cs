@@ -5,8 +5,6 @@ using Acme.Joys;
 using DG.Tweening;
 using Other;
 using Survival.Controllers;
-using Survival.Other;
-using Survival.Systems.Tweens;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.Playables;

@@ -10,7 +10,6 @@ using LoadLevelManager;
 using Other;
 using Push.Local;
 using Survival.Controllers;
-using Survival.Other;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.SceneManagement;

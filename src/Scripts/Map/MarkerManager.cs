@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Acme.Gui.Interfaces;
 using Acme.Helpers;
 using Diagnostics.Extensions;
-using Tweener.Scripts.Helpers;
 using UnityEngine;
 using Zenject;
 

@@ -5,7 +5,6 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Interfaces;
-using Survival.Meta.Social;
 using Survival.Windows;
 using UnityEngine;
 using Zenject;

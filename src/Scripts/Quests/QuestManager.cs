@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Gui.Pages;
 using Acme.Gui.Signals;
 
 using JetBrains.Annotations;
@@ -15,7 +14,6 @@ using Spreadsheets;
 
 using Survival.GlobalMap;
 using Survival.Signals;
-using Survival.Vehicles.Controllers;
 
 using Things.Models;
 

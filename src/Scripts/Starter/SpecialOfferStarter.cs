@@ -6,7 +6,6 @@ using Acme.Utils;
 using Adrvertise;
 using Installers;
 using Quests;
-using Survival.Islands.Model;
 using Survival.Islands.View;
 using Survival.Islands.View.Windows.View;
 using Survival.Signals;

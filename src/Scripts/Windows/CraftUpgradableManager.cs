@@ -10,7 +10,6 @@ using Acme.Gui.Signals;
 using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Helpers;
-using Survival.Interfaces;
 using Survival.Views;
 using Survival.Windows.Panels;
 using Other;

@@ -9,7 +9,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Statistics.Signals;
 using Survival.Helpers;
-using Survival.Interfaces;
 using Survival.Views;
 using Survival.Windows.Panels;
 using Other;

@@ -1,4 +1,3 @@
-using Adrvertise.Signals;
 using Construct;
 using Construct.Model;
 using Construct.Replace.Signals;

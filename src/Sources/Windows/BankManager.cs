@@ -6,7 +6,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Spreadsheets.Stepables;
 using Survival.Helpers;
-using Survival.Interfaces;
 using Survival.Signals;
 using Survival.Views.UIView;
 using Survival.Windows.Panels;

@@ -15,7 +15,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using Vector3 = System.Numerics.Vector3;
-using _Project.CodeBase.Utility;
 
 
     public class UIInventoryPanelExtendable : AbstractPanel

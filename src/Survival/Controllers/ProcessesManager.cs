@@ -3,7 +3,6 @@ using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Acme.Utils;
-using Data;
 using Dublons.Signals;
 using Installers;
 using ModestTree;

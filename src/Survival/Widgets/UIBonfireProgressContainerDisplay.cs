@@ -1,5 +1,4 @@
 using System;
-using Survival.Enum;
 using UnityEngine;
 
 namespace Survival.Widgets

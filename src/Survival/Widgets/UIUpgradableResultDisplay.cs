@@ -1,5 +1,4 @@
 using System;
-using Acme.Extensions;
 using Survival.Widgets.UI.Button;
 using Containers.Controllers;
 using Survival.Models;

@@ -1,7 +1,5 @@
 using System;
-using Acme.Extensions;
 using Acme.Gui.Abstractions;
-using Acme.Gui.Enums;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;

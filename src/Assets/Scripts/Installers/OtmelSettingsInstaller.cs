@@ -1,20 +1,14 @@
 using Acme.AbTest;
 using Acme.Joys;
-using Construct.Model.Coordinates;
+using Construct.Model;
 using Quests;
 using Setting.ScriptableObject;
 using Survival;
-using Survival.Activities.Boat;
-using Survival.Activities.Movement;
-using Survival.Activities.Pickup;
-using Survival.Activities.PickupContainer;
-using Survival.Activities.Station;
 using Survival.Ai.Enemy.Models;
 using Survival.Ai.Vehicles;
 using Survival.Controllers;
 using Survival.Drag;
 using Survival.Models;
-using Survival.Ux;
 using Survival.Weapon.Models;
 using Things.Models;
 using UnityEngine;
@@ -24,7 +18,7 @@ using Zenject;
 namespace Installers
 {
     [CreateAssetMenu(menuName = "Settings/Otmel Settings", fileName = "OtmelSettings")]
-    public class OtmelSettingsInstaller : ScriptableObjectInstaller<SurvivalSettingsInstaller>
+    public class OtmelSettingsInstaller : ScriptableObjectInstaller<OtmelSettingsInstaller>
     {
         [Inject] private AbTestManager _abTest;
         [Header("Player")]
@@ -52,7 +46,7 @@ namespace Installers
         [Header("Floating")]
         [SerializeField] private ItemPrefabs _itemPrefabs;
         [SerializeField] private ItemGenerator _generator;
-        [SerializeField] private DropContainers _dropContainers;
+        [SerializeField] private Survival.Models.DropContainers _dropContainers;
         [SerializeField] private AudioMixer _mixer;
         
         [Header("Enemies")]

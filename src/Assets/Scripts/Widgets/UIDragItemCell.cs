@@ -4,7 +4,6 @@ namespace Survival.Widgets
     using Acme.Helpers;
     using Containers;
     using Containers.Models;
-    using InteractableInterface.SelectorView;
     using Other.UISupport;
     using Survival.Weapon.Models;
     using Things.Enums;

@@ -2,7 +2,6 @@ namespace Survival.Widgets
 {
     using System;
     using Acme.Localization.Controllers;
-    using InteractableInterface.SelectorView;
     using Models;
     using Other.UISupport;
     using Things.Models;

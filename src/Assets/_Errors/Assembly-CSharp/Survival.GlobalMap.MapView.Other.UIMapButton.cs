@@ -1,4 +1,5 @@
 using System;
+using Index = Survival.Islands.Data.Index;
 using DG.Tweening;
 using Survival.Islands.Data;
 using UnityEngine;

@@ -16,7 +16,7 @@ namespace Survival.Widgets
         [SerializeField] private Text _amount;
         private float _size;
 
-        private IObserver<ScreenState> _screenObserver;
+        private Observer.Interfaces.IObserver<ScreenState> _screenObserver;
 
         private void Start()
         {

@@ -1,20 +1,11 @@
-using Acme.Cloud.DataService.Enums;
 using Acme.Cloud.DataService.Interfaces;
 using DefaultNamespace;
-using Sirenix.OdinInspector;
-using Spreadsheets.SheetModels;
-using Spreadsheets.SheetModels.Windows;
-using Spreadsheets.SheetModels.Windows.Debug;
-using Spreadsheets.Signals;
 using Survival.Controllers;
 using Survival.Signals;
 using UnityEngine;
 using Quests;
-using Quests.Models;
 using Statistics;
-using Statistics.Enums;
 using Statistics.Signals;
-using Survival.Spreadsheets;
 using Zenject;
 
 namespace Survival.Helpers

@@ -4,7 +4,7 @@ using Acme.Gui.Signals;
 
 namespace Plugins.Extensions.CrossPromoModule.CrossPromoWindow
 {
-    public class CrossPromoWindowManager : AbstractWindowManager, IPopUp, Acme.Gui.Interfaces.IOpen<int>
+    public class CrossPromoWindowManager : AbstractWindowManager, IPopUp, global::Acme.Gui.Interfaces.IOpen<int>
     {
         private readonly CrossPromoWindowView _view;
         private readonly OnBack _onBack;

@@ -13,7 +13,7 @@ namespace Plugins.Extensions.CrossPromoModule.CrossPromoWindow
         
         private void Start()
         {
-            transform.parent = FindObjectOfType<Acme.Gui.UIHudInterface>().transform;
+            transform.parent = FindObjectOfType<global::Acme.Gui.UIHudInterface>().transform;
         }
 
         public void SetImage(int randomApp)

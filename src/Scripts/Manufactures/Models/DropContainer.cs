@@ -1,9 +1,6 @@
 using System;
 using Containers.Models;
-using Survival.GlobalMap.Serialize.Models;
 using Survival.Models;
-using Survival.Models.Serialize;
-using Survival.Other.Starter.Serialize.Models;
 using Things.Models;
 using UnityEngine;
 

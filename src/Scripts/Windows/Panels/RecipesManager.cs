@@ -3,7 +3,6 @@ using System.Linq;
 using Acme.Gui.Interfaces;
 using Observer;
 using Observer.Interfaces;
-using Survival.Interfaces;
 using Things.Models;
 using Survival.Signals;
 using Survival.Views.Panels;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui.Interfaces;
 using Survival.GlobalMap;
-using Survival.Interfaces;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views.Panels;

@@ -12,7 +12,6 @@ using DefaultNamespace;
 using Acme.Market;
 using Other;
 using Survival.GlobalMap.Data;
-using Survival.Interfaces;
 using Survival.ShowFreeCoins;
 using Survival.Views.UIView;
 using Observer;

@@ -2,7 +2,6 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Dublons.Signals;
-using Save.Controllers;
 using Save.Models;
 using Survival.Drag;
 using Survival.Models;

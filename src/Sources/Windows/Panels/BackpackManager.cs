@@ -65,7 +65,7 @@ namespace Survival.Windows
         private readonly LowStatusSignal _lowStatus;
         private readonly InterstitialController _interstitialController;
         private readonly Survival.Widgets.UIDragItem _dragItem;
-        private readonly DropContainerManager _containerManager;
+        private readonly Survival.Controllers.DropContainerManager _containerManager;
 
         private IBackpack _active;
         private readonly BackpackClose _backpackClose;

@@ -5,7 +5,6 @@ using Containers.Models;
 using Construct.Model;
 using JetBrains.Annotations;
 using LoadLevelManager.Signals;
-using Pool;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;

@@ -24,7 +24,6 @@ using Survival.Views;
 using Survival.Views.PrimitiveView.Models;
 using Survival.Windows;
 using Survival.Windows.Panels;
-using Survival.Windows.WindowsType;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;

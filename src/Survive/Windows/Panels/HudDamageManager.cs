@@ -1,5 +1,4 @@
 using Acme.Gui.Interfaces;
-using Construct.SurvivalCraftingDependency.Managers;
 using Survival.Signals;
 using Survival.Views.Panels;
 using UnityEngine;

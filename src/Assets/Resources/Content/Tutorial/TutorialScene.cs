@@ -42,13 +42,13 @@ namespace DefaultNamespace.Tutorial
         private QuestSignals _questSignals;
 
         [Inject]
-        private Survival.Signals.PlayerLookAt _playerLookAt;
+        private global::Survival.Signals.PlayerLookAt _playerLookAt;
 
         [Inject]
-        private Survival.Signals.LockInput _lockInput;
+        private global::Survival.Signals.LockInput _lockInput;
 
         [Inject]
-        private Survival.Signals.EventMessage _eventMessage;
+        private global::Survival.Signals.EventMessage _eventMessage;
 
         [Inject]
         private DiContainer _di;
@@ -78,7 +78,7 @@ namespace DefaultNamespace.Tutorial
         private Adrvertise.AnalyticsRaft _analyticsRaft;
 
         [Inject]
-        private Survival.GlobalMap.GlobalMapSignals _mapSignals;
+        private global::Survival.GlobalMap.GlobalMapSignals _mapSignals;
         
         private GameObject _go;
 

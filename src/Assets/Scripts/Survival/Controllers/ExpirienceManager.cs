@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using Acme.Analytics;
 using Acme.Gui.Interfaces;
 using Adrvertise;
-using Plugins.Extensions.UnityEngineUI.Acme.Reactive;
 using Save.Models;
 using Spreadsheets.Stepables;
-using Survival.Interfaces;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views.Panels;
@@ -20,7 +18,7 @@ namespace Survival.Windows.Panels
         private readonly UIHudStatusBar _view;
         private readonly AddExpirience _addExpirience;
         private readonly PlayerLevels _levels;
-        private readonly PlayerManager _playerManager;
+        private readonly Survival.Controllers.PlayerManager _playerManager;
         private readonly AnalyticsManager _analytics;
         private readonly AnalyticsRaft _analyticsRaft;
         private readonly LevelUp _levelUp;
@@ -29,7 +27,7 @@ namespace Survival.Windows.Panels
             UIHudStatusBar view,
             AddExpirience addExpirience,
             PlayerLevels levels,
-            PlayerManager playerManager,
+            Survival.Controllers.PlayerManager playerManager,
             LevelUp levelUp,
             AnalyticsManager analytics,
             AnalyticsRaft analyticsRaft

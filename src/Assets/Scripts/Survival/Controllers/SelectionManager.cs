@@ -16,14 +16,14 @@ namespace Survival.Controllers
         public CellContainer SelectedContainer { get; private set; }
 
         private readonly ContainersFactory _factory;
-        private readonly Windows.Consumator _consumator;
+        private readonly Survival.Windows.Consumator _consumator;
         private readonly List<CellContainer> _containers = new List<CellContainer>();
         private readonly List<Action> _listeners = new  List<Action>();
         private readonly List<IActivity> _activities;
         private readonly List<Func<Models.Cell, int, CellContainer, bool>> _filters = new List<Func<Models.Cell, int, CellContainer, bool>>();
         private readonly List<Func<Models.Cell, int, CellContainer, bool>> _putFilter = new List<Func<Models.Cell, int, CellContainer, bool>>();
         
-        public SelectionManager(List<IActivity> activities, ItemCrafted onItemCrafted, Windows.Consumator consumator, ContainersFactory factory)
+        public SelectionManager(List<IActivity> activities, ItemCrafted onItemCrafted, Survival.Windows.Consumator consumator, ContainersFactory factory)
         {
             _activities = activities;
             _factory = factory;

@@ -6,7 +6,7 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Containers;
 using Containers.Controllers;
-using Containers.Models.Storage;
+using static Containers.Models.Storage;
 using InteractableInterface.Signals;
 using LoadLevelManager.Signals;
 using Markers.Models;

@@ -18,7 +18,6 @@ using Survival.Signals;
 using Survival.Views.Panels;
 using Survival.Widgets;
 using Things.Models;
-using Things.Storages.Models;
 using UnityEngine;
 using Zenject;
 

@@ -14,7 +14,7 @@ namespace InteractableDescription.Views
 
         public abstract DescriptionType Type { get; }
 
-        public void Active()
+        protected virtual void Active()
         {
             gameObject.SetActive(true);
             transform.SetAsLastSibling();
@@ -32,7 +32,7 @@ namespace InteractableDescription.Views
             transform.SetParent(FindObjectOfType<Acme.Gui.UIHudController>().transform);
         }
 
-        private void Draw()
+        public void Draw()
         {
         }
     }

@@ -1,7 +1,7 @@
 using InteractableDescription.Enums;
 using Other.UISupport;
 using Survival.Controllers;
-using Survival.Windows.BackpackManager;
+using static Survival.Windows.BackpackManager;
 using Survival.Widgets.UI.Button;
 using System;
 using UnityEngine;

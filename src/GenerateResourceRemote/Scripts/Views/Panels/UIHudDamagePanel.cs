@@ -1,5 +1,4 @@
 using Acme.Gui.Abstractions;
-using Acme.Gui.Animations;
 using Survival.Widgets;
 using UnityEngine;
 using UnityEngine.UI;

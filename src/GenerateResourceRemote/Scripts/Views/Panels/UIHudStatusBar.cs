@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using Acme.Helpers;
-using Acme.Sounds;
 using DG.Tweening;
 using Other.UISupport;
 using Survival.Models;

@@ -6,7 +6,6 @@ using LoadLevelManager.Signals;
 using Spreadsheets.Stepables;
 using Things.Models;
 using Survival.Controllers;
-using Survival.Interfaces;
 using Survival.Signals;
 using Survival.Views.UIPanels;
 using UnityEngine;

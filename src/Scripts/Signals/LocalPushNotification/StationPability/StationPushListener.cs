@@ -5,7 +5,6 @@ using Survival;
 using Acme.Localization.Controllers;
 using Survival.Windows.Panels;
 using Survival.GlobalMap;
-using Survival.Other.Starter;
 
 namespace LocalPushNotification.StationPush
 {

@@ -7,7 +7,6 @@ using Survival.Controllers.Processes.Windows.BuyMore;
 using Survival.Views;
 using Survival.Views.UIView;
 using Survival.Windows;
-using Survival.Windows.PurchaseException;
 using UnityEngine;
 using Zenject;
 

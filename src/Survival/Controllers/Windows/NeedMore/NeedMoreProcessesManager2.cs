@@ -7,7 +7,6 @@ using Survival.Controllers.Windows.NeedMore;
 using Survival.Views;
 using Survival.Views.UIView;
 using Survival.Windows;
-using Survival.Windows.PurchaseException;
 using Zenject;
 
 namespace Survival.Controllers.Processes.Windows.NeedMore

@@ -1,10 +1,8 @@
 using System;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
-using Acme.Other.Utility;
 using Adrvertise;
 using Dublons.Signals;
-using LeTai.Asset.TranslucentImage;
 using LoadLevelManager.Signals;
 using Survival.Controllers;
 using Survival.Windows;

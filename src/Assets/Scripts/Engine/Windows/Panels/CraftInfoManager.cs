@@ -13,7 +13,6 @@ using Things.Enums;
 using Things.Models;
 using Save.Models;
 using Survival.Controllers;
-using Survival.Interfaces;
 using Survival.Signals;
 using Survival.Views.Panels;
 

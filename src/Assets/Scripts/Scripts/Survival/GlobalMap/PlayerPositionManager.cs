@@ -1,4 +1,5 @@
 using System;
+using Index = Survival.Islands.Data.Index;
 using Acme.Cloud.DataService.Interfaces;
 using Observer;
 using Observer.Models;

@@ -4,12 +4,10 @@ using Acme.Analytics;
 using Acme.Analytics.Models;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
-using Acme.Utils.Extensions;
 using Adrvertise;
 using Advertising.Enums;
 using Observer;
 using Observer.Models;
-using Plugins.Extensions.UnityEngineUI.Acme.Reactive;
 using Spreadsheets.Stepables;
 using Survival.Models;
 using Survival.Signals;
@@ -27,7 +25,7 @@ namespace Survival.Windows.Panels
     {
         private readonly UIHudStatusBar _view;
         private readonly PlayerStatus _statusPlayer;
-        private readonly AdvertiseShow _advertise;
+        private readonly DefaultNamespace.AdvertiseShow _advertise;
         private readonly AnalyticsManager _analytics;
         private readonly Pause _pause;
         private readonly UnloadLevel _unloadLevel;
@@ -50,7 +48,7 @@ namespace Survival.Windows.Panels
         public HealthManager(
             UIHudStatusBar view,
             PlayerStatus statusPlayer,
-            AdvertiseShow advertise,
+            DefaultNamespace.AdvertiseShow advertise,
             Pause pause,
             UnloadLevel unloadLevel,
             ObserverManager observerManager,

@@ -1,4 +1,3 @@
-using I2.Loc;
 using Other.UISupport;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

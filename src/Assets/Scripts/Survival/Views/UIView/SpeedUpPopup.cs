@@ -1,6 +1,5 @@
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
-using I2.Loc;
 using Survival.Widgets.UI.Button;
 using TMPro;
 using UnityEngine;

@@ -2,7 +2,7 @@ namespace Survival.Widgets.UI.Cells_Controllers
 {
     using System;
     using Acme.Market;
-    using Acme.Plugins.WebPlugin.Server;
+    using Acme.Plugins.Extensions;
     using Other.UISupport;
     using UI.Button;
     using UnityEngine;

@@ -1,6 +1,5 @@
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Controllers;
-using Acme.Gui.Helpers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
@@ -12,8 +11,6 @@ using Plugins.Extensions.Acme.Utils;
 using Quests;
 using Spreadsheets.Stepables;
 using Survival.Controllers;
-using Survival.Extensions;
-using Survival.Interfaces;
 using Survival.Models;
 using Survival.Signals;
 using DublonSignals = Dublons.Signals.DublonSignals;

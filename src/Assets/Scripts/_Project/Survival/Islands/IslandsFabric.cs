@@ -1,4 +1,6 @@
 using System;
+using Range = Survival.Helpers.Range;
+using Index = Survival.Islands.Data.Index;
 using System.Collections.Generic;
 using Acme.Utils;
 using DefaultNamespace.MapView;

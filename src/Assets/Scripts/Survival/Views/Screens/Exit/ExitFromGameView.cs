@@ -2,7 +2,7 @@ using Survival.Views.UIView;
 using System;
 using UnityEngine;
 
-namespace Survival.Views {
+namespace Survival.Views.UIView {
     public class UIExitFromGameView : UIPopupWindow2Buttons {
 
         #region SERIALIZE FIELD

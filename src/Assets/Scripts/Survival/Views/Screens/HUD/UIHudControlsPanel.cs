@@ -1,13 +1,10 @@
 using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
-using Acme.Impl.Components.Touch;
 using Acme.Interfaces;
 using Acme.Joys;
 using InteractableInterface.StandartView;
 using Other.UISupport;
 using DG.Tweening;
-using DG.Tweening.Core;
-using Survival.Interactable;
 using Survival.Signals;
 using Survival.Widgets;
 using Survival.Widgets.UI;
@@ -15,14 +12,8 @@ using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Controll;
 using Survival.Windows;
 using System;
-using Acme.GameServices.Amplitude;
 using Other;
-using Survival.Arrows.Turrets.Develop;
-using Survival.AssetBundles;
-using Survival.GlobalMap.MapView.Map.ItemComponent;
 using Survival.GlobalMap.MapView.PopWindows;
-using Survival.Progress.PlayerDataStorage;
-using Survival.Tutorial;
 using Survival.Views.PrimitiveView;
 using Tutorial;
 using UnityEngine;
@@ -31,7 +22,7 @@ using Zenject;
 using Cashbox = Survival.Rewards.Cashbox;
 using Random = UnityEngine.Random;
 
-namespace Survival.Views
+namespace Survival.Views.UIView
 {
 	public class UIHudControlsPanel : AbstractPanel 
 	{

@@ -15,8 +15,6 @@ using Survival.Signals;
 using Survival.Windows.Panels;
 using Things.Enums;
 using Things.Models;
-using Things.Models.Atlas;
-using Things.Views;
 using UnityEngine;
 using Zenject;
 

@@ -1,13 +1,10 @@
 using Acme.Localization.Controllers;
 using Containers;
 using Containers.Models;
-using Survival.Helpers.Popup;
 using UnityEngine;
 using Zenject;
 using InteractableDescription.Enums;
-using Things.Atlas;
 using Things.Models;
-using Things.Models.Atlas;
 using UnityEngine.UI;
 using System;
 using Survival.Models;

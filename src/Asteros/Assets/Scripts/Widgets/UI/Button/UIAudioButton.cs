@@ -1,5 +1,5 @@
 using System;
-using Survival.Other;
+using Other;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;

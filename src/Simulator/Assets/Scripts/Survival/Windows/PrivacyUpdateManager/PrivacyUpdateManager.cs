@@ -2,14 +2,9 @@ using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
-using Acme.Logo;
-using Acme.Science;
-using Acme.Tutorials.Models;
 using Adrvertise;
 using Other;
-using Sirenix.OdinInspector;
 using Survival.Views.UIView;
-using TanksAfterWorkingHours.Views;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,6 @@ using Acme.Localization.Controllers;
 using Adrvertise;
 using Containers.Controllers;
 using Survival.Controllers;
-using Survival.Interfaces;
 using Survival.Models;
 using Survival.Views.UIPanels;
 using Things.Models;

@@ -1,9 +1,7 @@
 using System;
 using Acme.Gui;
-using Animancer;
 using DG.Tweening;
 using Other.UISupport;
-using Survival.Views.UIAnimator.Canvas;
 using Survival.Views.UIView;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using System;
+using Range = Survival.Helpers.Range;
 using System.Collections.Generic;
 using Survival.Helpers;
 using Survival.Models;

@@ -1,6 +1,5 @@
 using Acme.Cloud.DataService.Interfaces;
 using Survival.Windows;
-using Survival.Windows.Sttistics.Interfaces;
 using UnityEngine;
 using Zenject;
 

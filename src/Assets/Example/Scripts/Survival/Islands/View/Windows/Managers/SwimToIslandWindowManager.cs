@@ -9,15 +9,12 @@ using Acme.Localization.Controllers;
 using DefaultNamespace;
 using DefaultNamespace.Survival.Islands;
 using DefaultNamespace.Survival.Islands.View.Windows.View;
-using DropContainers.Signals;
 using Survival.Ai.Enemy;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Islands.Data;
-using Survival.Islands.Signals;
 using Survival.Models;
 using Survival.Signals;
 using Things.Models;
-using Things.Signals;
 using UnityEngine;
 using Item = Things.Models.Item;
 

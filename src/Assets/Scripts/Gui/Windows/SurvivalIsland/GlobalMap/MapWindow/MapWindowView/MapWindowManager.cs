@@ -1,4 +1,5 @@
 using System;
+using Index = Survival.Islands.Data.Index;
 using System.Collections.Generic;
 using System.Linq;
 using DefaultNamespace.MapView;

@@ -1,0 +1,8 @@
+namespace Acme.AbTest
+{
+    public enum TestType
+    {
+        None,
+        Events
+    }
+}

@@ -1,0 +1,6 @@
+namespace Acme.Gui.Controllers
+{
+    public class PrefabsFactory
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Acme.Gui.Interfaces
+{
+    public interface IPanelContainer
+    {
+        void Attach(IPanel panel);
+    }
+}

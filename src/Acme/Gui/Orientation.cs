@@ -1,0 +1,10 @@
+namespace Acme.Gui
+{
+    public enum Orientation
+    {
+        Right,
+        Left,
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Acme.Gui
+{
+    public class UIHudController : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Acme.Helpers
+{
+    public class EnumFlagsListAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Acme.Interfaces
+{
+    public interface INoAdsStatus
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Acme.Joys
+{
+    public class JoyAxis
+    {
+        public float Value { get; set; }
+    }
+}

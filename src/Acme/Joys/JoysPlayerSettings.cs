@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Acme.Joys
+{
+    public class JoysPlayerSettings : ScriptableObject
+    {
+        public JoysPlayer Joys { get; } = new JoysPlayer();
+    }
+}

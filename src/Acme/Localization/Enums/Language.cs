@@ -1,0 +1,7 @@
+namespace Acme.Localization.Enums
+{
+    public enum Language
+    {
+        English
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Acme.Merchant
+{
+    [Serializable]
+    public class Product
+    {
+        public string Uid;
+    }
+}

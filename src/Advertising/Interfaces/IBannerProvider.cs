@@ -1,0 +1,6 @@
+namespace Advertising.Interfaces
+{
+    public interface IBannerProvider
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Construct.Model
+{
+    public enum SectionType
+    {
+        Ground,
+        Wall,
+        Center,
+        InWater,
+        InWaterConnected,
+        AirGround
+    }
+}

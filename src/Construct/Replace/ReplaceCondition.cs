@@ -1,0 +1,10 @@
+namespace Construct.Replace
+{
+    public enum ReplaceCondition
+    {
+        None,
+        Init,
+        Choose,
+        Finish
+    }
+}

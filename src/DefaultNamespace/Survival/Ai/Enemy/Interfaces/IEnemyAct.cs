@@ -1,0 +1,6 @@
+namespace DefaultNamespace.Survival.Ai.Enemy.Interfaces
+{
+    public interface IEnemyAct
+    {
+    }
+}

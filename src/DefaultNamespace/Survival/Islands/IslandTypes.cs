@@ -1,0 +1,9 @@
+namespace DefaultNamespace.Survival.Islands
+{
+    public enum IslandTypes
+    {
+        Small,
+        Medium,
+        Big
+    }
+}

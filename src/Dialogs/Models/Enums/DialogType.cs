@@ -1,0 +1,7 @@
+namespace Dialogs.Models.Enums
+{
+    public enum DialogType
+    {
+        Telephone
+    }
+}

@@ -1,0 +1,11 @@
+namespace DropContainers
+{
+    public enum Type
+    {
+        Main,
+        Open,
+        Close,
+        Close2,
+        Enemy
+    }
+}

@@ -1,0 +1,7 @@
+namespace Extentons.NativeBridge
+{
+    public interface INativeBridge
+    {
+        void Invoke(string method, params object[] args);
+    }
+}

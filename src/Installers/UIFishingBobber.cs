@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Installers
+{
+    public class UIFishingBobber : MonoBehaviour
+    {
+    }
+}

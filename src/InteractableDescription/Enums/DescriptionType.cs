@@ -1,0 +1,12 @@
+namespace InteractableDescription.Enums
+{
+    public enum DescriptionType
+    {
+        Simple,
+        Item,
+        ItemFind,
+        Food,
+        Link,
+        Quest
+    }
+}

@@ -1,0 +1,11 @@
+namespace InteractableDescription.Enums
+{
+    public enum ItemDescriptionType
+    {
+        Item,
+        ItemFind,
+        Food,
+        Station,
+        Tools
+    }
+}

@@ -1,0 +1,12 @@
+namespace InteractableDescription.Enums
+{
+    public enum ObjectDescriptionType
+    {
+        Standart,
+        Item,
+        ItemFind,
+        Food,
+        Link,
+        Quest
+    }
+}

@@ -1,0 +1,6 @@
+namespace InteractableDescription.Interfaces
+{
+    public interface IDescription
+    {
+    }
+}

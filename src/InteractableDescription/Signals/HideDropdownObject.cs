@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace InteractableDescription.Signals
+{
+    public class HideDropdownObject : Signal<HideDropdownObject>
+    {
+    }
+}

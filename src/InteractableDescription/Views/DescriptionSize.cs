@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace InteractableDescription.Views
+{
+    public class DescriptionSize : MonoBehaviour
+    {
+    }
+}

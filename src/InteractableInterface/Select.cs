@@ -1,0 +1,10 @@
+using System;
+
+namespace InteractableInterface
+{
+    [Serializable]
+    public class Select
+    {
+        public string Uid;
+    }
+}

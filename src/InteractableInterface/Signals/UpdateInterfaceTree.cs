@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace InteractableInterface.Signals
+{
+    public class UpdateInterfaceTree : Signal<UpdateInterfaceTree>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace InteractableInterface.View
+{
+    public class InteractableView : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace InteractableTutorial.Signals
+{
+    public class UnregisterTutorialStep : Signal<UnregisterTutorialStep>
+    {
+    }
+}

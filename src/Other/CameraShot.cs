@@ -1,0 +1,8 @@
+namespace Other
+{
+    public enum CameraShot
+    {
+        Close,
+        Far
+    }
+}

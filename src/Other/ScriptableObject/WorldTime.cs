@@ -1,0 +1,6 @@
+namespace Other.ScriptableObject
+{
+    public class WorldTime : UnityEngine.ScriptableObject
+    {
+    }
+}

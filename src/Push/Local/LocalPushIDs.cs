@@ -1,0 +1,6 @@
+namespace Push.Local
+{
+    public enum LocalPushIDs
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Push.Local
+{
+    public class LocalPushManager
+    {
+        [Serializable]
+        public class Settings
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Quests.Enums
+{
+    public enum QuestState
+    {
+        Start,
+        Done,
+        Finished
+    }
+}

@@ -1,0 +1,8 @@
+namespace Quests.Enums
+{
+    public enum ValueKeyEnum
+    {
+        Total,
+        Last
+    }
+}

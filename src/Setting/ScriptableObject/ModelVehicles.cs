@@ -1,0 +1,6 @@
+namespace Setting.ScriptableObject
+{
+    public class ModelVehicles : UnityEngine.ScriptableObject
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Spreadsheets.Stepables
+{
+    public interface IStepable
+    {
+        bool IsPaused { get; }
+
+        void Step();
+    }
+}

@@ -1,0 +1,21 @@
+using Zenject;
+
+namespace Stories.Signals
+{
+    public class StoriesSignals
+    {
+        public class StoryStart : Signal<string, StoryStart>
+        {
+        }
+
+        public class Story
+        {
+            public readonly StoryStart Start;
+
+            public Story(StoryStart start)
+            {
+                Start = start;
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Stories.Views
+{
+    public class StorieWindowView : MonoBehaviour
+    {
+    }
+}

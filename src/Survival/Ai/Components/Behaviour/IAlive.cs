@@ -1,0 +1,7 @@
+namespace Survival.Ai.Components.Behaviour
+{
+    public interface IAlive
+    {
+        bool Alive { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Survival.Ai.Components.Interfaces
+{
+    public interface IDamage
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Survival.Ai.Enemy.Models
+{
+    public enum TypeManager
+    {
+        Spider,
+        Shark
+    }
+}

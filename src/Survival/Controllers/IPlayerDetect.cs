@@ -1,0 +1,7 @@
+namespace Survival.Controllers
+{
+    public interface IPlayerDetect
+    {
+        void PlayerDetect(bool detect);
+    }
+}

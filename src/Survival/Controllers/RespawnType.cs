@@ -1,0 +1,11 @@
+namespace Survival.Controllers
+{
+    public enum RespawnType
+    {
+        None,
+        NewGame,
+        OneWay,
+        Video,
+        GameOver
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace Survival
+{
+    [Serializable]
+    public class EnemyIndex
+    {
+        public string Uid;
+        public int Level;
+
+        [NonSerialized]
+        public string UniqueUid;
+
+        public EnemyIndex(string uid, int level)
+        {
+            Uid = uid;
+            Level = level;
+        }
+
+        public override string ToString()
+        {
+            return Uid + "." + Level;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Survival.GlobalMap.Data.Interfaces
+{
+    public interface IPlace
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Survival
+{
+    public interface IItemEntry
+    {
+        string Uid { get; }
+
+        int Count { get; }
+
+        bool Special { get; }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Survival.Map
+{
+    public class MarkerView : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Survival.Models
+{
+    public abstract class DownloadableScriptableObject : ScriptableObject
+    {
+        public abstract void Clear();
+    }
+}

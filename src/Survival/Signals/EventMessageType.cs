@@ -1,0 +1,13 @@
+namespace Survival.Signals
+{
+    public enum EventMessageType
+    {
+        Start,
+        Finish,
+        Timer,
+        Alert,
+        Status,
+        SwimmingOn,
+        SwimmingOut
+    }
+}

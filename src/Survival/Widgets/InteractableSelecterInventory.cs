@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Survival.Widgets
+{
+    public class InteractableSelecterInventory : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Survival.Windows.Panels.NewStations
+{
+    public interface IPowerUpPanel
+    {
+    }
+}

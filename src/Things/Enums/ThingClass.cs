@@ -1,0 +1,19 @@
+namespace Things.Enums
+{
+    public enum ThingClass
+    {
+        None,
+        Resource,
+        Food,
+        Water,
+        Consumable,
+        Tools,
+        Weapon,
+        Build,
+        Hat,
+        Cape,
+        Pants,
+        Boots,
+        Region
+    }
+}

@@ -1,0 +1,13 @@
+namespace Things.Enums
+{
+    public enum ThingUse
+    {
+        None,
+        Hook,
+        MetalHook,
+        Axe,
+        Spear,
+        Hammer,
+        MetalHammer
+    }
+}

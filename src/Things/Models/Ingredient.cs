@@ -1,0 +1,13 @@
+using System;
+
+namespace Things.Models
+{
+    [Serializable]
+    public class Ingredient
+    {
+        public ThingType Thing;
+        public int Amount;
+
+        public Item Item { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+// Replacement for DOTween (DG.Tweening): the callback type of OnComplete, AppendCallback and DelayedCall.
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+}

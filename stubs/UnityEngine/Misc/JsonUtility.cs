@@ -1,0 +1,89 @@
+// Stand-in for the Unity engine (UnityEngine.JsonUtility): Newtonsoft.Json with Unity's field rules (public and [SerializeField] fields, base classes included, no properties).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        {
+            ContractResolver = new UnityFieldResolver(),
+            Converters = { new AssetNameConverter() },
+            ObjectCreationHandling = ObjectCreationHandling.Replace
+        };
+
+        public static string ToJson(object obj, bool prettyPrint = false) =>
+            obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
+
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+
+        public static object FromJson(string json, Type type) =>
+            string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, Settings);
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+        }
+
+        private static bool IsJsonField(FieldInfo f)
+        {
+            Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+            return SerializedFields.IsSerializedField(f) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject);
+        }
+
+        private sealed class UnityFieldResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                List<MemberInfo> members = new List<MemberInfo>();
+                List<Type> chain = new List<Type>();
+                for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
+                {
+                    chain.Insert(0, t);
+                }
+                foreach (Type t in chain)
+                {
+                    members.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(IsJsonField));
+                }
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                JsonProperty property = base.CreateProperty(member, memberSerialization);
+                property.Readable = true;
+                property.Writable = true;
+                property.Ignored = false;
+                return property;
+            }
+        }
+
+        private sealed class AssetNameConverter : JsonConverter
+        {
+            public override bool CanConvert(Type t) =>
+                typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && !typeof(ScriptableObject).IsAssignableFrom(t);
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.Null)
+                {
+                    return null;
+                }
+                Object asset = (Object)Activator.CreateInstance(objectType, true);
+                asset.name = reader.Value?.ToString();
+                return asset;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteValue(((Object)value)?.name);
+            }
+        }
+    }
+}

@@ -1,0 +1,47 @@
+// Stand-in for the Unity engine (UnityEngine.CharacterController): Move shifts the transform and lands it on top of solid colliders below.
+using System;
+
+namespace UnityEngine
+{
+    public class CharacterController : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public bool isGrounded { get; private set; }
+
+        internal override Bounds WorldBounds() =>
+            Bounds.OfBox(transform, center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f));
+
+        public void Move(Vector3 motion)
+        {
+            transform.position = transform.position + motion;
+            isGrounded = false;
+            if (motion.y <= 0f && enabled)
+            {
+                Bounds own = WorldBounds();
+                float top = float.NegativeInfinity;
+                foreach (Collider other in Physics.LiveColliders())
+                {
+                    if (other == this || other.isTrigger)
+                    {
+                        continue;
+                    }
+                    Bounds b = other.WorldBounds();
+                    bool overlapXz = own.min.x <= b.max.x && own.max.x >= b.min.x && own.min.z <= b.max.z && own.max.z >= b.min.z;
+                    if (overlapXz && own.min.y <= b.max.y && own.center.y >= b.max.y)
+                    {
+                        top = Math.Max(top, b.max.y);
+                    }
+                }
+                if (!float.IsNegativeInfinity(top))
+                {
+                    Vector3 p = transform.position;
+                    transform.position = new Vector3(p.x, p.y + (top - own.min.y), p.z);
+                    isGrounded = true;
+                }
+            }
+            Physics.UpdateTriggers(this);
+        }
+    }
+}

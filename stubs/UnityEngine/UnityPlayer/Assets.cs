@@ -1,0 +1,102 @@
+// Stand-in for the Unity engine (the player's loaded ScriptableObject assets): one shared instance per type, read from Data/<Type.FullName>.json.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using UnityEngine;
+
+namespace UnityPlayer
+{
+    public static class Assets
+    {
+        private sealed class UnityFields : DefaultContractResolver
+        {
+            protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
+            {
+                var result = new List<JsonProperty>();
+                var names = new HashSet<string>();
+                for (Type t = type; t != null && t != typeof(object) && t != typeof(ScriptableObject); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+                        bool named = typeof(UnityEngine.Object).IsAssignableFrom(e) && !typeof(ScriptableObject).IsAssignableFrom(e);
+                        if (!SerializedFields.IsSerializedField(f) || (named && (typeof(Component).IsAssignableFrom(e) || e == typeof(GameObject))) || !names.Add(f.Name))
+                        {
+                            continue;
+                        }
+                        JsonProperty p = base.CreateProperty(f, memberSerialization);
+                        p.Readable = true;
+                        p.Writable = true;
+                        if (named && e == f.FieldType)
+                        {
+                            p.Converter = NamedAsset.Instance;
+                        }
+                        else if (named)
+                        {
+                            p.ItemConverter = NamedAsset.Instance;
+                        }
+                        result.Add(p);
+                    }
+                }
+                return result;
+            }
+        }
+
+        // An asset such as a Sprite or AudioClip is given in data by its name: "icon": "axe".
+        private sealed class NamedAsset : JsonConverter
+        {
+            internal static readonly NamedAsset Instance = new NamedAsset();
+
+            public override bool CanWrite => false;
+
+            public override bool CanConvert(Type objectType) => true;
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType != JsonToken.String || objectType.IsAbstract)
+                {
+                    reader.Skip();
+                    return null;
+                }
+                var asset = (UnityEngine.Object)Activator.CreateInstance(objectType, true);
+                asset.name = (string)reader.Value;
+                return asset;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+        }
+
+        private static readonly Dictionary<Type, ScriptableObject> _cache = new Dictionary<Type, ScriptableObject>();
+
+        private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        {
+            ContractResolver = new UnityFields(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace
+        };
+
+        public static T Get<T>() where T : ScriptableObject => (T)Get(typeof(T));
+
+        public static ScriptableObject Get(Type type)
+        {
+            if (_cache.TryGetValue(type, out ScriptableObject asset))
+            {
+                return asset;
+            }
+            asset = (ScriptableObject)Activator.CreateInstance(type, true);
+            asset.name = type.Name;
+            _cache[type] = asset;
+            string path = Path.Combine(AppContext.BaseDirectory, "Data", type.FullName + ".json");
+            if (File.Exists(path))
+            {
+                JsonConvert.PopulateObject(File.ReadAllText(path), asset, Settings);
+            }
+            SerializedFields.Prepare(asset);
+            return asset;
+        }
+
+        internal static void Clear() => _cache.Clear();
+    }
+}

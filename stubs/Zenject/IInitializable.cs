@@ -1,0 +1,8 @@
+// Replacement for Zenject: lifecycle hook run by the contexts (Initialize).
+namespace Zenject
+{
+    public interface IInitializable
+    {
+        void Initialize();
+    }
+}
