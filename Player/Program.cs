@@ -40,11 +40,14 @@ public static class Program
         var context = go.AddComponent<ProjectContext>();
         context.Installers = new List<MonoInstaller>
         {
-            go.AddComponent<StatisticInstaller>()
+            go.AddComponent<StatisticInstaller>(),
+            go.AddComponent<GameInstaller>()
         };
         context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
         {
             ScriptableObject.CreateInstance<ServicesInstaller>(),
+            UnityPlayer.Assets.Get<OtmelSettingsInstaller>(),
+            UnityPlayer.Assets.Get<GameDataInstaller>(),
             UnityPlayer.Assets.Get<LocalPushSettingsInstaller>()
         };
         go.SetActive(true);
@@ -71,6 +74,7 @@ public static class Program
     private static void Splash()
     {
         SceneContext();
+        Root<Survival.Views.SplashScreenView>();
     }
 
     private static void Game()

@@ -1,7 +1,10 @@
+using Construct.Model;
+
 namespace Utils
 {
-    public enum Sections
+    public static class Sections
     {
-        WallAir
+        public const Air WallAir = Air.LowerFront | Air.LowerBack | Air.LowerLeft | Air.LowerRight
+                                   | Air.UpperFront | Air.UpperBack | Air.UpperLeft | Air.UpperRight | Air.Center;
     }
 }

@@ -27,7 +27,7 @@ namespace Zenject
 
     public abstract class Signal<TParam1, TParam2, TDerived> : SignalBase<Action<TParam1, TParam2>>
     {
-        public void Fire(TParam1 p1, TParam2 p2)
+        public void Fire(TParam1 p1, TParam2 p2 = default)
         {
             foreach (var listener in Listeners())
             {

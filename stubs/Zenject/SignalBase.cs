@@ -10,6 +10,8 @@ namespace Zenject
 
         public int NumListeners => _listeners.Count;
 
+        public bool HasHandler => _listeners.Count > 0;
+
         public void Listen(TAction listener)
         {
             if (_listeners.Contains(listener))

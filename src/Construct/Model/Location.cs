@@ -12,5 +12,20 @@ namespace Construct.Model
         public int X { get; }
         public int Y { get; }
         public int Z { get; }
+
+        public static Location operator +(Location a, Location b)
+        {
+            return new Location(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+        }
+
+        public static Location operator -(Location a, Location b)
+        {
+            return new Location(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        }
+
+        public static Location operator *(Location a, int k)
+        {
+            return new Location(a.X * k, a.Y * k, a.Z * k);
+        }
     }
 }

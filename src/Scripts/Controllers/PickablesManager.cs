@@ -28,7 +28,7 @@ namespace Survival.Controllers
             return _pickables.Get(uid) ?? _generators.Get(uid);
         }
 
-        public void Take(string uid, bool isExp)
+        public void Take(string uid, bool isExp = false)
         {
             var pickable = Get(uid);
             int itemCount = 0;

@@ -13,8 +13,6 @@ namespace Installers
 
     using Adrvertise;
 
-    using Analytics;
-
     using Containers;
     using Containers.Controllers;
     using static Containers.Models.Storage;

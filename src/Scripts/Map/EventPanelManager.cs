@@ -8,7 +8,7 @@ using Acme.Localization.Interfaces;
 using DefaultNamespace;
 using Diagnostics.Extensions;
 using Dublons.Signals;
-using Plugins.AtomicConditions;
+using Acme.Gui.Controllers;
 using Push.Local;
 using Survival.Controllers;
 using Survival.Windows;
@@ -19,7 +19,6 @@ namespace Survival.Map
 {
     using Spreadsheets.Stepables;
     using System.Collections.Generic;
-    using Plugins.Operators.ThingConditions.Previews;
     using MapEvents;
     using Zenject;
     using UnityEngine;

@@ -1,4 +1,5 @@
 using Acme.Helpers;
+using DG.Tweening;
 using UnityEngine;
 
 namespace Survival.Widgets
@@ -14,6 +15,16 @@ namespace Survival.Widgets
             _widget = GetComponent<CanvasGroup>();
             _widget.alpha = 0f;
             gameObject.Deactivate();
+        }
+
+        public void Act(float amount)
+        {
+            _sequence?.Kill();
+            gameObject.Activate();
+            _widget.alpha = Mathf.Clamp01(_widget.alpha + amount);
+            _sequence = DOTween.Sequence()
+                .Append(DOTween.To(() => _widget.alpha, a => _widget.alpha = a, 0f, 1f))
+                .AppendCallback(() => gameObject.Deactivate());
         }
     }
 }

@@ -14,6 +14,11 @@ namespace UnityEngine
             _className = className;
         }
 
+        public void Call(string methodName, params object[] args)
+        {
+            Calls.Add(_className + "." + methodName);
+        }
+
         public T Call<T>(string methodName, params object[] args)
         {
             Calls.Add(_className + "." + methodName);

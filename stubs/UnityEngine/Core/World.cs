@@ -680,6 +680,7 @@ namespace UnityEngine
                 RunStarts();
                 Each(Msg.FixedUpdate);
                 Resume(Phase.Fixed);
+                Physics.UpdateTriggers();
                 Each(Msg.Update);
                 RunInvokes();
                 Resume(Phase.Normal);

@@ -88,6 +88,7 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
+        public Camera worldCamera { get; set; }
     }
 
     public class CanvasGroup : Behaviour

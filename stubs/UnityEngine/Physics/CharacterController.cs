@@ -15,6 +15,7 @@ namespace UnityEngine
 
         public void Move(Vector3 motion)
         {
+            float before = WorldBounds().min.y;
             transform.position = transform.position + motion;
             isGrounded = false;
             if (motion.y <= 0f && enabled)
@@ -29,7 +30,7 @@ namespace UnityEngine
                     }
                     Bounds b = other.WorldBounds();
                     bool overlapXz = own.min.x <= b.max.x && own.max.x >= b.min.x && own.min.z <= b.max.z && own.max.z >= b.min.z;
-                    if (overlapXz && own.min.y <= b.max.y && own.center.y >= b.max.y)
+                    if (overlapXz && own.min.y <= b.max.y && before >= b.max.y - 0.01f)
                     {
                         top = Math.Max(top, b.max.y);
                     }

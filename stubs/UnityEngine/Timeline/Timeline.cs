@@ -34,7 +34,7 @@ namespace UnityEngine.Timeline
     public class TimelineAsset : PlayableAsset
     {
         [SerializeField]
-        private double _duration;
+        private double _duration = 0d;
 
         public override double duration => _duration;
     }

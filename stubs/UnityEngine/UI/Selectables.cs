@@ -112,7 +112,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public int characterLimit { get; set; }
-        public bool isFocused { get; private set; }
 
         public string text
         {
@@ -134,12 +133,10 @@ namespace UnityEngine.UI
 
         public void ActivateInputField()
         {
-            isFocused = true;
         }
 
         internal void EndEdit()
         {
-            isFocused = false;
             onEndEdit.Invoke(_text);
         }
     }

@@ -31,6 +31,8 @@ namespace UnityPlayer
         {
             World.Reset();
             Assets.Clear();
+            OpenedUrls.Clear();
+            QuitRequested = false;
         }
     }
 }

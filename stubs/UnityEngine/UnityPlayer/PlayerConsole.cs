@@ -93,10 +93,12 @@ namespace UnityPlayer
         {
             if (command == "screen")
             {
+                StringWriter screen = new StringWriter();
                 foreach (GameObject root in Roots())
                 {
-                    PrintUi(root, 0, output);
+                    PrintUi(root, 0, screen);
                 }
+                output.Write(screen.ToString().Length > 0 ? screen.ToString() : "(no UI on screen)" + Environment.NewLine);
                 return;
             }
             if (command == "scene")
@@ -292,9 +294,15 @@ namespace UnityPlayer
         {
             Vector3 p = go.transform.position;
             Camera camera = Camera.main;
-            if (!(go.transform is RectTransform) && camera != null)
+            bool ui = false;
+            for (Transform t = go.transform; t != null && !ui; t = t.parent)
             {
-                p = camera.WorldToScreenPoint(p);
+                ui = t is RectTransform;
+            }
+            if (!ui && camera != null)
+            {
+                Vector3 s = camera.WorldToScreenPoint(p);
+                p = s.z > 0f ? s : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             }
             return new Vector2(p.x, p.y);
         }

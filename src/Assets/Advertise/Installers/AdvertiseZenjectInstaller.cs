@@ -1,8 +1,6 @@
 using Advertising;
 using Advertising.Enums;
 
-using Analytics;
-
 using Zenject;
 
 public class AdvertiseZenjectInstaller : MonoInstaller

@@ -92,7 +92,7 @@ namespace Tutorial
 		{
 			_analyticsRaft.OnTutorialEvent("move.left.side");	
 			
-			Activate(_background);
+			_background.Activate();
 			
 			StartTutorial(_currentIndex);
 		}
@@ -143,7 +143,7 @@ namespace Tutorial
 				IsStart = false;
 				_stepDone.Unlisten(Next);
 				
-				Deactivate(_background);
+				_background.Deactivate();
 			}
 		}
 	}

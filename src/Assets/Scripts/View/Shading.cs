@@ -24,7 +24,7 @@ namespace Survival.Islands.View
             transform.parent = FindObjectOfType<Acme.Gui.UIHudController>().transform;
         }
 
-        public void ShowShading(System.Action action, bool onStart)
+        public void ShowShading(System.Action action, bool onStart = true)
         {
             if (_image == null)
             {

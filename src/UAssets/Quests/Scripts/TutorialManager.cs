@@ -155,7 +155,7 @@ namespace Quests
             stepDone.Listen(OnStepDone);
 
             _unLoadLevel.Listen(Dispose);
-            _tutorialDoneObs = observerManager.GetObserver<bool>("TutorialDone");
+            _tutorialDoneObs = (Observable<bool>)observerManager.GetObserver<bool>("TutorialDone");
 
             _tutorialQuests = !abTestManager.IsActive || abTestManager.Group == 0? _tutorialQuests1 : _tutorialQuests2;
             _endTutorialQuestIndex = _tutorialQuests.FindIndex(t => t == EndTutorialQuestName) + 1;

@@ -233,7 +233,7 @@ namespace Survival.Widgets
 
         private void OnEnoughDublons(Action onNext)
         {
-            _transitions.NotEnoughSpace.Fire(onNext);   
+            _transitions.NotEnoughSpace.Fire(new[] { onNext });   
         }
 
         private void Next()

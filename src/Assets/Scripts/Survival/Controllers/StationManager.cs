@@ -191,7 +191,7 @@ namespace Survival.Controllers
 			
 			if(SceneManager.GetActiveScene().name != "Game") return;
 			
-			var marker = new StationMarker(instance.Name + instance.Uid, component.Icon, component.transform.position + UnityEngine.Vector3.up, 250f, interactable: true, false, false, () =>
+			var marker = new StationMarker(instance.Name + instance.Uid, component.Icon, component.transform.position + UnityEngine.Vector3.up, 250f, true, false, false, () =>
 			{
 				OnOpen(component);
 			}, instance);

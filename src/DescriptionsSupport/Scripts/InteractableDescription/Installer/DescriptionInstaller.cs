@@ -8,12 +8,11 @@ using InteractableDescription.Views;
 namespace InteractableDescription.Installer
 {
     [ExecuteInEditMode]
-    public class DescriptionInstaller : MonoInstaller
+    public class DescriptionServiceInstaller : MonoInstaller
     {
         public override void InstallBindings()
         {
             Container.DeclareSignal<Click>();
-            Container.DeclareSignal<DescriptionClick>();
             Container.DeclareSignal<AddDescription>();
             Container.DeclareSignal<AddObjectDescription>();
             Container.DeclareSignal<HideObjectDescription>();

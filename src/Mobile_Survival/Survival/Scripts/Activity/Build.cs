@@ -23,7 +23,6 @@ using UnityEngine.EventSystems;
 using Zenject;
 using Button = UnityEngine.UI.Button;
 using Image = UnityEngine.UI.Image;
-using TransformData = Construct.Model.TransformData;
 
 namespace Survival.Activities
 {
@@ -57,7 +56,7 @@ namespace Survival.Activities
 			Constructions constructions,
 			BuilderPreviewManager preview,
 			Arms arms,
-			Swimming onSwimming,
+			Signals.Swimming onSwimming,
 			HorizontalPlane plane,
 			StatisticsInc statisticsInc,
 			PlayerLookAt lookAt,

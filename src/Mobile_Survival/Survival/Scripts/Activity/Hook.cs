@@ -68,7 +68,7 @@ namespace Survival.Activities
 			StackContainer container,
 			Arms arms,
 			HideBeltBar onHideBeltBar,
-			Swimming onSwimming,
+			Signals.Swimming onSwimming,
 			ArmsData armsData,
 			AudioPlayer audioPlayer,
 			StatisticsAdd statisticsAdd,

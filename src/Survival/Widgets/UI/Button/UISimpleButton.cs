@@ -4,31 +4,43 @@ using UnityEngine.EventSystems;
 
 namespace Survival.Widgets.UI.Button
 {
-    public class UISimpleButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    public class UISimpleButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        private Action _onClick;
+        private Action _callback = () => { };
 
-        public void Listen(Action onClick)
+        private Action<bool, PointerEventData> _press = (a, b) => { };
+
+        public void Listen(Action click)
         {
-            _onClick = onClick;
+            _callback = click;
+        }
+
+        public void Listen(Action click, Action<bool, PointerEventData> press)
+        {
+            _callback = click;
+            _press = press;
+        }
+
+        public void Listen<T>(Action<T> click, T arg)
+        {
+            _callback = () => { click(arg); };
         }
 
         public void Unlisten()
         {
-            _onClick = null;
+            _callback = () => { };
+            _press = (a, b) => { };
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
+            _press(true, eventData);
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            _onClick?.Invoke();
+            _callback();
+            _press(false, eventData);
         }
     }
 }

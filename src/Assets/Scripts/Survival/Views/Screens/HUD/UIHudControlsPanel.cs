@@ -19,7 +19,6 @@ using Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using Cashbox = Survival.Rewards.Cashbox;
 using Random = UnityEngine.Random;
 
 namespace Survival.Views.UIView
@@ -92,6 +91,27 @@ namespace Survival.Views.UIView
 		#endregion
 
 		#region PUBLIC API
+		public void Listen(JoysPlayer player, Action onPause, Action onMap, Action onBackpack, Action onCrafting, Action onAction,
+			Action<bool, UnityEngine.EventSystems.PointerEventData> onPress, Action onDubli, Action onHome, Action onReplace, Action onExitGame) {
+			LookTouchpad = _joystickLook.GetComponent<UITouchpad>() ?? _joystickLook.AddComponent<UITouchpad>();
+			MoveTouchpad = _joystickMove.GetComponent<UIStick>() ?? _joystickMove.AddComponent<UIStick>();
+			LookTouchpad.Listen(x => player.Yaw.Value = x, y => player.Pitch.Value = y);
+			MoveTouchpad.Listen(x => player.Sideways.Value = x, y => player.Straight.Value = y);
+			_pauseButton.Listen(onPause);
+			_mapButton.Listen(onMap);
+			_homeButton.Listen(onHome);
+			_onBackpack = onBackpack;
+			_backpackButton.Listen(onBackpack);
+			_craftingButton.Listen(onCrafting);
+			_actionButton.Listen(onAction, onPress);
+			_replaceButton.Listen(onReplace);
+			_buttonDubli.Listen(onDubli);
+			_exitGame = onExitGame;
+			if (global::Tutorial.UITutorialView.IsStart) {
+				ListenTutorial();
+			}
+		}
+
 		public void ShowSwimAnchor(bool show) {
 			_anchorSwim.Show(show);
 		}

@@ -1,4 +1,4 @@
-namespace Dialogs.Models.Enums
+namespace Dialogs.Enums
 {
     public enum DialogType
     {

@@ -1,4 +1,4 @@
-namespace Analytics
+namespace Advertising
 {
     public class AnalyticsController
     {

@@ -1,0 +1,6 @@
+namespace Advertising.Enums
+{
+    public enum BannerPlace
+    {
+    }
+}

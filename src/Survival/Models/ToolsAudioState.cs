@@ -1,0 +1,10 @@
+namespace Survival.Models
+{
+    public enum ToolsAudioState
+    {
+        In,
+        Out,
+        Action,
+        Attack
+    }
+}

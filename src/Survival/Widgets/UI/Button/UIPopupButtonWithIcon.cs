@@ -1,0 +1,6 @@
+namespace Survival.Widgets.UI.Button
+{
+    public class UIPopupButtonWithIcon : UISimpleButton
+    {
+    }
+}

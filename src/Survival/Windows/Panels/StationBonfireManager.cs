@@ -1,0 +1,6 @@
+namespace Survival.Windows.Panels
+{
+    public class StationBonfireManager
+    {
+    }
+}
