@@ -3,12 +3,31 @@ using System.Collections.Generic;
 using Acme.AbTest;
 using Acme.Analytics;
 using Acme.Cloud.DataService;
+using Acme.Gui;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Localization.Controllers;
 using Acme.Localization.Signals;
+using Acme.Market;
+using Acme.Merchant;
+using Construct.Replace.Installers;
+using Dialogs.Installers;
+using Dublons;
+using InteractableDescription.Installer;
+using InteractableDescription.Services;
+using InteractableDescription.Views;
+using InteractableInterface.Installer;
 using Installers;
 using LoadLevelManager;
 using LoadLevelManager.Signals;
+using Other;
+using Survival.Components;
+using Survival.Components.Tags;
+using Survival.Drawers;
+using Survival.GlobalMap.MapView;
+using Survival.Map;
+using Survival.ShowFreeCoins;
+using Survival.Views;
+using Survival.Widgets.UI.Controll;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -41,6 +60,7 @@ public static class Program
         context.Installers = new List<MonoInstaller>
         {
             go.AddComponent<StatisticInstaller>(),
+            go.AddComponent<AdvertiseZenjectInstaller>(),
             go.AddComponent<GameInstaller>()
         };
         context.ScriptableObjectInstallers = new List<ScriptableObjectInstaller>
@@ -71,32 +91,88 @@ public static class Program
         return new GameObject(typeof(T).Name).AddComponent<T>();
     }
 
+    private static T Child<T>(Component parent) where T : Component
+    {
+        var child = Root<T>();
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    private static void Camera()
+    {
+        Root<Camera>().tag = "MainCamera";
+    }
+
     private static void Splash()
     {
         SceneContext();
-        Root<Survival.Views.SplashScreenView>();
+        Root<SplashScreenView>();
     }
 
     private static void Game()
     {
-        SceneContext();
+        var context = SceneContext(
+            UnityPlayer.Assets.Get<PrefabsInstaller>(),
+            UnityPlayer.Assets.Get<ShowFreeCoinsPrefabInstaller>(),
+            UnityPlayer.Assets.Get<DescriptionPrefabInstaller>());
+        Add<SurvivalInstaller>(context);
+        Add<DublonsInstaller>(context);
+        Add<ShowFreeCoinsInstaller>(context);
+        Add<DescriptionInstaller>(context);
+        Add<DescriptionServiceInstaller>(context);
+        Add<InteractableInterfaceInstaller>(context);
+        Add<DialogInstaller>(context);
+        Add<ReplaceInstaller>(context);
+        Add<MapWindowInstaller>(context);
+        var player = Root<Movement>();
+        player.name = "Player";
+        Child<Camera>(player).tag = "MainCamera";
+        Child<HandTag>(player);
+        Child<FishingRodTag>(player);
+        Child<ArmsDrawer>(player);
+        Root<PoolManager>();
+        Root<UIHudInterface>();
+        Root<UIHudController>();
+        Root<UIGameWorldRaycast>();
+        Root<DescriptionService>();
+        Root<DescriptionSize>();
+        Root<AudioPlayer>();
     }
 
     private static void Map()
     {
-        SceneContext();
+        var context = SceneContext(
+            UnityPlayer.Assets.Get<MapSettings>(),
+            UnityPlayer.Assets.Get<PrefabsInstaller>());
+        Add<MapInstaller>(context);
+        Add<DublonsInstaller>(context);
+        Camera();
+        Root<UnityEngine.Playables.PlayableDirector>();
+        Root<UIHudInterface>();
+        Root<UIHudController>();
+        Root<MapPanView>();
+        Root<AudioPlayer>();
     }
 
     private static void GameOver()
     {
-        SceneContext();
+        var context = SceneContext(UnityPlayer.Assets.Get<GameOverSettingsInstaller>());
+        Add<GameOverInstaller>(context);
+        Root<UIHudInterface>();
+        Root<UIHudController>();
     }
 
     /// <summary>The project-wide services the game injects everywhere and no installer of src/ binds; installed first.</summary>
     private class ServicesInstaller : ScriptableObjectInstaller
     {
+        [SerializeField] private IAPsDataBase _iaps;
+        [SerializeField] private GoodsList _goods;
+
         public override void InstallBindings()
         {
+            Container.BindInstance(_iaps);
+            Container.BindInstance(_goods);
+            Container.Bind<MarketController>().AsSingle();
             Container.Bind<IDataService>().To<LocalDataService>().AsSingle();
             Container.DeclareSignal<UnloadLevel>();
             Container.Bind<LevelManager>().AsSingle();

@@ -21,20 +21,32 @@ using Setting.Models;
 using Spreadsheets.Stepables;
 using Survival;
 using Survival.Ai;
+using Survival.Ai.Enemy;
+using Survival.Ai.Shark;
+using Survival.Ai.Vehicles;
+using Survival.Activities;
+using Survival.Components;
 using Survival.Controllers;
 using Survival.Controllers.Processes.Windows.NeedMore;
+using Survival.Controllers.Windows;
+using Survival.Drawers;
 using Survival.Controllers.Processes.Windows.BuyMore;
 using Survival.Controllers.Windows.NeedMore;
 using Survival.Helpers;
 using Survival.Islands;
+using Survival.Islands.Data;
+using Survival.Islands.Data.Drop;
+using Survival.Islands.Data.Enemies;
 using Survival.Islands.View.Windows.Managers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.SpecialOfferModul;
+using Survival.Views;
 using Survival.Views.Other;
 using Survival.Widgets;
 using Survival.Windows;
 using Survival.Windows.Panels;
+using UnityEngine;
 using Zenject;
 using PlayerStatus = Survival.Models.PlayerStatus;
 
@@ -43,11 +55,25 @@ namespace Installers
     /// <summary>The Game scene's installer: its managers, panels, windows and signals, as MapInstaller does for the Map scene.</summary>
     public class SurvivalInstaller : MonoInstaller
     {
+        [SerializeField] private FloatingItemsManager.Settings _floating;
+        [SerializeField] private PickableSpawner.Settings _spawner;
+        [SerializeField] private SharkController.Settings _shark;
+        [SerializeField] private ArmyBoxOpenManager.Settings _armyBox;
+        [SerializeField] private MainBoxOpenManager.Settings _mainBox;
+        [SerializeField] private IslandPrefabs _islandPrefabs;
+        [SerializeField] private ProcessesSettings _processes;
+        [SerializeField] private IslandsEnvironmentObjects _environment;
+        [SerializeField] private DropPrefabs _dropPrefabs;
+        [SerializeField] private Drops _drops;
+        [SerializeField] private EnemiesOnIslands _enemiesOnIslands;
+        [SerializeField] private HealthRegenerationSettings _regeneration;
+
         public static event Action OnQuit;
 
         public override void InstallBindings()
         {
             InstallSignals();
+            Container.BindInterfacesAndSelfTo<HudPanelManager>().AsSingle();
             InstallHelpers();
             InstallGui();
             EnterTo<HudPanelManager>();
@@ -67,7 +93,7 @@ namespace Installers
             Container.DeclareSignal<TestAdvSwitch>();
             Container.DeclareSignal<LevelUp>();
             Container.DeclareSignal<AddExpirience>();
-            Container.DeclareSignal<Consume>();
+            Container.DeclareSignal<Survival.Signals.Consume>();
             Container.DeclareSignal<AddSpecialItem>();
             Container.DeclareSignal<RemoveSpecialItem>();
             Container.DeclareSignal<AutoMove>();
@@ -105,7 +131,7 @@ namespace Installers
             Container.DeclareSignal<RecipeStudyInProgress>();
             Container.DeclareSignal<StationRecipeSelect>();
             Container.DeclareSignal<StationRecipeReset>();
-            Container.DeclareSignal<Swimming>();
+            Container.DeclareSignal<Survival.Signals.Swimming>();
             Container.DeclareSignal<ClothDragRelease.PutCloth>();
             Container.DeclareSignal<ListenMarker>();
             Container.DeclareSignal<UnlistenMarker>();
@@ -127,6 +153,28 @@ namespace Installers
 
         private void InstallHelpers()
         {
+            Container.BindInstance(_floating);
+            Container.BindInstance(_spawner);
+            Container.BindInstance(_shark);
+            Container.BindInstance(_armyBox);
+            Container.BindInstance(_mainBox);
+            Container.BindInstance(_islandPrefabs);
+            Container.BindInstance(_processes);
+            Container.BindInstance(_environment);
+            Container.BindInstance(_dropPrefabs);
+            Container.BindInstance(_drops);
+            Container.BindInstance(_enemiesOnIslands);
+            Container.BindInstance(_regeneration);
+            Container.Bind<AudioPlayer>().FromComponentInHierarchy().AsSingle();
+            Container.BindInterfacesAndSelfTo<Coordinates>().AsSingle();
+            Container.BindInterfacesAndSelfTo<VehiclesSpawingManager>().AsSingle();
+            Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<Camera>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<PoolManager>().FromComponentInHierarchy().AsSingle();
+            Container.BindInterfacesAndSelfTo<Arms>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Building>().AsSingle();
+            Container.BindInterfacesAndSelfTo<EnemyFabric>().AsSingle();
             Container.BindInterfacesAndSelfTo<GameSettings>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PrefabsFactory>().AsSingle();
             Container.BindInterfacesAndSelfTo<NavigationStack>().AsSingle();
@@ -204,12 +252,12 @@ namespace Installers
 
         private void InstallHud()
         {
-            Container.BindInterfacesAndSelfTo<HudPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudDamageManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudMarkerManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<UiPointer>().AsSingle();
             Container.BindInterfacesAndSelfTo<HealthBarManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ConsoleManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<StaticENSManager>().AsSingle();
@@ -225,6 +273,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<DragInventoryManagerExtendable>().AsSingle();
             Container.BindInterfacesAndSelfTo<DragInventoryManagerExtendable.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManagerNEW>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManagerNEW.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<BackpackInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManagerExtendable>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.DropContainerManager>().AsSingle();
@@ -270,7 +319,6 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<NeedMoreProcessesManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<NeedMoreProcessesManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<NeedMoreProcessesManager2>().AsSingle();
-            Container.BindInterfacesAndSelfTo<NeedMoreProcessesManager2.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ThirstHungerAlertManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ThirstHungerAlertManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<HpAlertManager>().AsSingle();

@@ -8,6 +8,10 @@ namespace Things.Models
     {
         [SerializeField] private string _uid;
 
+        private ThingType()
+        {
+        }
+
         public ThingType(string uid)
         {
             _uid = uid;

@@ -14,7 +14,8 @@ namespace UnityEngine
         {
             ContractResolver = new UnityFieldResolver(),
             Converters = { new AssetNameConverter() },
-            ObjectCreationHandling = ObjectCreationHandling.Replace
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor
         };
 
         public static string ToJson(object obj, bool prettyPrint = false) =>

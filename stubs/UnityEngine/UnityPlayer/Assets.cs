@@ -74,7 +74,8 @@ namespace UnityPlayer
         private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
             ContractResolver = new UnityFields(),
-            ObjectCreationHandling = ObjectCreationHandling.Replace
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor
         };
 
         public static T Get<T>() where T : ScriptableObject => (T)Get(typeof(T));
