@@ -143,9 +143,11 @@ public static class Program
     {
         var context = SceneContext(
             UnityPlayer.Assets.Get<MapSettings>(),
-            UnityPlayer.Assets.Get<PrefabsInstaller>());
+            UnityPlayer.Assets.Get<PrefabsInstaller>(),
+            UnityPlayer.Assets.Get<ShowFreeCoinsPrefabInstaller>());
         Add<MapInstaller>(context);
         Add<DublonsInstaller>(context);
+        Add<ShowFreeCoinsInstaller>(context);
         Camera();
         Root<UnityEngine.Playables.PlayableDirector>();
         Root<UIHudInterface>();

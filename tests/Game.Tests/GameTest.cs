@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,6 +17,24 @@ namespace Game.Tests
             _dataPath = Path.Combine(Path.GetTempPath(), "raft-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_dataPath);
             Environment.SetEnvironmentVariable("RAFT_DATA_PATH", _dataPath);
+            UnityPlayer.Player.Reset();
+        }
+
+        /// <summary>Starts the game and runs frames until the given scene is loaded.</summary>
+        protected static void StartIn(string scene)
+        {
+            Program.Start();
+            for (var i = 0; i < 300 && SceneManager.GetActiveScene().name != scene; i++)
+            {
+                UnityPlayer.Player.Frame();
+            }
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+        }
+
+        /// <summary>Quits and starts the Player again on the same saved data.</summary>
+        protected static void Restart()
+        {
+            Run("quit");
             UnityPlayer.Player.Reset();
         }
 

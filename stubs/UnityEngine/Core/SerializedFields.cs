@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     internal static class SerializedFields
     {
-        private const int MaxDepth = 3;
+        private const int MaxDepth = 6;
         private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Dictionary<Type, FieldInfo[]> _copyFields = new Dictionary<Type, FieldInfo[]>();
         private static readonly Dictionary<Type, FieldInfo[]> _gameFields = new Dictionary<Type, FieldInfo[]>();
@@ -257,6 +257,7 @@ namespace UnityEngine
             return null;
         }
 
+        // Prefab data is mostly the game's UI, whose objects all carry a RectTransform.
         private static GameObject NewChild(string name, Transform owner)
         {
             if (owner == null)
@@ -264,7 +265,9 @@ namespace UnityEngine
                 World.AssetMode++;
                 try
                 {
-                    return new GameObject(name);
+                    var prefab = new GameObject(name);
+                    prefab.AddComponent<RectTransform>();
+                    return prefab;
                 }
                 finally
                 {
@@ -272,10 +275,7 @@ namespace UnityEngine
                 }
             }
             var go = new GameObject(name);
-            if (owner is RectTransform)
-            {
-                go.AddComponent<RectTransform>();
-            }
+            go.AddComponent<RectTransform>();
             go.transform.SetParent(owner, false);
             return go;
         }

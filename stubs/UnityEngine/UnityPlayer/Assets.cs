@@ -23,20 +23,22 @@ namespace UnityPlayer
                     {
                         Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
                         bool named = typeof(UnityEngine.Object).IsAssignableFrom(e) && !typeof(ScriptableObject).IsAssignableFrom(e);
-                        if (!SerializedFields.IsSerializedField(f) || (named && (typeof(Component).IsAssignableFrom(e) || e == typeof(GameObject))) || !names.Add(f.Name))
+                        if (!SerializedFields.IsSerializedField(f) || !names.Add(f.Name))
                         {
                             continue;
                         }
                         JsonProperty p = base.CreateProperty(f, memberSerialization);
                         p.Readable = true;
                         p.Writable = true;
-                        if (named && e == f.FieldType)
+                        JsonConverter converter = !named ? null
+                            : typeof(Component).IsAssignableFrom(e) || e == typeof(GameObject) ? PrefabData.Instance : NamedAsset.Instance;
+                        if (converter != null && e == f.FieldType)
                         {
-                            p.Converter = NamedAsset.Instance;
+                            p.Converter = converter;
                         }
-                        else if (named)
+                        else if (converter != null)
                         {
-                            p.ItemConverter = NamedAsset.Instance;
+                            p.ItemConverter = converter;
                         }
                         result.Add(p);
                     }
@@ -64,6 +66,75 @@ namespace UnityPlayer
                 var asset = (UnityEngine.Object)Activator.CreateInstance(objectType, true);
                 asset.name = (string)reader.Value;
                 return asset;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+        }
+
+        // A prefab is given in data by its name, components (full type names) and children:
+        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ] }.
+        private sealed class PrefabData : JsonConverter
+        {
+            internal static readonly PrefabData Instance = new PrefabData();
+
+            public override bool CanWrite => false;
+
+            public override bool CanConvert(Type objectType) => true;
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType != JsonToken.StartObject)
+                {
+                    reader.Skip();
+                    return null;
+                }
+                World.AssetMode++;
+                try
+                {
+                    GameObject go = Build(Newtonsoft.Json.Linq.JObject.Load(reader), serializer);
+                    return objectType == typeof(GameObject) ? go : (object)(go.GetComponent(objectType) ?? go.AddComponent(objectType));
+                }
+                finally
+                {
+                    World.AssetMode--;
+                }
+            }
+
+            // A component is its full type name, or an object with "type" and the values of its serialized fields.
+            private static GameObject Build(Newtonsoft.Json.Linq.JObject data, JsonSerializer serializer)
+            {
+                var go = new GameObject((string)data["name"] ?? "Prefab");
+                foreach (var component in data["components"] ?? new Newtonsoft.Json.Linq.JArray())
+                {
+                    if (component is Newtonsoft.Json.Linq.JObject fields)
+                    {
+                        Component added = go.AddComponent(FindType((string)fields["type"]));
+                        fields.Remove("type");
+                        serializer.Populate(fields.CreateReader(), added);
+                    }
+                    else
+                    {
+                        go.AddComponent(FindType((string)component));
+                    }
+                }
+                foreach (var child in data["children"] ?? new Newtonsoft.Json.Linq.JArray())
+                {
+                    Build((Newtonsoft.Json.Linq.JObject)child, serializer).transform.SetParent(go.transform, false);
+                }
+                return go;
+            }
+
+            private static Type FindType(string name)
+            {
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type type = assembly.GetType(name);
+                    if (type != null)
+                    {
+                        return type;
+                    }
+                }
+                throw new JsonException("Unknown component type " + name);
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();

@@ -33,6 +33,7 @@ namespace UnityPlayer
             Assets.Clear();
             OpenedUrls.Clear();
             QuitRequested = false;
+            _quitSent = false;
         }
     }
 }

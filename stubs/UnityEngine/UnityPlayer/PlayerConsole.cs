@@ -31,6 +31,11 @@ namespace UnityPlayer
             {
                 Execute(line, output);
             }
+            SendQuit(output);
+        }
+
+        private static void SendQuit(TextWriter output)
+        {
             if (!_quitSent)
             {
                 _quitSent = true;
@@ -58,6 +63,7 @@ namespace UnityPlayer
             {
                 case "quit":
                     QuitRequested = true;
+                    SendQuit(output);
                     return;
                 case "wait":
                     if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
