@@ -126,11 +126,16 @@ public static class Program
         Add<MapWindowInstaller>(context);
         var player = Root<Movement>();
         player.name = "Player";
+        player.GetComponent<CharacterController>().center = Vector3.up;
+        player.transform.position = Vector3.up;
         Child<Camera>(player).tag = "MainCamera";
+        UnityEngine.Camera.main.gameObject.AddComponent<Animator>();
         Child<HandTag>(player);
         Child<FishingRodTag>(player);
         Child<ArmsDrawer>(player);
         Root<PoolManager>();
+        Root<Survival.Widgets.BuilderPreview>();
+        Root<Acme.Utils.UnityHelper>();
         Root<UIHudInterface>();
         Root<UIHudController>();
         Root<UIGameWorldRaycast>();
@@ -154,6 +159,7 @@ public static class Program
         Root<UIHudController>();
         Root<MapPanView>();
         Root<AudioPlayer>();
+        UnityPlayer.Assets.Get<Plugins.Extensions.CrossPromoModule.CrossPromoManager>();
     }
 
     private static void GameOver()

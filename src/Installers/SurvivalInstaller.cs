@@ -67,6 +67,7 @@ namespace Installers
         [SerializeField] private Drops _drops;
         [SerializeField] private EnemiesOnIslands _enemiesOnIslands;
         [SerializeField] private HealthRegenerationSettings _regeneration;
+        [SerializeField] private IslandRequired _islandRequired;
 
         public static event Action OnQuit;
 
@@ -165,6 +166,7 @@ namespace Installers
             Container.BindInstance(_drops);
             Container.BindInstance(_enemiesOnIslands);
             Container.BindInstance(_regeneration);
+            Container.BindInstance(_islandRequired);
             Container.Bind<AudioPlayer>().FromComponentInHierarchy().AsSingle();
             Container.BindInterfacesAndSelfTo<Coordinates>().AsSingle();
             Container.BindInterfacesAndSelfTo<VehiclesSpawingManager>().AsSingle();
@@ -196,6 +198,16 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Consumator>().AsSingle();
             Container.BindInterfacesAndSelfTo<Builder>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<BuilderPreviewManager>().AsSingle();
+            Container.Bind<BuilderPreview>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<PreviewFactory>().AsSingle();
+            Container.Bind<HorizontalPlane>().AsSingle();
+            Container.Bind<DamageSystem.DamageManager>().AsSingle();
+            Container.Bind<Acme.Utils.UnityHelper>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<Caster>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Build>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Axe>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Hook>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Pickup>().AsSingle();
             Container.BindInterfacesAndSelfTo<MovementController>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PickablesManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PickableSpawner>().AsSingle().NonLazy();
@@ -276,6 +288,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<InventoryInfoManagerNEW.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<BackpackInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManagerExtendable>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ChestManagerExtendable.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.DropContainerManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.DropContainerManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
@@ -290,6 +303,7 @@ namespace Installers
 
         private void InstallCrafting()
         {
+            Container.Bind<CraftingQueue>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();

@@ -2,7 +2,7 @@ namespace Other
 {
     public enum CameraShot
     {
-        Close,
-        Far
+        Far,
+        Close
     }
 }

@@ -11,6 +11,10 @@ namespace Survival
         [NonSerialized]
         public string UniqueUid;
 
+        private EnemyIndex()
+        {
+        }
+
         public EnemyIndex(string uid, int level)
         {
             Uid = uid;

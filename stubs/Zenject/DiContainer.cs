@@ -214,6 +214,11 @@ namespace Zenject
             for (var container = this; container != null; container = container._parent)
             {
                 var matches = container.Find(type, id, injectedInto, true);
+                if (matches.Count > 1 && matches.All(m => m.ProviderKey is Object && ReferenceEquals(m.ProviderKey, matches[0].ProviderKey)))
+                {
+                    matches.RemoveRange(1, matches.Count - 1);
+                }
+
                 if (matches.Count > 1)
                 {
                     throw new ZenjectException($"Found {matches.Count} bindings of {type.Name} (id {id}) for {injectedInto?.Name}");

@@ -8,6 +8,9 @@ namespace Acme.Market
     {
         private readonly GoodsList _goods;
 
+        // The store answers unpaid; only a test sets this to make a purchase succeed.
+        public bool Paid;
+
         public MarketController(GoodsList goods)
         {
             _goods = goods;
@@ -25,6 +28,11 @@ namespace Acme.Market
 
         public void Buy(Goods goods, Action<Goods> onComplete, Action onFail)
         {
+            if (Paid)
+            {
+                onComplete?.Invoke(goods);
+                return;
+            }
             onFail?.Invoke();
         }
 

@@ -5,6 +5,6 @@ namespace Construct.Replace
         None,
         Init,
         Choose,
-        Finish
+        Finish = None
     }
 }

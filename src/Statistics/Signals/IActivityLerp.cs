@@ -1,15 +1,9 @@
-using Survival.Windows;
+using Survival;
 
 namespace Statistics.Signals
 {
-    public interface IActivityLerp
+    public interface IActivityLerp : IActivity
     {
-        bool IsActual(ScreenState state);
-
-        void Act();
-
-        bool Check();
-
         bool IsUse();
 
         float Press();

@@ -3,8 +3,8 @@ namespace Survival.Windows
     public enum ScreenState
     {
         None,
-        Normal,
-        Game,
+        Normal = None,
+        Game = None,
         OPEN,
         Pause,
         Backpack,

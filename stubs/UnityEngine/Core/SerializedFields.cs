@@ -143,6 +143,10 @@ namespace UnityEngine
             if (World.FillDepth < MaxDepth)
             {
                 bool prefabs = c.GetType().IsDefined(typeof(UnityPlayer.PrefabFieldsAttribute), true);
+                if (prefabs)
+                {
+                    UnityPlayer.Assets.Populate(c);
+                }
                 Fill(c, prefabs ? null : c.transform, World.FillDepth);
             }
         }

@@ -37,7 +37,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] _positions = new Vector3[0];
+        private Vector3[] _positions = new Vector3[2];
 
         public int positionCount
         {

@@ -17,7 +17,7 @@ namespace UnityPlayer
             {
                 var result = new List<JsonProperty>();
                 var names = new HashSet<string>();
-                for (Type t = type; t != null && t != typeof(object) && t != typeof(ScriptableObject); t = t.BaseType)
+                for (Type t = type; t != null && t != typeof(object) && t != typeof(ScriptableObject) && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
@@ -72,10 +72,13 @@ namespace UnityPlayer
         }
 
         // A prefab is given in data by its name, components (full type names) and children:
-        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ] }.
+        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false }.
         private sealed class PrefabData : JsonConverter
         {
             internal static readonly PrefabData Instance = new PrefabData();
+
+            // A prefab given in a component's field inside a prefab is that component's child, as a placeholder is.
+            private static Transform _owner;
 
             public override bool CanWrite => false;
 
@@ -92,6 +95,13 @@ namespace UnityPlayer
                 try
                 {
                     GameObject go = Build(Newtonsoft.Json.Linq.JObject.Load(reader), serializer);
+                    go.transform.SetParent(_owner, false);
+                    GameObject placeholder = existingValue is Component c ? c.gameObject : existingValue as GameObject;
+                    if (_owner != null && placeholder != null && placeholder.transform.parent == _owner)
+                    {
+                        placeholder.transform.SetParent(null, false);
+                        UnityEngine.Object.Destroy(placeholder);
+                    }
                     return objectType == typeof(GameObject) ? go : (object)(go.GetComponent(objectType) ?? go.AddComponent(objectType));
                 }
                 finally
@@ -110,7 +120,10 @@ namespace UnityPlayer
                     {
                         Component added = go.AddComponent(FindType((string)fields["type"]));
                         fields.Remove("type");
+                        Transform owner = _owner;
+                        _owner = go.transform;
                         serializer.Populate(fields.CreateReader(), added);
+                        _owner = owner;
                     }
                     else
                     {
@@ -121,6 +134,7 @@ namespace UnityPlayer
                 {
                     Build((Newtonsoft.Json.Linq.JObject)child, serializer).transform.SetParent(go.transform, false);
                 }
+                go.SetActive((bool?)data["active"] ?? true);
                 return go;
             }
 
@@ -167,6 +181,16 @@ namespace UnityPlayer
             }
             SerializedFields.Prepare(asset);
             return asset;
+        }
+
+        // A component with prefab fields (an installer) reads them from Data/<Type.FullName>.json, as its scene would give them.
+        internal static void Populate(Component component)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "Data", component.GetType().FullName + ".json");
+            if (File.Exists(path))
+            {
+                JsonConvert.PopulateObject(File.ReadAllText(path), component, Settings);
+            }
         }
 
         internal static void Clear() => _cache.Clear();

@@ -5,6 +5,7 @@ using Setting.ScriptableObject;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Ai.Enemy.Models;
 using Survival.Ai.Spider;
+using Survival.Controllers;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;
@@ -17,14 +18,17 @@ namespace Survival.Ai.Enemy
         private readonly EnemyModels _models;
         private readonly EnemyPrefab _prefabs;
         private readonly EnemyDestroy _enemyDestroy;
+        private readonly DropContainerManager _dropContainers;
         private readonly Dictionary<int, IEnemyManager> _managers = new Dictionary<int, IEnemyManager>();
 
-        public EnemyFabric(DiContainer container, EnemyModels models, EnemyPrefab prefabs, EnemyDestroy enemyDestroy)
+        public EnemyFabric(DiContainer container, EnemyModels models, EnemyPrefab prefabs, EnemyDestroy enemyDestroy,
+            DropContainerManager dropContainers)
         {
             _container = container;
             _models = models;
             _prefabs = prefabs;
             _enemyDestroy = enemyDestroy;
+            _dropContainers = dropContainers;
         }
 
         public IEnemyManager Create(EnemyIndex index, Vector3 position, Vector3 rotation)
@@ -41,6 +45,7 @@ namespace Survival.Ai.Enemy
             var obj = _container.InstantiatePrefab(prefab);
             obj.transform.position = position;
             obj.transform.eulerAngles = rotation;
+            _dropContainers.CreateContainer(obj);
 
             IEnemyManager manager;
             if (model.Manager == TypeManager.Shark)

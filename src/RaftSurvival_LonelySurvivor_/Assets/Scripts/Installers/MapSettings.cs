@@ -2,6 +2,7 @@ using Acme.Helpers;
 using Other;
 using Survival.Map;
 using UnityEngine;
+using UnityEngine.Timeline;
 using Zenject;
 
 namespace Installers
@@ -13,6 +14,7 @@ namespace Installers
         [SerializeField] private EventPanel _eventPanel;
         [SerializeField] private CameraPanel _mapCamPanel;
         [SerializeField] private LocationsDb _dataBase;
+        [SerializeField] private TimelineAsset[] _timeLines;
 
         [SerializeField] private SidePanelManager.Settings _side;
 
@@ -23,6 +25,7 @@ namespace Installers
             Container.Bind<CameraPanel>().FromComponentInNewPrefab(_mapCamPanel).AsSingle();
             Container.BindInstance(_dataBase);
             Container.BindInstance(_side);
+            Container.BindInstance(_timeLines);
             Container.Bind<AudioPlayer>().FromComponentInHierarchy().AsSingle();
             foreach (var location in _dataBase.Locations)
             {

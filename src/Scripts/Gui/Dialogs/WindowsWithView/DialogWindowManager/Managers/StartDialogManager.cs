@@ -37,7 +37,7 @@ namespace Dialogs.Managers {
         }
 
         public bool IsPaused {
-            get { return true; }
+            get { return _state != ScreenState.None; }
         }
 
         public void Step() {

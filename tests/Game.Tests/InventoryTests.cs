@@ -1,0 +1,139 @@
+using System.Linq;
+using Containers;
+using Containers.Controllers;
+using Dublons.Signals;
+using Survival.Signals;
+using Survival.Widgets;
+using UnityEngine.EventSystems;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests
+{
+    /// <summary>J14-J19: the backpack, its extension and overflow, the belt and name, the item card, the items-received feed.</summary>
+    public class InventoryTests : GameTest
+    {
+        private static T Resolve<T>() => UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
+
+        private static IStorage Storage(string uid) => Resolve<ContainersFactory>().Container(uid, 0);
+
+        private static string Content(string uid) =>
+            string.Join(" ", Storage(uid).Cells.Select(c => c.IsEmpty() ? "." : c.Thing.Uid.Uid + c.Quantity));
+
+        /// <summary>The console's drag, on cells whose paths are not unique: the cell of a display by its index.</summary>
+        private static void Drag(string fromDisplay, int from, string toDisplay, int to)
+        {
+            var displays = UnityEngine.Object.FindObjectsOfType<UIDragContainerDisplay>().Where(d => d.gameObject.activeInHierarchy).ToList();
+            var source = displays.Single(d => d.name == fromDisplay).Cells[from];
+            var target = displays.Single(d => d.name == toDisplay).Cells[to];
+            var data = new PointerEventData(null) { pointerEnter = source.gameObject };
+            source.OnPointerDown(data);
+            source.OnBeginDrag(data);
+            data.pointerEnter = target.gameObject;
+            source.OnDrag(data);
+            source.OnEndDrag(data);
+            Run("wait 0.1");
+        }
+
+        [Fact]
+        public void StartIngredientsFillBackpackAndBeltAndAStackMovesBetweenThem()
+        {
+            StartIn("Game");
+            Assert.Equal("Hook1 Hammer1 Axe1 . .", Content("Belt"));
+            Assert.StartsWith("Wood6 Plastic4 Rope2 Bottle12 Coconut2 FishFresh2 .", Content("Backpack"));
+            Assert.Equal(20, Storage("Backpack").Length);
+
+            Run("tap _backpackButton");
+            Drag("_inventory", 1, "_belt", 3);
+            Drag("_belt", 0, "_inventory", 1);
+
+            Assert.Equal(". Hammer1 Axe1 Plastic4 .", Content("Belt"));
+            Assert.StartsWith("Wood6 Hook1 Rope2", Content("Backpack"));
+        }
+
+        [Fact]
+        public void J14_OpenTheBackpackAndMoveItems()
+        {
+            StartIn("Game");
+            Run("tap _backpackButton");
+            Assert.Contains("_inventoryExtendable(Clone)/_inventory/_prefab(Clone)/_label text=\"6\"", Run("screen"));
+
+            Drag("_inventory", 0, "_inventory", 10);
+            Drag("_inventory", 1, "_inventory", 10);
+            Drag("_inventory", 5, "_belt", 4);
+
+            Assert.StartsWith(". Wood6 Rope2 Bottle12 Coconut2 FishFresh2 . . . . Plastic4 .", Content("Backpack"));
+            Assert.Equal("Hook1 Hammer1 Axe1 . .", Content("Belt"));
+            Run("tap _backpack(Clone)/_close");
+            Assert.DoesNotContain("_inventoryExtendable", Run("screen"));
+        }
+
+        [Fact]
+        public void J15_ExpandTheBackpackForDublons()
+        {
+            StartIn("Game");
+            Resolve<DublonSignals>().DublonAdd.Fire(10, "test");
+            Run("tap _backpackButton");
+            Assert.Contains("_cost text=\"5\"", Run("screen"));
+
+            Run("tap _buyCells");
+            Run("tap _extendButton");
+
+            Assert.Equal(25, Storage("Backpack").Length);
+            Run("wait 1");
+            Assert.Contains("_dublons text=\"6\"", Run("screen"));
+        }
+
+        [Fact]
+        public void J16_ItemsBeyondAFullBackpackAskForSpaceAndAreDroppedOnClose()
+        {
+            StartIn("Game");
+            Resolve<AddItem>().Fire("Wood", 400);
+            Run("wait 0.2");
+
+            Assert.Equal(20, Storage("Backpack").Cells.Count(c => !c.IsEmpty()));
+            Assert.Contains("_notEnoughSpacePopup(Clone)/_extendButton", Run("screen"));
+            Run("tap _notEnoughSpacePopup(Clone)/_closeButton");
+
+            Assert.DoesNotContain("_notEnoughSpacePopup", Run("screen"));
+            Run("wait 0.2");
+            Assert.Equal(300, Resolve<StackContainer>().Count("Wood"));
+        }
+
+        [Fact]
+        public void J17_RenameThePlayer()
+        {
+            StartIn("Game");
+            Run("tap _backpackButton");
+            Run("tap _nameButton");
+            Run("type _changeNamePopup(Clone)/_inputField Sailor");
+            Run("tap _changeNamePopup(Clone)/_accept");
+
+            var screen = Run("screen");
+            Assert.DoesNotContain("_changeNamePopup", screen);
+            Assert.Contains("_playerName text=\"Sailor\"", screen);
+        }
+
+        [Fact]
+        public void J18_InspectTheBackpackCard()
+        {
+            StartIn("Game");
+            Run("tap _backpackButton");
+            Run("tap _inventoryInfoNEW(Clone)/_backpack");
+
+            Assert.Contains("_backpackInfoPanel", Run("screen"));
+        }
+
+        [Fact]
+        public void J19_ReceivedItemsShowInTheFeed()
+        {
+            StartIn("Game");
+            Resolve<AddItem>().Fire("Wood", 3);
+            Run("wait 0.3");
+
+            Assert.Contains("_label text=\"3 x Wood\"", Run("screen"));
+            Run("wait 3");
+            Assert.DoesNotContain("3 x Wood", Run("screen"));
+        }
+    }
+}
