@@ -166,6 +166,7 @@ namespace Installers
             Container.BindInstance(_drops);
             Container.BindInstance(_enemiesOnIslands);
             Container.BindInstance(_regeneration);
+            Container.Resolve<Stations>().Inject(Container.Resolve<Things.Models.Items>());
             Container.BindInstance(_islandRequired);
             Container.Bind<AudioPlayer>().FromComponentInHierarchy().AsSingle();
             Container.BindInterfacesAndSelfTo<Coordinates>().AsSingle();
@@ -208,6 +209,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Axe>().AsSingle();
             Container.BindInterfacesAndSelfTo<Hook>().AsSingle();
             Container.BindInterfacesAndSelfTo<Pickup>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Survival.Activities.Consume>().AsSingle();
             Container.BindInterfacesAndSelfTo<MovementController>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PickablesManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PickableSpawner>().AsSingle().NonLazy();

@@ -1,5 +1,9 @@
+using System.Linq;
 using Acme.Gui.Controllers;
+using Construct.Model;
 using Containers.Controllers;
+using Survival.Components;
+using Survival.Signals;
 using Survival.Windows;
 using Survival.Windows.Panels;
 using UnityEngine;
@@ -46,6 +50,22 @@ namespace Game.Tests
             var screen = Run("screen");
             Assert.Contains("_craft/_buttonCraftEnabled [tap]", screen);
             Assert.Contains("_dublons text=\"0\"", screen);
+        }
+
+        [Fact]
+        public void J22_OpeningABuiltCampfireShowsItsManufacturePanel()
+        {
+            StartIn("Game");
+            var campfire = Scene.Resolve<Constructions>().Find("Campfire");
+            Scene.Resolve<Builder>().Create(campfire, Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            var station = Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == "Campfire");
+
+            Scene.Resolve<OpenStation>().Fire(station);
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.Contains("_manufacture(Clone)/_header text=\"Station.Manufacture.Campfire\"", screen);
+            Assert.Contains("_recipesContent/Recipe.FishFried [tap]", screen);
         }
     }
 }

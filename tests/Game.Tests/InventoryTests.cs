@@ -121,7 +121,9 @@ namespace Game.Tests
             Run("tap _backpackButton");
             Run("tap _inventoryInfoNEW(Clone)/_backpack");
 
-            Assert.Contains("_backpackInfoPanel", Run("screen"));
+            var screen = Run("screen");
+            Assert.Contains("_backpackInfoPanel(Clone)/_slots text=\"20/30\"", screen);
+            Assert.Contains("_backpackInfoPanel(Clone)/_cost text=\"5\"", screen);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using Acme.Market;
 using DefaultNamespace;
 using Dublons.Signals;
 using Survival.Controllers;
+using Survival.GlobalMap;
 using Survival.SpecialOfferModul;
 using Survival.Widgets.UI.Cells_Controllers;
 using Xunit;
@@ -96,15 +97,30 @@ namespace Game.Tests
             Assert.Contains("_bankView(Clone)", Run("screen"));
         }
         [Fact]
-        public void Explore()
+        public void J43_GlobalMapOpensFromTheHudAndACloudLeadsToTheRadar()
         {
             StartIn("Game");
-            System.Console.WriteLine(Run("tap _mapButton"));
-            Run("wait 1");
-            System.Console.WriteLine(Run("screen"));
-            System.Console.WriteLine(Run("tap Region2/Cloud"));
-            Run("wait 1");
-            System.Console.WriteLine(Run("screen"));
+            Run("tap _mapButton");
+            Assert.Contains("_interfaceView(Clone)/_homeButton", Run("screen"));
+
+            Run("tap Region2/Cloud");
+            string screen = Run("screen");
+            Assert.DoesNotContain("_interfaceView(Clone)", screen);
+            Assert.Contains("_crafting(Clone)", screen);
+        }
+
+        [Fact]
+        public void J45_RadarOpensARegionOnceAndItsCloudLeavesTheMap()
+        {
+            StartIn("Game");
+            var radar = Resolve<RadarManager>();
+            Assert.False(radar.RegionInProgress("Region.2"));
+            Assert.True(radar.RegionInProgress("Region.2"));
+
+            radar.SetRegionOpen("Region.2");
+            Assert.Contains(2, Resolve<GlobalMapManager>().GetOpenRegion());
+            Run("tap _mapButton");
+            Assert.Contains("no active object", Run("tap Region2/Cloud"));
         }
     }
 }

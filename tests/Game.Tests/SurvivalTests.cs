@@ -1,4 +1,6 @@
 using Acme.Joys;
+using Containers.Controllers;
+using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
@@ -6,7 +8,6 @@ using Survival.Widgets.UI.Controll;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using Xunit.Abstractions;
 using Zenject;
 
 namespace Game.Tests
@@ -14,41 +15,112 @@ namespace Game.Tests
     /// <summary>J8-J13: the player's HUD controls, status, death and respawn, experience, eating, restoring by video.</summary>
     public class SurvivalTests : GameTest
     {
-        private readonly ITestOutputHelper _out;
-        public SurvivalTests(ITestOutputHelper o) { _out = o; }
-
         private static T Resolve<T>() => Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
 
         [Fact]
-        public void HudMovesLooksSwimsAndOpensTheBackpack()
+        public void HudOpensBackpackAndCraftingThenSticksLookAndWalkIntoTheSea()
         {
             StartIn("Game");
             var player = Object.FindObjectOfType<Movement>();
             Run("tap _backpackButton");
             Assert.Contains("_backpack(Clone)/_close [tap]", Run("screen"));
             Run("tap _backpack(Clone)/_close");
-            Run("wait 0.1");
-            _out.WriteLine(Run("tap _craftingButton"));
-            Run("wait 0.1");
-            _out.WriteLine(Run("screen"));
+            Run("tap _craftingButton");
+            Assert.Contains("_crafting(Clone)/_close [tap]", Run("screen"));
             Run("tap _crafting(Clone)/_close");
-            Run("wait 0.1");
 
             var look = new PointerEventData(null) { delta = new Vector2(100f, 0f) };
             Object.FindObjectOfType<UITouchpad>().OnDrag(look);
             Run("wait 0.1");
             Object.FindObjectOfType<UITouchpad>().OnEndDrag(look);
-            _out.WriteLine("yaw " + player.transform.eulerAngles);
+            Assert.NotEqual(0f, player.transform.eulerAngles.y);
 
             var stick = Object.FindObjectOfType<UIStick>();
-            var move = new PointerEventData(null) { position = new Vector2(0f, 80f) };
-            stick.OnPointerDown(move);
-            stick.OnDrag(move);
+            var forward = new PointerEventData(null) { position = new Vector2(0f, 80f) };
+            stick.OnPointerDown(forward);
+            stick.OnDrag(forward);
             Run("wait 3");
-            stick.OnPointerUp(move);
-            _out.WriteLine("pos " + player.transform.position + " " + player.IsSwimming());
+            stick.OnPointerUp(forward);
+            Assert.True(player.transform.position.z > 2f);
+            Assert.True(player.IsSwimming());
+
             Run("tap _backpackButton");
-            _out.WriteLine(Run("screen"));
+            Assert.DoesNotContain("_backpack(Clone)", Run("screen"));
+        }
+
+        [Fact]
+        public void ThirstDrainsDamageRaisesTheHpAlertWhichLeadsToTheInventory()
+        {
+            StartIn("Game");
+            var status = Resolve<PlayerStatus>();
+            Run("wait 46");
+            Assert.Equal(9, status.Thirst.Value);
+
+            status.Thirst.SetValue(0);
+            Run("wait 0.1");
+            Assert.Equal(95, status.Health.Value);
+
+            Resolve<Damage>().Fire("Shark", 70);
+            Run("wait 0.1");
+            Assert.Contains("_hpAlertView(Clone)/_hpText text=\"25\"", Run("screen"));
+            Run("tap _hpAlertView(Clone)/_inventory");
+            Assert.Contains("_backpack(Clone)/_close [tap]", Run("screen"));
+        }
+
+        [Fact]
+        public void DeathShowsTheGameOverStatisticsAndNextRespawnsOnTheRaft()
+        {
+            StartIn("Game");
+            Resolve<Damage>().Fire("Shark", 100);
+            Run("wait 1");
+            Assert.Equal("GameOver", Run("scene").Trim());
+            Assert.Contains("_heading text=\"EATEN BY A SHARK\"", Run("screen"));
+            Run("tap _next");
+            Run("wait 1");
+            Assert.Equal("Game", Run("scene").Trim());
+            var status = Resolve<PlayerStatus>();
+            Assert.Equal(100, status.Health.Value);
+            Assert.Contains("_healthText text=\"100/100\"", Run("screen"));
+            Assert.False(Resolve<SaveGameManager>().GetPlayer().IsDie);
+        }
+
+        [Fact]
+        public void ExperienceLevelsUpAndRaisesMaximumHealth()
+        {
+            StartIn("Game");
+            Resolve<AddExpirience>().Fire(60);
+            Run("wait 0.1");
+            var screen = Run("screen");
+            Assert.Contains("_level text=\"2\"", screen);
+            Assert.Contains("_healthText text=\"100/110\"", screen);
+        }
+
+        [Fact]
+        public void EatingTheSelectedCoconutUsesUpOne()
+        {
+            StartIn("Game");
+            Run("tap _backpackButton");
+            var coconut = System.Array.Find(Object.FindObjectsOfType<UnityEngine.UI.Image>(), i => i.name == "_icon" && i.sprite != null && i.sprite.name == "Coconut");
+            coconut.transform.parent.gameObject.GetComponent<IPointerDownHandler>().OnPointerDown(new PointerEventData(null));
+
+            Resolve<SelectionManager>().OnConsume();
+
+            Assert.Equal(1, Resolve<StackContainer>().Count("Coconut"));
+        }
+
+        [Fact]
+        public void RestoreHungerButtonShowsAtFiveButTheVideoNeverComes()
+        {
+            StartIn("Game");
+            var status = Resolve<PlayerStatus>();
+            status.Hunger.SetValue(5);
+            Run("wait 0.1");
+            Assert.Contains("_restoreHunger [tap]", Run("screen"));
+
+            Run("tap _restoreHunger");
+            Run("wait 1");
+
+            Assert.Equal(5, status.Hunger.Value);
         }
     }
 }

@@ -14,6 +14,11 @@ namespace Acme.Gui.Controllers
             _windows.Add(window);
         }
 
+        public IWindowManager Peek()
+        {
+            return _windows[_windows.Count - 1];
+        }
+
         public IWindowManager Pop()
         {
             var top = _windows[_windows.Count - 1];

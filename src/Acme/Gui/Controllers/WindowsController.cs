@@ -41,6 +41,11 @@ namespace Acme.Gui.Controllers
             }
 
             open?.Invoke(window);
+            if (window is IRootWindow && _stack.Count > 0)
+            {
+                _stack.Peek().Unlisten();
+            }
+
             _stack.Push(window);
             window.Show();
         }
@@ -49,7 +54,12 @@ namespace Acme.Gui.Controllers
         {
             if (_stack.Count > 1)
             {
-                _stack.Pop().Hide();
+                var top = _stack.Pop();
+                top.Hide();
+                if (top is IRootWindow)
+                {
+                    _stack.Peek().Listen();
+                }
             }
         }
     }

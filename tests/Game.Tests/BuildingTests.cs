@@ -1,0 +1,111 @@
+using System.Linq;
+using Construct.Model;
+using Construct.Replace;
+using Containers;
+using Observer;
+using Survival.Widgets.UI.Button;
+using Survival.Widgets.UI.Controll;
+using Things.Models;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests
+{
+    public class BuildingTests : GameTest
+    {
+        private static T Resolve<T>() => Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
+
+        private static int Count(string element) => Object.FindObjectsOfType<ConstructionInstance>().Count(c => c.Element == element);
+
+        /// <summary>Takes the item into the belt, selects it and aims the player's camera from the raft's centre at a point.</summary>
+        private static void Hold(string item, Vector3 target)
+        {
+            var belt = Object.FindObjectOfType<SceneContext>().Container.ResolveId<IStorage>("belt");
+            var cell = belt.Cells.First(c => c.IsEmpty());
+            cell.Put(Resolve<Items>().Get(item), 1);
+            foreach (var c in belt.Cells)
+            {
+                c.Selected = c == cell;
+            }
+            var player = GameObject.Find("Player").transform;
+            player.position = new Vector3(1f, 1.5f, 1f);
+            Run("wait 0.5");
+            Aim(target);
+        }
+
+        private static Vector2 Centre => new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+
+        private static void Aim(Vector3 target)
+        {
+            var camera = Camera.main.transform;
+            camera.rotation = Quaternion.LookRotation(target - camera.position);
+            Run("wait 0.1");
+        }
+
+        /// <summary>Holds the HUD's action button for a moment, then lets it go.</summary>
+        private static void PressAction()
+        {
+            var button = GameObject.Find("_actionButton").GetComponent<UISimpleButton>();
+            button.OnPointerDown(new PointerEventData(null));
+            Run("wait 0.2");
+            button.OnPointerUp(new PointerEventData(null));
+            Run("wait 0.2");
+        }
+
+        [Fact]
+        public void J31_BuildsAFoundationBesideTheRaftFromTheBelt()
+        {
+            StartIn("Game");
+            Assert.Equal(9, Count("ThatchFoundation"));
+
+            Hold("ThatchFoundation", new Vector3(3f, 0f, 1f));
+            PressAction();
+
+            Assert.Equal(10, Count("ThatchFoundation"));
+            Assert.Contains(Object.FindObjectsOfType<ConstructionInstance>(), c => c.transform.position == new Vector3(3f, 0f, 1f));
+            Assert.Equal(0, Resolve<Containers.Controllers.StackContainer>().Count("ThatchFoundation"));
+        }
+    
+        [Fact]
+        public void J33_ThreeAxeHitsDismantleAFoundationForHalfItsIngredients()
+        {
+            StartIn("Game");
+            var backpack = Resolve<Containers.Controllers.StackContainer>();
+            var wood = backpack.Count("Wood");
+
+            Hold("Axe", new Vector3(2f, 0f, 1f));
+            for (var i = 0; i < 3; i++)
+            {
+                PressAction();
+                Run("wait 1");
+            }
+
+            Assert.Equal(8, Count("ThatchFoundation"));
+            Assert.DoesNotContain(Object.FindObjectsOfType<ConstructionInstance>(), c => c.transform.position == new Vector3(2f, 0f, 1f));
+            Assert.Equal(wood + 2, backpack.Count("Wood"));
+        }
+    
+        [Fact]
+        public void J32_MovesAChestToAnotherPlaceOnTheRaft()
+        {
+            StartIn("Game");
+            Hold("Chest", new Vector3(2f, 0f, 1f));
+            PressAction();
+            Run("wait 1");
+            var chest = Object.FindObjectsOfType<ConstructionInstance>().Single(c => c.Element == "Chest");
+
+            Run("tap _replaceButton");
+            Aim(chest.transform.position);
+            Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = Centre, pressPosition = Centre });
+            Aim(new Vector3(1f, 0f, 2f));
+            Run("tap _replace");
+            Run("wait 0.5");
+
+            Assert.Equal(new Vector3(1f, 0f, 2f), chest.transform.position);
+            Assert.True(chest.gameObject.activeSelf);
+            Assert.Equal(ReplaceCondition.None, Resolve<ObserverManager>().GetObserver<ReplaceCondition>("ReplaceCondition").Value);
+        }
+    }
+}
