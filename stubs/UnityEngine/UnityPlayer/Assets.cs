@@ -72,7 +72,7 @@ namespace UnityPlayer
         }
 
         // A prefab is given in data by its name, components (full type names) and children:
-        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false }.
+        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false, "layer": "Enemy" }.
         private sealed class PrefabData : JsonConverter
         {
             internal static readonly PrefabData Instance = new PrefabData();
@@ -135,6 +135,10 @@ namespace UnityPlayer
                     Build((Newtonsoft.Json.Linq.JObject)child, serializer).transform.SetParent(go.transform, false);
                 }
                 go.SetActive((bool?)data["active"] ?? true);
+                if (data["layer"] != null)
+                {
+                    go.layer = LayerMask.NameToLayer((string)data["layer"]);
+                }
                 return go;
             }
 
