@@ -2,6 +2,7 @@ using System.Linq;
 using Construct.Model;
 using Construct.Replace;
 using Containers;
+using Survival.Signals;
 using Observer;
 using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Controll;
@@ -106,6 +107,20 @@ namespace Game.Tests
             Assert.Equal(new Vector3(1f, 0f, 2f), chest.transform.position);
             Assert.True(chest.gameObject.activeSelf);
             Assert.Equal(ReplaceCondition.None, Resolve<ObserverManager>().GetObserver<ReplaceCondition>("ReplaceCondition").Value);
+        }
+    
+        /// <summary>The redeeming video is handed to the platform plugin (AdvertiseShow.ShowVideo), which never reports back here.</summary>
+        [Fact]
+        public void J35_AHookedDublonChestShowsTheDublonButtonForTwoMinutes()
+        {
+            StartIn("Game");
+
+            Resolve<AddSpecialItem>().Fire("Dublon");
+            Run("wait 0.1");
+
+            var screen = Run("screen");
+            Assert.Contains("_buttonDubli [tap]", screen);
+            Assert.Contains("_dublonTime text=\"01:5", screen);
         }
     }
 }

@@ -57,5 +57,24 @@ namespace Game.Tests
             Run("wait 0.5");
             Assert.Contains("_inventory/_prefab(Clone)/_icon sprite=Hat", Run("screen"));
         }
+
+        [Fact]
+        public void DraftIslands()
+        {
+            var log = new System.IO.StreamWriter("/tmp/isl.txt") { AutoFlush = true };
+            System.Console.SetOut(log);
+            try
+            {
+                StartIn("Game");
+                Resolve<Survival.Islands.IslandsGenerator>().CreateIslandsForAnchor(1);
+                System.Console.WriteLine(Run("wait 1"));
+                System.Console.WriteLine(Run("screen"));
+            }
+            catch (System.Exception e)
+            {
+                System.Console.WriteLine(e);
+                throw;
+            }
+        }
     }
 }

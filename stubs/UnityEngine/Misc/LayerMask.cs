@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.LayerMask): layer names get numbers on first use (Unity's built-in ones fixed).
+// Stand-in for the Unity engine (UnityEngine.LayerMask): Unity's built-in layers, the project's from Data/ProjectSettings.TagManager.json, others numbered on first use.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +16,15 @@ namespace UnityEngine
             Names[2] = "Ignore Raycast";
             Names[4] = "Water";
             Names[5] = "UI";
+            string path = System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "ProjectSettings.TagManager.json");
+            if (System.IO.File.Exists(path))
+            {
+                var layers = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<int, string>>(System.IO.File.ReadAllText(path));
+                foreach (var layer in layers)
+                {
+                    Names[layer.Key] = layer.Value;
+                }
+            }
         }
 
         [SerializeField]
