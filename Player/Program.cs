@@ -128,12 +128,17 @@ public static class Program
         player.name = "Player";
         player.GetComponent<CharacterController>().center = Vector3.up;
         player.transform.position = Vector3.up;
-        Child<Camera>(player).tag = "MainCamera";
+        Child<Camera>(player.transform.Find("_head")).tag = "MainCamera";
         UnityEngine.Camera.main.gameObject.AddComponent<Animator>();
         Child<HandTag>(player);
         Child<FishingRodTag>(player);
         Child<ArmsDrawer>(player);
         Root<PoolManager>();
+        var water = Root<BoxCollider>();
+        water.name = water.tag = "Water";
+        water.gameObject.layer = 4;
+        water.size = new Vector3(2000f, 1f, 2000f);
+        water.center = Vector3.down;
         Root<Survival.Widgets.BuilderPreview>();
         Root<Acme.Utils.UnityHelper>();
         Root<UIHudInterface>();
@@ -142,6 +147,7 @@ public static class Program
         Root<DescriptionService>();
         Root<DescriptionSize>();
         Root<AudioPlayer>();
+        Root<ExitFromScene>();
     }
 
     private static void Map()

@@ -68,16 +68,17 @@ namespace Installers
         [SerializeField] private EnemiesOnIslands _enemiesOnIslands;
         [SerializeField] private HealthRegenerationSettings _regeneration;
         [SerializeField] private IslandRequired _islandRequired;
+        [SerializeField] private TrashPrefabs _trashPrefabs;
 
         public static event Action OnQuit;
 
         public override void InstallBindings()
         {
             InstallSignals();
+            EnterTo<HudPanelManager>();
             Container.BindInterfacesAndSelfTo<HudPanelManager>().AsSingle();
             InstallHelpers();
             InstallGui();
-            EnterTo<HudPanelManager>();
         }
 
         private void InstallSignals()
@@ -168,6 +169,7 @@ namespace Installers
             Container.BindInstance(_regeneration);
             Container.Resolve<Stations>().Inject(Container.Resolve<Things.Models.Items>());
             Container.BindInstance(_islandRequired);
+            Container.BindInstance(_trashPrefabs);
             Container.Bind<AudioPlayer>().FromComponentInHierarchy().AsSingle();
             Container.BindInterfacesAndSelfTo<Coordinates>().AsSingle();
             Container.BindInterfacesAndSelfTo<VehiclesSpawingManager>().AsSingle();
@@ -210,6 +212,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Hook>().AsSingle();
             Container.BindInterfacesAndSelfTo<Pickup>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Activities.Consume>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Survival.Activities.Boat>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Survival.Activities.Boat.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<MovementController>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PickablesManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PickableSpawner>().AsSingle().NonLazy();
@@ -218,6 +222,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<IslandsGenerator>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<IslandCheckConditions>().AsSingle();
             Container.BindInterfacesAndSelfTo<IslandsFabric>().AsSingle();
+            Container.Bind<SpawingObjectsManagerForIsland>().AsSingle();
+            Container.Bind<EnemySpawingManagerForIsland>().AsSingle();
             Container.BindInterfacesAndSelfTo<ExpirienceManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<StatusManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PlayerStatusManager>().AsSingle().NonLazy();
@@ -293,6 +299,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<ChestManagerExtendable.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.DropContainerManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Windows.Panels.DropContainerManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DropContainerManagerClosed>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DropContainerManagerClosed.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<StatusStorageManager>().AsSingle();

@@ -109,6 +109,31 @@ namespace Game.Tests
             Assert.Equal(ReplaceCondition.None, Resolve<ObserverManager>().GetObserver<ReplaceCondition>("ReplaceCondition").Value);
         }
     
+        /// <summary>A returning player turns to the first debris that floats by and taps its hook marker: the hook is thrown and pulled back with it.</summary>
+        [Fact]
+        public void J34_TappingFloatingDebrisHooksItIntoTheBackpack()
+        {
+            StartIn("Game");
+            Resolve<Quests.TutorialManager>().GetJson().IsTutorialDone = true;
+            Survival.Components.PickableComponent debris = null;
+            while (debris == null && Time.time < 30f)
+            {
+                Run("wait 1");
+                debris = Object.FindObjectsOfType<Survival.Components.PickableComponent>().OrderBy(p => p.transform.position.magnitude).FirstOrDefault();
+            }
+            var backpack = Resolve<Containers.Controllers.StackContainer>();
+            var loot = new[] { "Wood", "Plastic", "Rope", "Metal", "Canned" };
+            var before = loot.Sum(backpack.Count);
+
+            Resolve<PlayerLookAt>().Fire(debris.transform.position, 0.3f);
+            Run("wait 0.5");
+            Run("tap _marker(Clone)");
+            Run("wait 5");
+
+            Assert.False(debris.gameObject.activeSelf);
+            Assert.True(loot.Sum(backpack.Count) > before);
+        }
+
         /// <summary>The redeeming video is handed to the platform plugin (AdvertiseShow.ShowVideo), which never reports back here.</summary>
         [Fact]
         public void J35_AHookedDublonChestShowsTheDublonButtonForTwoMinutes()

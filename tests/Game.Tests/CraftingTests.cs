@@ -2,11 +2,17 @@ using System.Linq;
 using Acme.Gui.Controllers;
 using Construct.Model;
 using Containers.Controllers;
+using Dublons.Signals;
 using Survival.Components;
+using Survival.Controllers;
+using Survival.Models;
 using Survival.Signals;
+using Survival.Widgets;
 using Survival.Windows;
 using Survival.Windows.Panels;
+using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using Zenject;
 
@@ -66,6 +72,117 @@ namespace Game.Tests
             var screen = Run("screen");
             Assert.Contains("_manufacture(Clone)/_header text=\"Station.Manufacture.Campfire\"", screen);
             Assert.Contains("_recipesContent/Recipe.FishFried [tap]", screen);
+        }
+
+        [Fact]
+        public void J27_GoingToTheFullFoodStorageAndUpgradingItRaisesMaximumHunger()
+        {
+            StartIn("Game");
+            Open("FoodStorage");
+            Run("tap _backpack(Clone)/_close");
+            Assert.Equal(15, Scene.Resolve<PlayerStatus>().Hunger.Maximum);
+
+            Scene.Resolve<WindowsController>().Window<GoToStatusStoragePopupManager, string>().Fire("FoodStorage");
+            Run("wait 1");
+            Run("tap _goToStatusStoragePopup(Clone)/_okButton");
+            Run("wait 1");
+            Run("tap _statusStorage(Clone)/_upgrade");
+
+            Assert.Equal(20, Scene.Resolve<PlayerStatus>().Hunger.Maximum);
+            Assert.Equal(2, Count("Wood"));
+            Assert.Contains("_statusValue text=\"10/20\"", Run("screen"));
+        }
+
+        [Fact]
+        public void J28_CollectingFromACollectorNetPutsItsCatchIntoTheBackpack()
+        {
+            StartIn("Game");
+            var station = Build("NetForCatching");
+            Scene.Resolve<CollectItems>().Fire(station.Uid, Scene.Resolve<Items>().Get("Metal"), 3);
+            Scene.Resolve<OpenStation>().Fire(station);
+            Run("wait 1.5");
+            Assert.DoesNotContain("_collector(Clone)/_video ", Run("screen"));
+
+            Run("tap _collector(Clone)/_collect");
+
+            Assert.Equal(3, Count("Metal"));
+            Assert.True(Scene.Resolve<StationManager>().Current.StorageOutput.Cells.All(c => c.IsEmpty()));
+        }
+
+        [Fact]
+        public void J29_ItemsStoredInAChestStayThereAndTheChestGrowsForDublons()
+        {
+            StartIn("Game");
+            Open("Chest");
+            Drag("_inventoryExtendable(Clone)", 0, "_chestExtendable(Clone)", 2);
+            Scene.Resolve<DublonSignals>().DublonAdd.Fire(10, "test");
+            Run("tap _chestExtendable(Clone)/_buyCells");
+            Run("tap _extendButton");
+
+            var chest = Scene.Resolve<StationManager>().Current.StorageInput;
+            Assert.Equal(15, chest.Length);
+            Assert.Equal("Wood", chest.Cells[2].Thing.Uid.Uid);
+            Assert.Equal(0, Count("Wood"));
+            Run("wait 1");
+            Assert.Contains("_dublons text=\"6\"", Run("screen"));
+        }
+
+        [Fact]
+        public void J30_DecoratedChristmasTreeGivesItsFreeGift()
+        {
+            StartIn("Game");
+            Scene.Resolve<AddItem>().Fire("ChristmasToyStar", 1);
+            Scene.Resolve<AddItem>().Fire("ChristmasToyRed", 1);
+            Open("ChristmasTreeStation");
+            Drag("_inventoryExtendable(Clone)", 6, "_christmas(Clone)", 0);
+            Drag("_inventoryExtendable(Clone)", 7, "_christmas(Clone)", 1);
+            Assert.True(Object.FindObjectOfType<ChristmasTreeView>().transform.Find("Star").gameObject.activeSelf);
+
+            Run("tap _christmas(Clone)/_collect");
+            var gifts = Scene.Resolve<StationManager>().Current.StorageOutput.Cells;
+            var free = gifts[0].Thing.Uid.Uid;
+            var expected = Count(free) + gifts[0].Quantity;
+            var video = gifts[1].Thing.Uid.Uid;
+            Run("tap _christmas(Clone)/_takeGiftsAndClose");
+
+            Assert.Equal(expected, Count(free));
+            Assert.Equal(0, Count("ChristmasToyStar"));
+            Assert.Equal(video, gifts[1].Thing.Uid.Uid);
+            Assert.Equal(1, Scene.Resolve<SaveGameManager>().GetPlayer().Dublon);
+        }
+
+        private static UIStationComponent Build(string name)
+        {
+            var construction = Scene.Resolve<Constructions>().Find(name);
+            Scene.Resolve<Builder>().Create(construction, Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == name);
+        }
+
+        private static void Open(string name)
+        {
+            Scene.Resolve<OpenStation>().Fire(Build(name));
+            Run("wait 1");
+        }
+
+        private static UIDragItemCell Cell(string panel, int index)
+        {
+            var display = Object.FindObjectsOfType<UIDragContainerDisplay>().Single(d => d.gameObject.activeInHierarchy && d.transform.parent.name == panel);
+            return display.GetComponentsInChildren<UIDragItemCell>()
+                .Where(c => c.transform.parent == display.transform && c.name.EndsWith("(Clone)")).ElementAt(index);
+        }
+
+        /// <summary>Drags a cell of a panel's cell grid onto a cell of another's (the console's paths of cells are not unique).</summary>
+        private static void Drag(string fromPanel, int from, string toPanel, int to)
+        {
+            var source = Cell(fromPanel, from);
+            var target = Cell(toPanel, to);
+            var data = new PointerEventData(null) { pointerEnter = source.gameObject };
+            source.OnPointerDown(data);
+            source.OnBeginDrag(data);
+            data.pointerEnter = target.gameObject;
+            source.OnDrag(data);
+            source.OnEndDrag(data);
+            Run("wait 0.1");
         }
     }
 }

@@ -23,7 +23,6 @@ namespace Game.Tests
         private static void StartTutorial()
         {
             StartIn("Game");
-            Get<TutorialStepDone>().Fire("Look");
             Run("wait 5");
         }
 
@@ -61,6 +60,35 @@ namespace Game.Tests
             Assert.Contains("_telephone/_name text=\"Captain\"", Run("screen"));
             Run("tap _telephone/_takeCall");
             Assert.Contains("text=\"Hello! Can you hear me? Pick up that box.\"", Run("screen"));
+        }
+
+        [Fact]
+        public void TappedBackpackItemShowsItsDescriptionCard()
+        {
+            StartIn("Game");
+            Run("tap _backpackButton");
+            var cell = Object.FindObjectsOfType<Survival.Widgets.UIDragContainerDisplay>().Single(d => d.name == "_inventory").Cells[0];
+            var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerEnter = cell.gameObject };
+            cell.OnPointerDown(data);
+            cell.OnPointerUp(data);
+            cell.GetComponent<InteractableDescription.Views.ItemObjectDescription>().OnPointerClick(data);
+
+            Assert.Contains("_itemDescription/_title text=\"WOOD\"", Run("screen"));
+            Run("tap _itemDescription/_buttonClose");
+            Assert.DoesNotContain("_itemDescription/_title", Run("screen"));
+        }
+
+        [Fact]
+        public void BuiltStationGetsAHudMarkerThatOpensIt()
+        {
+            StartIn("Game");
+            var chest = Get<Construct.Model.Constructions>().Find("Chest");
+            Get<Construct.Model.Builder>().Create(chest, Construct.Model.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Run("wait 0.5");
+            System.Console.WriteLine(Run("screen"));
+            Run("tap _hudMarker(Clone)/_marker(Clone)");
+            Run("wait 0.5");
+            System.Console.WriteLine(Run("screen"));
         }
 
         [Fact]

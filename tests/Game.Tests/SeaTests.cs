@@ -1,9 +1,12 @@
 using System.Linq;
+using Construct.Model;
 using DamageSystem;
+using Dublons.Signals;
 using Installers;
 using Survival.Ai.Enemy;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Components;
+using Survival.Controllers;
 using Survival.Views;
 using UnityEngine;
 using Xunit;
@@ -17,6 +20,18 @@ namespace Game.Tests
         private static T Resolve<T>() => Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
 
         private static IEnemyManager Shark() => Resolve<EnemyFabric>().GetManagers().Values.Single(m => m.GetTruncateUid == "Shark");
+
+        private static DropContainerComponent OpenBoxNextToPlayer(DropContainers.Type type)
+        {
+            var box = new GameObject("Box") { tag = "DropContainer" }.AddComponent<DropContainerComponent>();
+            box.Type = type;
+            box.Uid = type.ToString();
+            box.transform.position = Object.FindObjectOfType<Movement>().transform.position;
+            Resolve<DropContainerManager>().CreateContainer(box, "Hat");
+            Resolve<OnPickupDropContainer>().Fire(box);
+            Run("wait 0.5");
+            return box;
+        }
 
         [Fact]
         public void SharkAroundTheRaftTakesSpearDamageOnItsHpBarAndDiesIntoLoot()
@@ -59,22 +74,103 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DraftIslands()
+        public void DoubleAndCrackWaitForAVideoThatNeverComes()
         {
-            var log = new System.IO.StreamWriter("/tmp/isl.txt") { AutoFlush = true };
-            System.Console.SetOut(log);
-            try
-            {
-                StartIn("Game");
-                Resolve<Survival.Islands.IslandsGenerator>().CreateIslandsForAnchor(1);
-                System.Console.WriteLine(Run("wait 1"));
-                System.Console.WriteLine(Run("screen"));
-            }
-            catch (System.Exception e)
-            {
-                System.Console.WriteLine(e);
-                throw;
-            }
+            StartIn("Game");
+            OpenBoxNextToPlayer(DropContainers.Type.Open);
+            Run("tap _onDouble");
+            Run("wait 0.5");
+            Assert.Contains("_dropContainer(Clone)/_inventory/_prefab(Clone)/_count text=\"1\"", Run("screen"));
+            Run("tap _onTakeAll");
+            Run("wait 0.5");
+
+            OpenBoxNextToPlayer(DropContainers.Type.Close);
+            Run("tap _onBreak");
+            Run("wait 0.5");
+
+            Assert.Contains("_dropContainerClosed(Clone)/_onBreak", Run("screen"));
+            Assert.Equal(DropContainers.Type.Close, Resolve<DropContainerManager>().Current.Type);
+        }
+
+        [Fact]
+        public void ArmyBoxOpensForADublonAndIsGoneWhenClosed()
+        {
+            StartIn("Game");
+            var box = OpenBoxNextToPlayer(DropContainers.Type.Close2);
+            Assert.Contains("_armyBoxOpen(Clone)/_cost text=\"1\"", Run("screen"));
+
+            Run("tap _open");
+            Run("wait 0.5");
+            Assert.Contains("_armyBoxOpen(Clone)/_layout/_prefabItemSlot(Clone)/_image sprite=Axe", Run("screen"));
+            Run("tap _armyBoxOpen(Clone)/_close");
+            Run("wait 0.5");
+
+            Assert.DoesNotContain("_armyBoxOpen(Clone)", Run("screen"));
+            Assert.True(box == null);
+        }
+
+        [Fact]
+        public void MainBoxOpensPrizeByPrizeFreeThenForDublonsAndIsGoneWhenEmptied()
+        {
+            StartIn("Game");
+            var box = OpenBoxNextToPlayer(DropContainers.Type.Main);
+            Run("tap _open");
+            Run("wait 0.5");
+            Assert.Contains("_againText text=\"Open again 1/3\"", Run("screen"));
+            Run("tap _againButton");
+            Run("tap _open");
+            Run("wait 0.5");
+            Assert.Contains("_againText text=\"Open again 2/3\"", Run("screen"));
+            Run("tap _againButton");
+            Resolve<DublonSignals>().DublonAdd.Fire(2, "test");
+            Run("tap _open");
+            Run("wait 0.5");
+            Assert.DoesNotContain("_layout/_prefabItemSlot(Clone)", Run("screen"));
+            Run("tap _mainBoxOpen(Clone)/_close");
+            Run("wait 0.5");
+
+            Assert.DoesNotContain("_mainBoxOpen(Clone)", Run("screen"));
+            Assert.True(box == null);
+            Run("tap _backpackButton");
+            Run("wait 0.5");
+            Assert.Contains("_inventory/_prefab(Clone)/_icon sprite=Spear", Run("screen"));
+        }
+
+        private static Survival.Islands.IslandManager IslandsAtAnchorOne()
+        {
+            StartIn("Game");
+            Resolve<Quests.TutorialManager>().GetJson().IsTutorialDone = true;
+            Run("wait 1");
+            var islands = Resolve<Survival.Islands.IslandsGenerator>();
+            islands.CreateIslandsForAnchor(1);
+            Object.FindObjectOfType<Movement>().transform.LookAt(islands.IslandManagers[0].GetModel().Position);
+            Run("wait 0.5");
+            return islands.IslandManagers[0];
+        }
+
+        private static void SwimTo(Survival.Islands.IslandManager island)
+        {
+            Resolve<Builder>().Create(Resolve<Constructions>().Find("Boat"), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Run("tap _marker(Clone)");
+            Run("wait 0.5");
+            Run("tap _swimToIslandWindow(Clone)/_ok");
+            Run("wait 3");
+            Run("tap _swimIslandWindow(Clone)/_coinsAcc");
+            Run("wait 2");
+        }
+
+        [Fact]
+        public void J39_IslandsOfAnAnchorGetLootEnemiesAndResourcesOnArrival()
+        {
+            var island = IslandsAtAnchorOne();
+            Assert.NotEmpty(island.GetModel().Containers);
+            Assert.NotEmpty(island.GetModel().Enemies);
+
+            SwimTo(island);
+
+            Assert.Equal(island.GetModel().Containers.Count, Object.FindObjectsOfType<DropContainerComponent>().Count(c => c.name.EndsWith("(Clone)")));
+            Assert.Contains(Resolve<EnemyFabric>().GetManagers().Values, m => m.GetTruncateUid == "Spider");
+            Assert.Contains("_romb sprite=icon_loot_01", Run("screen"));
         }
     }
 }

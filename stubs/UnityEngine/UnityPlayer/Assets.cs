@@ -72,7 +72,7 @@ namespace UnityPlayer
         }
 
         // A prefab is given in data by its name, components (full type names) and children:
-        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false, "layer": "Enemy" }.
+        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false, "layer": "Enemy", "position": {"x": 1} }.
         private sealed class PrefabData : JsonConverter
         {
             internal static readonly PrefabData Instance = new PrefabData();
@@ -133,6 +133,10 @@ namespace UnityPlayer
                 foreach (var child in data["children"] ?? new Newtonsoft.Json.Linq.JArray())
                 {
                     Build((Newtonsoft.Json.Linq.JObject)child, serializer).transform.SetParent(go.transform, false);
+                }
+                if (data["position"] != null)
+                {
+                    go.transform.localPosition = data["position"].ToObject<Vector3>(serializer);
                 }
                 go.SetActive((bool?)data["active"] ?? true);
                 if (data["layer"] != null)

@@ -436,7 +436,7 @@ namespace Survival.Controllers
 			{
 				_playerJson.Dublon = 1;
 				var statisticManager = _statisticsManager.GetGlobalEntry("player.gameLaunch");
-				if (statisticManager != null && statisticManager.Count > 0)
+				if (statisticManager == null)
 				{
 					DOVirtual.DelayedCall(0.5f, (() => { _tutorialStepDone.Fire("Look"); }));
 				}
