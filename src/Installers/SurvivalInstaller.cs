@@ -75,10 +75,10 @@ namespace Installers
         public override void InstallBindings()
         {
             InstallSignals();
-            EnterTo<HudPanelManager>();
             Container.BindInterfacesAndSelfTo<HudPanelManager>().AsSingle();
             InstallHelpers();
             InstallGui();
+            EnterTo<HudPanelManager>();
         }
 
         private void InstallSignals()

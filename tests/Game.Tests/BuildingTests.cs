@@ -147,5 +147,19 @@ namespace Game.Tests
             Assert.Contains("_buttonDubli [tap]", screen);
             Assert.Contains("_dublonTime text=\"01:5", screen);
         }
+
+        [Fact]
+        public void J35_AHookedStaticDublonChestOffersThreeDublonsUntilClosed()
+        {
+            StartIn("Game");
+
+            Resolve<AddSpecialItem>().Fire("DublonStatic");
+            Run("wait 0.1");
+            Assert.Contains("_dublonChestOpen(Clone)/_text text=\"3\"", Run("screen"));
+
+            Run("tap _dublonChestOpen(Clone)/_close");
+            Run("wait 0.1");
+            Assert.DoesNotContain("_dublonChestOpen(Clone)", Run("screen"));
+        }
     }
 }

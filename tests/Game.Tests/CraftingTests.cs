@@ -1,12 +1,16 @@
 using System.Linq;
+using System.Threading;
 using Acme.Gui.Controllers;
 using Construct.Model;
+using Quests.Signals;
 using Containers.Controllers;
 using Dublons.Signals;
 using Survival.Components;
+using Survival.GlobalMap;
 using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
+using Survival.Widgets;
 using Survival.Widgets;
 using Survival.Windows;
 using Survival.Windows.Panels;
@@ -24,6 +28,25 @@ namespace Game.Tests
         private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
 
         private static int Count(string uid) => Scene.Resolve<StackContainer>().Count(uid);
+
+        private static void OpenBuilt(string uid)
+        {
+            Scene.Resolve<Builder>().Create(Scene.Resolve<Constructions>().Find(uid), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Scene.Resolve<OpenStation>().Fire(Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == uid));
+            Run("wait 1");
+        }
+
+        /// <summary>The console's drag, sent to cells that share one name: from the backpack cell showing the icon.</summary>
+        private static void Drag(string icon, UIDragItemCell to)
+        {
+            var from = Object.FindObjectsOfType<UIDragItemCell>().Single(c => c.transform.parent.name == "_inventory"
+                && c.transform.Find("_icon").GetComponent<UnityEngine.UI.Image>().sprite?.name == icon);
+            var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerEnter = to.gameObject };
+            from.OnPointerDown(data);
+            from.OnBeginDrag(data);
+            from.OnDrag(data);
+            from.OnEndDrag(data);
+        }
 
         [Fact]
         public void J20_CraftingARecipeTurnsItsIngredientsIntoTheItem()
@@ -72,6 +95,81 @@ namespace Game.Tests
             var screen = Run("screen");
             Assert.Contains("_manufacture(Clone)/_header text=\"Station.Manufacture.Campfire\"", screen);
             Assert.Contains("_recipesContent/Recipe.FishFried [tap]", screen);
+        }
+
+        [Fact]
+        public void J23_CookingAtTheCampfireTurnsDraggedIngredientsIntoFriedFish()
+        {
+            StartIn("Game");
+            OpenBuilt("Campfire");
+            Run("tap _recipesContent/Recipe.FishFried");
+            var input = Object.FindObjectsOfType<UIDragItemCell>()
+                .Where(c => c.transform.parent.name == "_gridInput" && c.name.EndsWith("(Clone)")).ToArray();
+            Drag("FishFresh", input[0]);
+            Drag("Wood", input[1]);
+            Run("wait 1");
+            Thread.Sleep(3100); // the station counts wall-clock seconds (3 while the tutorial is young)
+            Run("wait 1");
+
+            Run("tap _manufacture(Clone)/_collect");
+
+            Assert.Equal(1, Count("FishFried"));
+            Assert.Equal(0, Count("FishFresh"));
+        }
+
+        [Fact]
+        public void J24_TheRadarResearchesAnAvailableRegionInASlot()
+        {
+            StartIn("Game");
+            OpenBuilt("Radar");
+
+            Run("tap Recipe.Region.2");
+            Run("tap _resultDisplay/_cook");
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.Contains("_slot1/_timer text=\"01:5", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"2/3\"", screen);
+            Assert.Equal(3, Count("Plastic"));
+            Assert.True(Scene.Resolve<RadarManager>().RegionInProgress("Region.2"));
+        }
+
+        [Fact]
+        public void J25_ASlotSpedUpForADublonIsReadyToTake()
+        {
+            StartIn("Game");
+            for (var i = 0; i < 8; i++)
+            {
+                Scene.Resolve<QuestSignals>().Done.Fire("Tutorial01"); // speed-up waits for tutorial step 8
+            }
+            OpenBuilt("FishNet");
+            Run("tap Recipe.FishFresh");
+            Run("tap _resultDisplay/_cook");
+            Run("wait 1");
+
+            Run("tap _slot1/_speedUp");
+            Assert.Contains("_dudlonsCost text=\"1\"", Run("screen"));
+            Run("tap _speedUpPopup(Clone)/_dublons");
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.Contains("_slot1/_take [tap]", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"0\"", screen);
+        }
+
+        [Fact]
+        public void J26_AFishNetUsedOnceUpgradesForItsIngredients()
+        {
+            StartIn("Game");
+            OpenBuilt("FishNet");
+            Run("tap Recipe.FishFresh");
+            Run("tap _resultDisplay/_cook");
+
+            Run("tap _upgradeEnabled");
+            Run("tap _upgradePanel(Clone)/_upgrade");
+
+            Assert.Equal(4, Count("Wood"));
+            Assert.Contains("_stationUpgradable(Clone)/_level text=\"Level 2\"", Run("screen"));
         }
 
         [Fact]

@@ -1,9 +1,12 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Acme.Market;
+using Containers.Controllers;
 using DefaultNamespace;
 using Dublons.Signals;
 using Survival.Controllers;
 using Survival.GlobalMap;
+using Survival.MapEvents;
 using Survival.SpecialOfferModul;
 using Survival.Widgets.UI.Cells_Controllers;
 using Xunit;
@@ -121,6 +124,66 @@ namespace Game.Tests
             Assert.Contains(2, Resolve<GlobalMapManager>().GetOpenRegion());
             Run("tap _mapButton");
             Assert.Contains("no active object", Run("tap Region2/Cloud"));
+        }
+
+        [Fact]
+        public void J46_ExplorationEventStartsForDublonsAndItsRewardGoesToTheBackpack()
+        {
+            StartIn("Game");
+            Restart();
+            StartIn("Map");
+            Run("tap _eventPanel(Clone)/_start");
+            Run("tap _yesNoPopup(Clone)/_noButton");
+            Assert.Contains("_eventPanel(Clone)/_start", Run("screen"));
+
+            Resolve<DublonSignals>().DublonAdd.Fire(10, "test");
+            Run("tap _eventPanel(Clone)/_start");
+            Run("wait 1");
+            string screen = Run("screen");
+            Assert.Equal(6, Dublons);
+            Assert.Matches("_timer text=\"0[12]:", screen);
+            Assert.DoesNotContain("_eventPanel(Clone)/_reward ", screen);
+
+            Resolve<MapEventsManager>().QuickFinishEvent("Raft");
+            Run("wait 1");
+            Run("tap _eventPanel(Clone)/_reward");
+            string metal = Regex.Match(Run("screen"), "_reward1/_count text=\"(\\d)\"").Groups[1].Value;
+            Run("tap _rewardView(Clone)/_take");
+            Assert.Equal(int.Parse(metal), Resolve<StackContainer>().Count("Metal"));
+            Assert.False(Resolve<MapEventsManager>().GetEvent("Raft").IsStarted);
+            Assert.DoesNotContain("_rewardView(Clone)", Run("screen"));
+        }
+
+        [Fact]
+        public void J44_Scratch()
+        {
+            StartIn("Game");
+            Run("wait 1");
+            Resolve<PlayerPositionManager>().StandToAnchor(1);
+            Resolve<RadarManager>().SetRegionOpen("Region.2");
+            Resolve<Survival.Windows.Panels.HudControlsManager.Transitions>().MapWindow.Fire();
+            Run("tap Anchor2");
+            Run("tap _anchorSwimWindow(Clone)/_ok");
+            Run("tap _backpackButton");
+            Run("tap _backpack(Clone)/_close");
+            System.Console.WriteLine("T1 " + Run("wait 1") + Run("screen"));
+            System.Console.WriteLine("T2 " + Resolve<JourneyManager>().GetPlayerPosition() + " " + Resolve<JourneyManager>().GetTripRemainingTime());
+            System.Console.WriteLine("T3 " + Run("tap _anchorSwim/_accVideoButton") + Run("wait 1") + Resolve<JourneyManager>().GetTripRemainingTime());
+            System.Console.WriteLine("T4 " + Run("tap _anchorSwim/_accCoinButton") + Run("wait 2") + Resolve<JourneyManager>().GetPlayerPosition() + " " + Resolve<PlayerPositionManager>().GetAnchor() + " d=" + Dublons);
+            Restart();
+            StartIn("Map");
+            System.Console.WriteLine("T6 " + Run("tap Raft(Clone)/_button") + Run("wait 1") + Run("scene"));
+            Run("wait 1");
+            System.Console.WriteLine("T7 " + Resolve<JourneyManager>().GetPlayerPosition() + " " + Resolve<PlayerPositionManager>().GetAnchor());
+        }
+
+        [Fact]
+        public void JsonScratch()
+        {
+            var a = new Survival.GlobalMap.Data.AvailablePlaces(new System.Collections.Generic.List<Survival.GlobalMap.Data.PlaceIndex>());
+            string json = UnityEngine.JsonUtility.ToJson(a);
+            System.Console.WriteLine("J1 " + json);
+            System.Console.WriteLine("J2 " + UnityEngine.JsonUtility.FromJson<Survival.GlobalMap.Data.AvailablePlaces>(json));
         }
     }
 }

@@ -85,10 +85,10 @@ namespace Game.Tests
             var chest = Get<Construct.Model.Constructions>().Find("Chest");
             Get<Construct.Model.Builder>().Create(chest, Construct.Model.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
             Run("wait 0.5");
-            System.Console.WriteLine(Run("screen"));
+            Assert.Contains("_hudMarker(Clone)/_marker(Clone) [tap]", Run("screen"));
+
             Run("tap _hudMarker(Clone)/_marker(Clone)");
-            Run("wait 0.5");
-            System.Console.WriteLine(Run("screen"));
+            Assert.Contains("_secondary/_chestExtendable(Clone)/_inventory", Run("screen"));
         }
 
         [Fact]

@@ -168,9 +168,53 @@ namespace Game.Tests
 
             SwimTo(island);
 
-            Assert.Equal(island.GetModel().Containers.Count, Object.FindObjectsOfType<DropContainerComponent>().Count(c => c.name.EndsWith("(Clone)")));
+            Assert.Equal(island.GetModel().Containers.Count, Object.FindObjectsOfType<DropContainerComponent>().Count(c => c.Type != DropContainers.Type.Enemy));
             Assert.Contains(Resolve<EnemyFabric>().GetManagers().Values, m => m.GetTruncateUid == "Spider");
-            Assert.Contains("_romb sprite=icon_loot_01", Run("screen"));
+            Assert.Contains(Object.FindObjectsOfType<PickableComponent>(), p => p.name == "Stones(Clone)OnIsland");
+        }
+
+        [Fact]
+        public void J37_SwimmingToAnIslandNeedsABoatCostsFoodAndWaterAndCanBeSpedUp()
+        {
+            var island = IslandsAtAnchorOne();
+            Run("tap _marker(Clone)");
+            Run("wait 0.5");
+            Assert.Contains("_noBoatWindow(Clone)/_ok [tap]", Run("screen"));
+            Run("tap _noBoatWindow(Clone)/_close");
+            var status = Resolve<Survival.Models.PlayerStatus>();
+            var hunger = status.Hunger.Value;
+
+            SwimTo(island);
+
+            Assert.InRange(status.Hunger.Value, hunger - 11, hunger - 10);
+            Assert.Equal(0, Resolve<PlayerManager>().GetPlayerJson().Dublon);
+            Assert.True(Vector3.Distance(Object.FindObjectOfType<Movement>().transform.position, island.GetModel().Position) < 5);
+        }
+
+        [Fact]
+        public void J38_BackToRaftFromTheIslandPutsThePlayerOnTheRaft()
+        {
+            SwimTo(IslandsAtAnchorOne());
+            Resolve<Acme.Gui.Controllers.WindowsController>().Window<Survival.Windows.BackToRaftPopupManager>().Fire();
+            Run("wait 0.5");
+            Run("tap _backToRaftPopup(Clone)/_ok");
+            Run("wait 2");
+
+            Assert.True(Object.FindObjectOfType<Movement>().transform.position.magnitude < 10);
+            Assert.DoesNotContain(Object.FindObjectsOfType<DropContainerComponent>(), c => c.Type != DropContainers.Type.Enemy);
+        }
+
+        [Fact]
+        public void J42_UsingTheBoatOnTheRaftShowsTheNoInternetAlert()
+        {
+            StartIn("Game");
+            Resolve<Builder>().Create(Resolve<Constructions>().Find("Boat"), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Object.FindObjectOfType<Movement>().transform.Find("_head").GetComponentInChildren<Camera>().transform.LookAt(Object.FindObjectOfType<UIBoatComponent>().transform);
+            Run("wait 0.5");
+            Assert.Contains("_actionImage sprite=function_icon_06", Run("screen"));
+            Run("tap _actionButton");
+            Run("wait 0.5");
+            Assert.Contains("_alertAttentionPopup(Clone)/_description text=\"Popups.NoINternet.Description\"", Run("screen"));
         }
     }
 }

@@ -55,6 +55,17 @@ namespace UnityEngine
                 return members;
             }
 
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract contract = base.CreateObjectContract(objectType);
+                if (!objectType.IsValueType && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                {
+                    contract.OverrideCreator = _ => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                    contract.CreatorParameters.Clear();
+                }
+                return contract;
+            }
+
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 JsonProperty property = base.CreateProperty(member, memberSerialization);

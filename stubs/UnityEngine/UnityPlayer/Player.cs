@@ -34,6 +34,7 @@ namespace UnityPlayer
             OpenedUrls.Clear();
             QuitRequested = false;
             _quitSent = false;
+            UnityEngine.Random.InitState(0);
         }
     }
 }

@@ -126,7 +126,7 @@ namespace Survival.GlobalMap.MapView.MapGenerator
         {
             if (_endPoints == null)
             {
-                GetAllAnchorView();
+                Initialiaze();
             }
             
             for (int i = 0; i < _points.Count; i++)
