@@ -16,8 +16,6 @@ namespace Game.Tests
 {
     public class BuildingTests : GameTest
     {
-        private static T Resolve<T>() => Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-
         private static int Count(string element) => Object.FindObjectsOfType<ConstructionInstance>().Count(c => c.Element == element);
 
         /// <summary>Takes the item into the belt, selects it and aims the player's camera from the raft's centre at a point.</summary>

@@ -29,23 +29,12 @@ namespace Game.Tests
 
         private static int Count(string uid) => Scene.Resolve<StackContainer>().Count(uid);
 
-        private static void OpenBuilt(string uid)
-        {
-            Scene.Resolve<Builder>().Create(Scene.Resolve<Constructions>().Find(uid), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
-            Scene.Resolve<OpenStation>().Fire(Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == uid));
-            Run("wait 1");
-        }
-
         /// <summary>The console's drag, sent to cells that share one name: from the backpack cell showing the icon.</summary>
         private static void Drag(string icon, UIDragItemCell to)
         {
             var from = Object.FindObjectsOfType<UIDragItemCell>().Single(c => c.transform.parent.name == "_inventory"
                 && c.transform.Find("_icon").GetComponent<UnityEngine.UI.Image>().sprite?.name == icon);
-            var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerEnter = to.gameObject };
-            from.OnPointerDown(data);
-            from.OnBeginDrag(data);
-            from.OnDrag(data);
-            from.OnEndDrag(data);
+            Drag(from, to);
         }
 
         [Fact]
@@ -101,7 +90,7 @@ namespace Game.Tests
         public void J23_CookingAtTheCampfireTurnsDraggedIngredientsIntoFriedFish()
         {
             StartIn("Game");
-            OpenBuilt("Campfire");
+            Open("Campfire");
             Run("tap _recipesContent/Recipe.FishFried");
             var input = Object.FindObjectsOfType<UIDragItemCell>()
                 .Where(c => c.transform.parent.name == "_gridInput" && c.name.EndsWith("(Clone)")).ToArray();
@@ -121,7 +110,7 @@ namespace Game.Tests
         public void J24_TheRadarResearchesAnAvailableRegionInASlot()
         {
             StartIn("Game");
-            OpenBuilt("Radar");
+            Open("Radar");
 
             Run("tap Recipe.Region.2");
             Run("tap _resultDisplay/_cook");
@@ -142,7 +131,7 @@ namespace Game.Tests
             {
                 Scene.Resolve<QuestSignals>().Done.Fire("Tutorial01"); // speed-up waits for tutorial step 8
             }
-            OpenBuilt("FishNet");
+            Open("FishNet");
             Run("tap Recipe.FishFresh");
             Run("tap _resultDisplay/_cook");
             Run("wait 1");
@@ -161,7 +150,7 @@ namespace Game.Tests
         public void J26_AFishNetUsedOnceUpgradesForItsIngredients()
         {
             StartIn("Game");
-            OpenBuilt("FishNet");
+            Open("FishNet");
             Run("tap Recipe.FishFresh");
             Run("tap _resultDisplay/_cook");
 
@@ -272,15 +261,7 @@ namespace Game.Tests
         /// <summary>Drags a cell of a panel's cell grid onto a cell of another's (the console's paths of cells are not unique).</summary>
         private static void Drag(string fromPanel, int from, string toPanel, int to)
         {
-            var source = Cell(fromPanel, from);
-            var target = Cell(toPanel, to);
-            var data = new PointerEventData(null) { pointerEnter = source.gameObject };
-            source.OnPointerDown(data);
-            source.OnBeginDrag(data);
-            data.pointerEnter = target.gameObject;
-            source.OnDrag(data);
-            source.OnEndDrag(data);
-            Run("wait 0.1");
+            Drag(Cell(fromPanel, from), Cell(toPanel, to));
         }
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Zenject;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -36,6 +39,21 @@ namespace Game.Tests
         {
             Run("quit");
             UnityPlayer.Player.Reset();
+        }
+
+        /// <summary>Resolves from the loaded scene's container, as the scene's own classes are injected.</summary>
+        protected static T Resolve<T>() => UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
+
+        /// <summary>The console's drag (down, begin, drag, end) sent to objects whose paths are not unique, such as item cells.</summary>
+        protected static void Drag(Component from, Component to)
+        {
+            var data = new PointerEventData(null) { pointerEnter = from.gameObject };
+            ((IPointerDownHandler)from).OnPointerDown(data);
+            ((IBeginDragHandler)from).OnBeginDrag(data);
+            data.pointerEnter = to.gameObject;
+            ((IDragHandler)from).OnDrag(data);
+            ((IEndDragHandler)from).OnEndDrag(data);
+            Run("wait 0.1");
         }
 
         protected static string Run(string command)

@@ -13,8 +13,6 @@ namespace Game.Tests
     /// <summary>J14-J19: the backpack, its extension and overflow, the belt and name, the item card, the items-received feed.</summary>
     public class InventoryTests : GameTest
     {
-        private static T Resolve<T>() => UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-
         private static IStorage Storage(string uid) => Resolve<ContainersFactory>().Container(uid, 0);
 
         private static string Content(string uid) =>
@@ -26,13 +24,7 @@ namespace Game.Tests
             var displays = UnityEngine.Object.FindObjectsOfType<UIDragContainerDisplay>().Where(d => d.gameObject.activeInHierarchy).ToList();
             var source = displays.Single(d => d.name == fromDisplay).Cells[from];
             var target = displays.Single(d => d.name == toDisplay).Cells[to];
-            var data = new PointerEventData(null) { pointerEnter = source.gameObject };
-            source.OnPointerDown(data);
-            source.OnBeginDrag(data);
-            data.pointerEnter = target.gameObject;
-            source.OnDrag(data);
-            source.OnEndDrag(data);
-            Run("wait 0.1");
+            Drag(source, target);
         }
 
         [Fact]

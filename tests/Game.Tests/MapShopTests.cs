@@ -6,8 +6,10 @@ using DefaultNamespace;
 using Dublons.Signals;
 using Survival.Controllers;
 using Survival.GlobalMap;
+using Survival.GlobalMap.Data;
 using Survival.MapEvents;
 using Survival.SpecialOfferModul;
+using Survival.Windows.Panels;
 using Survival.Widgets.UI.Cells_Controllers;
 using Xunit;
 using Zenject;
@@ -17,11 +19,6 @@ namespace Game.Tests
     /// <summary>J43-J50: the global map and travel, the bank, the special offer, dublons and ads.</summary>
     public class MapShopTests : GameTest
     {
-        private static T Resolve<T>()
-        {
-            return UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
-
         private static int Dublons => Resolve<PlayerManager>().GetPlayerJson().Dublon;
 
         private static void BuyFirstPack()
@@ -155,35 +152,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J44_Scratch()
+        public void J44_RaftSailsToANewAnchorAndTheCoinBoostEndsTheTrip()
         {
             StartIn("Game");
             Run("wait 1");
             Resolve<PlayerPositionManager>().StandToAnchor(1);
             Resolve<RadarManager>().SetRegionOpen("Region.2");
-            Resolve<Survival.Windows.Panels.HudControlsManager.Transitions>().MapWindow.Fire();
+            Resolve<HudControlsManager.Transitions>().MapWindow.Fire();
             Run("tap Anchor2");
+            Assert.Contains("_anchorSwimWindow(Clone)/_time text=\"00:01:00\"", Run("screen"));
+
             Run("tap _anchorSwimWindow(Clone)/_ok");
             Run("tap _backpackButton");
             Run("tap _backpack(Clone)/_close");
-            System.Console.WriteLine("T1 " + Run("wait 1") + Run("screen"));
-            System.Console.WriteLine("T2 " + Resolve<JourneyManager>().GetPlayerPosition() + " " + Resolve<JourneyManager>().GetTripRemainingTime());
-            System.Console.WriteLine("T3 " + Run("tap _anchorSwim/_accVideoButton") + Run("wait 1") + Resolve<JourneyManager>().GetTripRemainingTime());
-            System.Console.WriteLine("T4 " + Run("tap _anchorSwim/_accCoinButton") + Run("wait 2") + Resolve<JourneyManager>().GetPlayerPosition() + " " + Resolve<PlayerPositionManager>().GetAnchor() + " d=" + Dublons);
-            Restart();
-            StartIn("Map");
-            System.Console.WriteLine("T6 " + Run("tap Raft(Clone)/_button") + Run("wait 1") + Run("scene"));
-            Run("wait 1");
-            System.Console.WriteLine("T7 " + Resolve<JourneyManager>().GetPlayerPosition() + " " + Resolve<PlayerPositionManager>().GetAnchor());
-        }
+            Assert.Contains("_anchorSwim/_cost text=\"1\"", Run("screen"));
+            Run("tap _anchorSwim/_accVideoButton");
+            Assert.Equal(Position.ToAnchor, Resolve<JourneyManager>().GetPlayerPosition());
 
-        [Fact]
-        public void JsonScratch()
-        {
-            var a = new Survival.GlobalMap.Data.AvailablePlaces(new System.Collections.Generic.List<Survival.GlobalMap.Data.PlaceIndex>());
-            string json = UnityEngine.JsonUtility.ToJson(a);
-            System.Console.WriteLine("J1 " + json);
-            System.Console.WriteLine("J2 " + UnityEngine.JsonUtility.FromJson<Survival.GlobalMap.Data.AvailablePlaces>(json));
+            Run("tap _anchorSwim/_accCoinButton");
+            Run("wait 2");
+            Assert.Equal(0, Dublons);
+            Assert.Equal(Position.Anchor, Resolve<JourneyManager>().GetPlayerPosition());
+            Assert.Equal(2, Resolve<PlayerPositionManager>().GetAnchor());
+            Assert.Contains(2, Resolve<JourneyManager>().GetVisitedAnchors());
         }
     }
 }

@@ -15,11 +15,6 @@ namespace Game.Tests
     /// <summary>J51-J57: tutorial, quests, dialogs, descriptions, markers, alerts and local pushes.</summary>
     public class QuestsTests : GameTest
     {
-        private static T Get<T>()
-        {
-            return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
-
         private static void StartTutorial()
         {
             StartIn("Game");
@@ -31,25 +26,25 @@ namespace Game.Tests
         {
             StartTutorial();
 
-            Assert.Equal("Tutorial01", Get<TutorialManager>().CurrentTutorialName());
-            Assert.Contains(Get<QuestManager>().Started, q => q.Uid == "Tutorial01");
-            Assert.Equal("Tutorial01", Get<IDataService>().GetString("InteractableTutorial.Step"));
+            Assert.Equal("Tutorial01", Resolve<TutorialManager>().CurrentTutorialName());
+            Assert.Contains(Resolve<QuestManager>().Started, q => q.Uid == "Tutorial01");
+            Assert.Equal("Tutorial01", Resolve<IDataService>().GetString("InteractableTutorial.Step"));
         }
 
         [Fact]
         public void FinishedQuestGivesItsRewardAndTheNextQuestStarts()
         {
             StartTutorial();
-            var backpack = Get<StackContainer>();
+            var backpack = Resolve<StackContainer>();
             var wood = backpack.Count(new ThingType("Wood"));
 
-            Get<StatisticsInc>().Fire("resource.collected.all");
-            Assert.Equal(Quests.Enums.QuestState.Finished, Get<QuestManager>().Started.Single(q => q.Uid == "Tutorial01").State);
-            Get<QuestSignals>().Done.Fire("Tutorial01");
+            Resolve<StatisticsInc>().Fire("resource.collected.all");
+            Assert.Equal(Quests.Enums.QuestState.Finished, Resolve<QuestManager>().Started.Single(q => q.Uid == "Tutorial01").State);
+            Resolve<QuestSignals>().Done.Fire("Tutorial01");
             Run("wait 5");
 
             Assert.Equal(wood + 2, backpack.Count(new ThingType("Wood")));
-            Assert.Equal("Tutorial39", Get<QuestManager>().Started.Single().Uid);
+            Assert.Equal("Tutorial39", Resolve<QuestManager>().Started.Single().Uid);
         }
 
         [Fact]
@@ -82,8 +77,8 @@ namespace Game.Tests
         public void BuiltStationGetsAHudMarkerThatOpensIt()
         {
             StartIn("Game");
-            var chest = Get<Construct.Model.Constructions>().Find("Chest");
-            Get<Construct.Model.Builder>().Create(chest, Construct.Model.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            var chest = Resolve<Construct.Model.Constructions>().Find("Chest");
+            Resolve<Construct.Model.Builder>().Create(chest, Construct.Model.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
             Run("wait 0.5");
             Assert.Contains("_hudMarker(Clone)/_marker(Clone) [tap]", Run("screen"));
 
@@ -95,7 +90,7 @@ namespace Game.Tests
         public void AlertShowsItsTextAndClosesWithOk()
         {
             StartIn("Game");
-            var windows = Get<Acme.Gui.Controllers.WindowsController>();
+            var windows = Resolve<Acme.Gui.Controllers.WindowsController>();
 
             windows.Window<Survival.Windows.AlertPopupManager, string>().Fire("NotEnoughProducts");
             Assert.Contains("_description text=\"Not enough resources\"", Run("screen"));

@@ -17,8 +17,6 @@ namespace Game.Tests
     /// <summary>J36-J42: sharks and other enemies, islands and their loot.</summary>
     public class SeaTests : GameTest
     {
-        private static T Resolve<T>() => Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-
         private static IEnemyManager Shark() => Resolve<EnemyFabric>().GetManagers().Values.Single(m => m.GetTruncateUid == "Shark");
 
         private static DropContainerComponent OpenBoxNextToPlayer(DropContainers.Type type)

@@ -15,8 +15,6 @@ namespace Game.Tests
     /// <summary>J8-J13: the player's HUD controls, status, death and respawn, experience, eating, restoring by video.</summary>
     public class SurvivalTests : GameTest
     {
-        private static T Resolve<T>() => Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-
         [Fact]
         public void HudOpensBackpackAndCraftingThenSticksLookAndWalkIntoTheSea()
         {

@@ -34,8 +34,14 @@ namespace UnityEngine
         private static bool IsJsonField(FieldInfo f)
         {
             Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
-            return SerializedFields.IsSerializedField(f) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject);
+            return !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) &&
+                IsJsonType(f.FieldType) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject);
         }
+
+        private static bool IsJsonType(Type t) =>
+            SerializedFields.IsSerializable(t) || (t.IsArray ? IsJsonType(t.GetElementType()) :
+            t.IsGenericType ? t.GetGenericTypeDefinition() == typeof(List<>) && IsJsonType(t.GetGenericArguments()[0]) :
+            t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System"));
 
         private sealed class UnityFieldResolver : DefaultContractResolver
         {
