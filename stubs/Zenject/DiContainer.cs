@@ -214,6 +214,7 @@ namespace Zenject
             for (var container = this; container != null; container = container._parent)
             {
                 var matches = container.Find(type, id, injectedInto, true);
+                // One asset bound by two installers (Items by GameDataInstaller and OtmelSettingsInstaller) is one binding.
                 if (matches.Count > 1 && matches.All(m => m.ProviderKey is Object && ReferenceEquals(m.ProviderKey, matches[0].ProviderKey)))
                 {
                     matches.RemoveRange(1, matches.Count - 1);

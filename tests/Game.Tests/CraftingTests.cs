@@ -82,7 +82,7 @@ namespace Game.Tests
             Run("wait 1");
 
             var screen = Run("screen");
-            Assert.Contains("_manufacture(Clone)/_header text=\"Station.Manufacture.Campfire\"", screen);
+            Assert.Contains("_manufacture(Clone)/_header text=\"Campfire\"", screen);
             Assert.Contains("_recipesContent/Recipe.FishFried [tap]", screen);
         }
 

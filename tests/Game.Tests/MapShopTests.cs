@@ -4,6 +4,7 @@ using Acme.Market;
 using Containers.Controllers;
 using DefaultNamespace;
 using Dublons.Signals;
+using Quests.Signals;
 using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
@@ -100,6 +101,11 @@ namespace Game.Tests
         public void J43_GlobalMapOpensFromTheHudAndACloudLeadsToTheRadar()
         {
             StartIn("Game");
+            for (var i = 0; i < 12; i++)
+            {
+                Resolve<QuestSignals>().Done.Fire("Tutorial01"); // the HUD shows the map button from tutorial step 12
+            }
+            Run("wait 0.1");
             Run("tap _mapButton");
             Assert.Contains("_interfaceView(Clone)/_homeButton", Run("screen"));
 

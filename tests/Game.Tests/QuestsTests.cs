@@ -87,6 +87,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CookingStationGetsALocalPushForItsReadyTimeOnQuit()
+        {
+            StartIn("Game");
+            var fishNet = Resolve<Construct.Model.Constructions>().Find("FishNet");
+            Resolve<Construct.Model.Builder>().Create(fishNet, Construct.Model.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Resolve<OpenStation>().Fire(Object.FindObjectsOfType<Survival.Components.UIStationComponent>().Single(s => s.Station == "FishNet"));
+            Run("wait 1");
+            Run("tap Recipe.FishFresh");
+            Run("tap _resultDisplay/_cook");
+            var log = new System.Collections.Generic.List<string>();
+            Application.LogCallback listen = (text, trace, type) => log.Add(text);
+            Application.logMessageReceived += listen;
+            Run("quit");
+            Application.logMessageReceived -= listen;
+
+            Assert.Contains("[Raft] push station name = FishNet", log);
+            Assert.Contains("[Raft] push station item = FishFresh", log);
+            Assert.InRange(int.Parse(log.Single(l => l.StartsWith("[Raft] push station time = ")).Substring(27)), 55, 60);
+        }
+
+        [Fact]
         public void AlertShowsItsTextAndClosesWithOk()
         {
             StartIn("Game");

@@ -61,7 +61,7 @@ namespace Game.Tests
 
             Resolve<OnPickupDropContainer>().Fire(shark.GetObject.GetComponent<DropContainerComponent>());
             Run("wait 0.5");
-            Assert.Contains("_dropContainer(Clone)/_header text=\"Enemy.Enemy\"", Run("screen"));
+            Assert.Contains("_dropContainer(Clone)/_header text=\"Loot\"", Run("screen"));
             Run("tap _onTakeAll");
             Run("wait 0.5");
 
@@ -212,7 +212,7 @@ namespace Game.Tests
             Assert.Contains("_actionImage sprite=function_icon_06", Run("screen"));
             Run("tap _actionButton");
             Run("wait 0.5");
-            Assert.Contains("_alertAttentionPopup(Clone)/_description text=\"Popups.NoINternet.Description\"", Run("screen"));
+            Assert.Contains("_alertAttentionPopup(Clone)/_description text=\"No internet connection\"", Run("screen"));
         }
     }
 }

@@ -39,13 +39,10 @@ namespace UnityPlayer
             if (!_quitSent)
             {
                 _quitSent = true;
-                Guard(output, () =>
+                foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
                 {
-                    foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
-                    {
-                        Messages.Invoke(behaviour, "OnApplicationQuit", null);
-                    }
-                });
+                    Guard(output, () => Messages.Invoke(behaviour, "OnApplicationQuit", null));
+                }
             }
         }
 

@@ -44,7 +44,7 @@ namespace Acme.Localization.Controllers
 
         public string Get(string key)
         {
-            return _texts.TryGetValue(key, out var text) ? text : key;
+            return _texts.TryGetValue(key, out var text) ? text : "No Translations";
         }
 
         public string Get(string domain, string key)
