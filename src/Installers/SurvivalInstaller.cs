@@ -214,6 +214,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Survival.Activities.Consume>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Activities.Boat>().AsSingle();
             Container.BindInterfacesAndSelfTo<Survival.Activities.Boat.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Survival.Activities.Station>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Spear>().AsSingle();
             Container.BindInterfacesAndSelfTo<MovementController>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PickablesManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<PickableSpawner>().AsSingle().NonLazy();

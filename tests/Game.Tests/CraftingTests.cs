@@ -13,6 +13,7 @@ using Survival.Signals;
 using Survival.Widgets;
 using Survival.Widgets;
 using Survival.Windows;
+using Survival.Views;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
@@ -71,14 +72,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J22_OpeningABuiltCampfireShowsItsManufacturePanel()
+        public void J22_LookingAtABuiltCampfireAndTappingActionOpensItsManufacturePanel()
         {
             StartIn("Game");
             var campfire = Scene.Resolve<Constructions>().Find("Campfire");
             Scene.Resolve<Builder>().Create(campfire, Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
-            var station = Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == "Campfire");
+            Object.FindObjectOfType<Movement>().transform.position = new Vector3(0f, 1.5f, 1f);
+            Run("wait 0.1");
+            Camera.main.transform.LookAt(new Vector3(1f, 0f, 1f));
+            Run("wait 0.1");
 
-            Scene.Resolve<OpenStation>().Fire(station);
+            Run("tap _actionButton");
             Run("wait 1");
 
             var screen = Run("screen");
@@ -147,6 +151,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J25_AProcessSlotBoughtFromTheHudForDublonsRaisesTheMaximum()
+        {
+            StartIn("Game");
+            Scene.Resolve<DublonSignals>().DublonAdd.Fire(5, "test");
+            Run("tap _processesButton");
+            Run("tap _needMoreProcesses(Clone)/_ok");
+            Assert.Contains("_buyMoreView(Clone)/_time2 text=\"1 day\"", Run("screen"));
+
+            Run("tap _buyMoreView(Clone)/_buy1"); // the video never plays: nothing is bought
+            Assert.Equal(3, Scene.Resolve<ProcessesManager>().GetMax());
+            Run("tap _buyMoreView(Clone)/_buy2");
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"4/4\"", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"3\"", screen);
+            Assert.DoesNotContain("_buyMoreView(Clone)", screen);
+        }
+
+        [Fact]
         public void J26_AFishNetUsedOnceUpgradesForItsIngredients()
         {
             StartIn("Game");
@@ -178,6 +202,39 @@ namespace Game.Tests
             Assert.Equal(20, Scene.Resolve<PlayerStatus>().Hunger.Maximum);
             Assert.Equal(2, Count("Wood"));
             Assert.Contains("_statusValue text=\"10/20\"", Run("screen"));
+
+            Scene.Resolve<Builder>().Create(Scene.Resolve<Constructions>().Find("WaterStorage"), Air.Center, new Vector3(2f, 0f, 1f), Quaternion.identity);
+            Assert.Equal(15, Scene.Resolve<PlayerStatus>().Thirst.Maximum);
+        }
+
+        [Fact]
+        public void J27_TheBuildStoragePromptOpensCraftingOnTheStoragesRecipe()
+        {
+            StartIn("Game");
+            Open("FishNet");
+            Scene.Resolve<WindowsController>().Window<BuildStatusStoragePopupManager, string>().Fire("FoodStorage");
+            Run("wait 1");
+
+            Assert.Contains("_goToStatusStoragePopup(Clone)/_header text=\"NO FOOD STORAGE\"", Run("screen"));
+
+            Run("tap _goToStatusStoragePopup(Clone)/_okButton");
+            Run("wait 1");
+            var screen = Run("screen");
+            Assert.Contains("_resultSlot/_image sprite=FoodStorage", screen);
+            Assert.DoesNotContain("_stationUpgradable(Clone)", screen);
+            Run("tap _buttonCraftEnabled");
+            GameObject.Find("Player").transform.position = new Vector3(1f, 1.5f, 1f);
+            Run("wait 0.5");
+            Camera.main.transform.rotation = Quaternion.LookRotation(new Vector3(2f, 0f, 1f) - Camera.main.transform.position);
+            Run("wait 0.1");
+            var action = GameObject.Find("_actionButton").GetComponent<Survival.Widgets.UI.Button.UISimpleButton>();
+            action.OnPointerDown(new PointerEventData(null));
+            Run("wait 0.2");
+            action.OnPointerUp(new PointerEventData(null));
+            Run("wait 0.2");
+
+            Assert.Equal(15, Scene.Resolve<PlayerStatus>().Hunger.Maximum);
+            Assert.Equal(2, Count("Wood"));
         }
 
         [Fact]

@@ -3,6 +3,8 @@ using Containers;
 using Containers.Controllers;
 using Dublons.Signals;
 using Survival.Signals;
+using Survival.Views.Other;
+using Survival.Views.Panels;
 using Survival.Widgets;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -19,13 +21,10 @@ namespace Game.Tests
             string.Join(" ", Storage(uid).Cells.Select(c => c.IsEmpty() ? "." : c.Thing.Uid.Uid + c.Quantity));
 
         /// <summary>The console's drag, on cells whose paths are not unique: the cell of a display by its index.</summary>
-        private static void Drag(string fromDisplay, int from, string toDisplay, int to)
-        {
-            var displays = UnityEngine.Object.FindObjectsOfType<UIDragContainerDisplay>().Where(d => d.gameObject.activeInHierarchy).ToList();
-            var source = displays.Single(d => d.name == fromDisplay).Cells[from];
-            var target = displays.Single(d => d.name == toDisplay).Cells[to];
-            Drag(source, target);
-        }
+        private static void Drag(string fromDisplay, int from, string toDisplay, int to) => Drag(Cell(fromDisplay, from), Cell(toDisplay, to));
+
+        private static UIDragItemCell Cell(string display, int index) =>
+            UnityEngine.Object.FindObjectsOfType<UIDragContainerDisplay>().Single(d => d.gameObject.activeInHierarchy && d.name == display).Cells[index];
 
         [Fact]
         public void StartIngredientsFillBackpackAndBeltAndAStackMovesBetweenThem()
@@ -93,7 +92,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_RenameThePlayer()
+        public void J17_RenameEquipClothesAndSelectABeltSlot()
         {
             StartIn("Game");
             Run("tap _backpackButton");
@@ -104,6 +103,18 @@ namespace Game.Tests
             var screen = Run("screen");
             Assert.DoesNotContain("_changeNamePopup", screen);
             Assert.Contains("_playerName text=\"Sailor\"", screen);
+
+            Resolve<AddItem>().Fire("Hat", 1);
+            Resolve<AddItem>().Fire("Pants", 1);
+            Run("wait 0.1");
+            Drag("_inventory", 6, "_itemsRight", 0);
+            Drag(Cell("_inventory", 7), UnityEngine.Object.FindObjectOfType<ClothDragRelease>());
+            Assert.Equal("Hat1 . Pants1 .", Content("Equipment"));
+            Assert.Contains("_itemsRight/_prefab(Clone)/_icon sprite=Pants", Run("screen"));
+
+            Run("tap _backpack(Clone)/_close");
+            UnityEngine.Object.FindObjectOfType<UIHudBeltPanel>().GetComponentInChildren<UIContainerDisplay>()._cells[1].OnPointerClick(null);
+            Assert.Equal("Hammer", Storage("Belt").Selected.Thing.Uid.Uid);
         }
 
         [Fact]

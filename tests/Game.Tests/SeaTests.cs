@@ -31,22 +31,52 @@ namespace Game.Tests
             return box;
         }
 
+        private static void HoldSpearOnTheRaft()
+        {
+            var belt = Object.FindObjectOfType<SceneContext>().Container.ResolveId<Containers.IStorage>("belt");
+            var cell = belt.Cells.First(c => c.IsEmpty());
+            cell.Put(Resolve<Things.Models.Items>().Get("Spear"), 1);
+            foreach (var c in belt.Cells)
+            {
+                c.Selected = c == cell;
+            }
+            var player = Object.FindObjectOfType<Movement>().transform;
+            player.position = new Vector3(0f, 1.5f, 1f);
+            Run("wait 0.5");
+        }
+
+        /// <summary>Holds the shark in front of the player, turns to it and holds the HUD's action button.</summary>
+        private static void SwingSpearAt(IEnemyManager shark)
+        {
+            var player = Object.FindObjectOfType<Movement>().transform;
+            var target = shark.GetObject.transform;
+            DG.Tweening.ShortcutExtensions.DOKill(target);
+            target.position = Camera.main.transform.position + player.forward * 1.5f + Vector3.up * 0.5f;
+            Resolve<Survival.Signals.PlayerLookAt>().Fire(target.position, 0.1f);
+            Run("wait 0.2");
+            var button = GameObject.Find("_actionButton").GetComponent<Survival.Widgets.UI.Button.UISimpleButton>();
+            button.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            Run("wait 0.5");
+            button.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+            Run("wait 0.5");
+        }
+
         [Fact]
-        public void SharkAroundTheRaftTakesSpearDamageOnItsHpBarAndDiesIntoLoot()
+        public void SharkAroundTheRaftTakesSpearHitsOnItsHpBarAndDiesIntoLoot()
         {
             StartIn("Game");
             var shark = Shark();
-            var player = Object.FindObjectOfType<Movement>().transform;
             Assert.DoesNotContain("_healthBarPrefab(Clone)", Run("screen"));
 
-            Resolve<DamageManager>().DoDamage(shark.GetObject, 30);
-            player.LookAt(shark.GetObject.transform);
-            Run("wait 0.1");
+            HoldSpearOnTheRaft();
+            SwingSpearAt(shark);
             Assert.Contains("_healthBarPrefab(Clone)/_slider", Run("screen"));
 
-            Resolve<DamageManager>().DoDamage(shark.GetObject, 100);
+            for (var i = 0; i < 9 && Run("screen").Contains("_healthBarPrefab(Clone)"); i++)
+            {
+                SwingSpearAt(shark);
+            }
             Run("wait 2");
-
             Assert.Equal("DropContainer", LayerMask.LayerToName(shark.GetObject.layer));
         }
 

@@ -53,6 +53,7 @@ namespace Game.Tests
             var status = Resolve<PlayerStatus>();
             Run("wait 46");
             Assert.Equal(9, status.Thirst.Value);
+            Assert.Contains("_statusHealthBar(Clone)/_thirst/_text text=\"9/10\"", Run("screen"));
 
             status.Thirst.SetValue(0);
             Run("wait 0.1");

@@ -72,7 +72,7 @@ namespace UnityPlayer
         }
 
         // A prefab is given in data by its name, components (full type names) and children:
-        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false, "layer": "Enemy", "position": {"x": 1} }.
+        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false, "layer": "Enemy", "tag": "Enemy", "position": {"x": 1} }.
         private sealed class PrefabData : JsonConverter
         {
             internal static readonly PrefabData Instance = new PrefabData();
@@ -142,6 +142,10 @@ namespace UnityPlayer
                 if (data["layer"] != null)
                 {
                     go.layer = LayerMask.NameToLayer((string)data["layer"]);
+                }
+                if (data["tag"] != null)
+                {
+                    go.tag = (string)data["tag"];
                 }
                 return go;
             }
