@@ -7,6 +7,7 @@ using Survival.Ai.Enemy;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Components;
 using Survival.Controllers;
+using Survival.Signals;
 using Survival.Views;
 using UnityEngine;
 using Xunit;
@@ -41,7 +42,7 @@ namespace Game.Tests
                 c.Selected = c == cell;
             }
             var player = Object.FindObjectOfType<Movement>().transform;
-            player.position = new Vector3(0f, 1.5f, 1f);
+            player.position = new Vector3(0f, 1.5f, 2.4f);
             Run("wait 0.5");
         }
 
@@ -51,7 +52,7 @@ namespace Game.Tests
             var player = Object.FindObjectOfType<Movement>().transform;
             var target = shark.GetObject.transform;
             DG.Tweening.ShortcutExtensions.DOKill(target);
-            target.position = Camera.main.transform.position + player.forward * 1.5f + Vector3.up * 0.5f;
+            target.position = Camera.main.transform.position + player.forward * 1.8f + Vector3.up * 0.5f;
             Resolve<Survival.Signals.PlayerLookAt>().Fire(target.position, 0.1f);
             Run("wait 0.2");
             var button = GameObject.Find("_actionButton").GetComponent<Survival.Widgets.UI.Button.UISimpleButton>();
@@ -78,6 +79,29 @@ namespace Game.Tests
             }
             Run("wait 2");
             Assert.Equal("DropContainer", LayerMask.LayerToName(shark.GetObject.layer));
+        }
+
+        [Fact]
+        public void J36_SharkBitesTheNearestFoundationBlocksCraftingAndTheEnemyButtonTurnsThePlayerToIt()
+        {
+            StartIn("Game");
+            var shark = Shark();
+            Run("wait 0.5");
+            Assert.DoesNotContain("_staticEnsPanel(Clone)", Run("screen"));
+
+            // What SharkAttack fires when the timer for the next attack ends.
+            Resolve<EnemyActionDone>().Fire(shark.GetUid, DefaultNamespace.Survival.Ai.Enemy.TypeEndAction.Done);
+            Run("wait 5");
+            var sharkAt = shark.GetObject.transform.position;
+            Assert.True(Vector3.Distance(sharkAt, Vector3.zero) < 2f);
+            Run("tap _craftingButton");
+            Assert.DoesNotContain("_crafting(Clone)", Run("screen"));
+
+            Assert.Contains("_staticEnsPanel(Clone)/_icon sprite=icon_shark", Run("screen"));
+            Run("tap _staticEnsPanel(Clone)/_button");
+            Run("wait 0.5");
+            var toShark = sharkAt - Object.FindObjectOfType<Movement>().transform.position;
+            Assert.True(Vector3.Angle(Object.FindObjectOfType<Movement>().transform.forward, new Vector3(toShark.x, 0f, toShark.z)) < 5f);
         }
 
         [Fact]

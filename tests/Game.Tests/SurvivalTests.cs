@@ -100,9 +100,14 @@ namespace Game.Tests
             StartIn("Game");
             Run("tap _backpackButton");
             var coconut = System.Array.Find(Object.FindObjectsOfType<UnityEngine.UI.Image>(), i => i.name == "_icon" && i.sprite != null && i.sprite.name == "Coconut");
-            coconut.transform.parent.gameObject.GetComponent<IPointerDownHandler>().OnPointerDown(new PointerEventData(null));
+            var cell = coconut.transform.parent.gameObject;
+            var click = new PointerEventData(null) { pointerEnter = cell };
+            cell.GetComponent<IPointerDownHandler>().OnPointerDown(click);
+            cell.GetComponent<IPointerClickHandler>().OnPointerClick(click);
+            Run("wait 0.1");
+            Assert.Contains("_foodDescription/_buttonUse [tap]", Run("screen"));
 
-            Resolve<SelectionManager>().OnConsume();
+            Run("tap _foodDescription/_buttonUse");
 
             Assert.Equal(1, Resolve<StackContainer>().Count("Coconut"));
         }
