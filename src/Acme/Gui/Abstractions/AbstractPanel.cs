@@ -9,8 +9,8 @@ namespace Acme.Gui.Abstractions
 
         public void Attach(Transform parent)
         {
-            transform.SetParent(parent, false);
             gameObject.SetActive(true);
+            transform.SetParent(parent, false);
         }
 
         public void Detach()
