@@ -148,6 +148,7 @@ public static class Program
         Root<DescriptionSize>();
         Root<AudioPlayer>();
         Root<ExitFromScene>();
+        UnityPlayer.Assets.Populate(Root<DefaultNamespace.Tutorial.TutorialScene>());
     }
 
     private static void Map()

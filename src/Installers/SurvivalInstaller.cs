@@ -149,6 +149,8 @@ namespace Installers
             Container.DeclareSignal<UnregisterTutorialStep>();
 
             Container.BindInterfacesAndSelfTo<QuestSignals>().AsSingle();
+            Container.DeclareSignal<Stories.Signals.StoriesSignals.StoryStart>();
+            Container.Bind<Stories.Signals.StoriesSignals.Story>().AsSingle();
             Container.BindInterfacesAndSelfTo<StatusSignals>().AsSingle();
             Container.BindInterfacesAndSelfTo<TextMessageSignals>().AsSingle();
         }
@@ -279,6 +281,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudDamageManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudMarkerManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudQuestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<UiPointer>().AsSingle();
             Container.BindInterfacesAndSelfTo<HealthBarManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ConsoleManager>().AsSingle();

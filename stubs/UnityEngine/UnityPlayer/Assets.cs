@@ -195,8 +195,8 @@ namespace UnityPlayer
             return asset;
         }
 
-        // A component with prefab fields (an installer) reads them from Data/<Type.FullName>.json, as its scene would give them.
-        internal static void Populate(Component component)
+        // A component with prefab fields (an installer, or a scene object the start names) reads them from Data/<Type.FullName>.json, as its scene would give them.
+        public static void Populate(Component component)
         {
             string path = Path.Combine(AppContext.BaseDirectory, "Data", component.GetType().FullName + ".json");
             if (File.Exists(path))
