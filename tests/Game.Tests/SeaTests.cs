@@ -223,6 +223,8 @@ namespace Game.Tests
             Assert.Equal(island.GetModel().Containers.Count, Object.FindObjectsOfType<DropContainerComponent>().Count(c => c.Type != DropContainers.Type.Enemy));
             Assert.Contains(Resolve<EnemyFabric>().GetManagers().Values, m => m.GetTruncateUid == "Spider");
             Assert.Contains(Object.FindObjectsOfType<PickableComponent>(), p => p.name == "Stones(Clone)OnIsland");
+            var spider = Resolve<EnemyFabric>().GetManagers().Values.First(m => m.GetTruncateUid == "Spider").GetObject.transform.position;
+            Assert.True(Vector3.Distance(spider, island.GetModel().Position) > 5 && spider.y > 0f);
         }
 
         [Fact]
@@ -240,7 +242,8 @@ namespace Game.Tests
 
             Assert.InRange(status.Hunger.Value, hunger - 11, hunger - 10);
             Assert.Equal(0, Resolve<PlayerManager>().GetPlayerJson().Dublon);
-            Assert.True(Vector3.Distance(Object.FindObjectOfType<Movement>().transform.position, island.GetModel().Position) < 5);
+            Assert.True(Vector3.Distance(Object.FindObjectOfType<Movement>().transform.position, island.GetModel().Position) < 15);
+            Assert.False(Object.FindObjectOfType<Movement>().IsSwimming());
         }
 
         [Fact]

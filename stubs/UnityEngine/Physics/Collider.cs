@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Collider and the 3D colliders): world bounds from the transform, used by Physics.
+// Stand-in for the Unity engine (UnityEngine.Collider and the 3D colliders): world bounds from the transform, used by Physics;
+// isTrigger, center and size are serialized as Unity's m_IsTrigger, m_Center, m_Size, so prefab data can give them.
 using System;
 
 namespace UnityEngine
@@ -13,7 +14,13 @@ namespace UnityEngine
             set => _enabled = value;
         }
 
-        public bool isTrigger { get; set; }
+        [SerializeField] private bool m_IsTrigger;
+
+        public bool isTrigger
+        {
+            get => m_IsTrigger;
+            set => m_IsTrigger = value;
+        }
 
         public Bounds bounds => WorldBounds();
 
@@ -24,8 +31,20 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = new Vector3(1f, 1f, 1f);
+        [SerializeField] private Vector3 m_Center;
+        [SerializeField] private Vector3 m_Size = new Vector3(1f, 1f, 1f);
+
+        public Vector3 center
+        {
+            get => m_Center;
+            set => m_Center = value;
+        }
+
+        public Vector3 size
+        {
+            get => m_Size;
+            set => m_Size = value;
+        }
 
         internal override Bounds WorldBounds() => Bounds.OfBox(transform, center, size);
     }
