@@ -242,14 +242,18 @@ namespace Game.Tests
         {
             StartIn("Game");
             var station = Build("NetForCatching");
-            Scene.Resolve<CollectItems>().Fire(station.Uid, Scene.Resolve<Items>().Get("Metal"), 3);
+            Scene.Resolve<TestSpawnPickable>().Fire("Wood");
+            var drifting = Object.FindObjectsOfType<PickableComponent>().Single(p => p.gameObject.activeSelf);
+            drifting.transform.position = new Vector3(6f, 0f, 3f);
+            Run("wait 3"); // it drifts through the net stretched across the raft's stern
+            Assert.False(drifting.gameObject.activeSelf);
             Scene.Resolve<OpenStation>().Fire(station);
             Run("wait 1.5");
             Assert.DoesNotContain("_collector(Clone)/_video ", Run("screen"));
 
             Run("tap _collector(Clone)/_collect");
 
-            Assert.Equal(3, Count("Metal"));
+            Assert.Equal(7, Count("Wood"));
             Assert.True(Scene.Resolve<StationManager>().Current.StorageOutput.Cells.All(c => c.IsEmpty()));
         }
 
