@@ -208,6 +208,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J27_TheCanopyRegeneratesHealthAndItsUpgradeRegeneratesMore()
+        {
+            StartIn("Game");
+            Open("Canopy");
+            Assert.Equal(1, Scene.Resolve<PlayerStatus>().Health.Regenerate);
+            Assert.Contains("_statusText text=\"Health\"", Run("screen"));
+
+            Run("tap _statusStorage(Clone)/_upgrade");
+
+            Assert.Equal(2, Scene.Resolve<PlayerStatus>().Health.Regenerate);
+            Assert.Equal(4, Count("Wood"));
+        }
+
+        [Fact]
         public void J27_TheBuildStoragePromptOpensCraftingOnTheStoragesRecipe()
         {
             StartIn("Game");
