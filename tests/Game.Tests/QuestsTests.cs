@@ -31,19 +31,23 @@ namespace Game.Tests
             Assert.Equal("Tutorial01", Resolve<IDataService>().GetString("InteractableTutorial.Step"));
         }
 
+        /// <summary>The call turns the camera to the tutorial box; the hook brings it in, and the finished quest's HUD button hands out the reward.</summary>
         [Fact]
-        public void FinishedQuestGivesItsRewardAndTheNextQuestStarts()
+        public void J51_HookedTutorialBoxFinishesTheFirstStepAndItsHudButtonClaimsTheReward()
         {
             StartTutorial();
             var backpack = Resolve<StackContainer>();
-            var wood = backpack.Count(new ThingType("Wood"));
+            var plastic = backpack.Count(new ThingType("Plastic"));
+            Run("wait 2");
 
-            Resolve<StatisticsInc>().Fire("resource.collected.all");
-            Assert.Equal(Quests.Enums.QuestState.Finished, Resolve<QuestManager>().Started.Single(q => q.Uid == "Tutorial01").State);
-            Resolve<QuestSignals>().Done.Fire("Tutorial01");
+            Run("tap _actionButton");
+            Run("wait 3");
+            Assert.Equal(plastic + 6, backpack.Count(new ThingType("Plastic")));
+            Run("tap _quest1");
             Run("wait 5");
 
-            Assert.Equal(wood + 2, backpack.Count(new ThingType("Wood")));
+            Assert.Equal(plastic + 8, backpack.Count(new ThingType("Plastic")));
+            Assert.Contains("_statusHealthBar(Clone)/_level text=\"2\"", Run("screen"));
             Assert.Equal("Tutorial39", Resolve<QuestManager>().Started.Single().Uid);
         }
 
