@@ -89,9 +89,9 @@ namespace Statistics
             foreach (var item in _local.Items)
             {
                 var entry = _global.GetOrAdd(item.Key);
-                entry.Total += item.Value.Total;
-                entry.Count += item.Value.Count;
-                entry.Last = item.Value.Last;
+                entry.Total += item.Entry.Total;
+                entry.Count += item.Entry.Count;
+                entry.Last = item.Entry.Last;
             }
 
             _dataService.SetObject(LocalKey, _local);
@@ -120,21 +120,29 @@ namespace Statistics
         }
 
         [Serializable]
+        private class Item
+        {
+            public string Key;
+            public StatisticEntry Entry;
+        }
+
+        [Serializable]
         private class Entries
         {
-            public Dictionary<string, StatisticEntry> Items = new Dictionary<string, StatisticEntry>();
+            public List<Item> Items = new List<Item>();
 
             public StatisticEntry Find(string key)
             {
-                return Items.TryGetValue(key, out var entry) ? entry : null;
+                return Items.Find(i => i.Key == key)?.Entry;
             }
 
             public StatisticEntry GetOrAdd(string key)
             {
-                if (!Items.TryGetValue(key, out var entry))
+                var entry = Find(key);
+                if (entry == null)
                 {
                     entry = new StatisticEntry();
-                    Items.Add(key, entry);
+                    Items.Add(new Item { Key = key, Entry = entry });
                 }
 
                 return entry;

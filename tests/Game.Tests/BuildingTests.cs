@@ -117,7 +117,7 @@ namespace Game.Tests
             while (debris == null && Time.time < 30f)
             {
                 Run("wait 1");
-                debris = Object.FindObjectsOfType<Survival.Components.PickableComponent>().OrderBy(p => p.transform.position.magnitude).FirstOrDefault();
+                debris = Object.FindObjectsOfType<Survival.Components.PickableComponent>().Where(p => p.Uid != "TutorialBox").OrderBy(p => p.transform.position.magnitude).FirstOrDefault();
             }
             var backpack = Resolve<Containers.Controllers.StackContainer>();
             var loot = new[] { "Wood", "Plastic", "Rope", "Metal", "Canned" };
