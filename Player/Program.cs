@@ -91,6 +91,14 @@ public static class Program
         return new GameObject(typeof(T).Name).AddComponent<T>();
     }
 
+    // A full-screen UI object, stretched over the screen as the scene's canvas lays it out.
+    private static void FullScreen(Component view)
+    {
+        var rect = view.gameObject.AddComponent<RectTransform>();
+        rect.anchorMin = Vector2.zero;
+        rect.anchorMax = new Vector2(1f, 1f);
+    }
+
     private static T Child<T>(Component parent) where T : Component
     {
         var child = Root<T>();
@@ -143,7 +151,7 @@ public static class Program
         Root<Acme.Utils.UnityHelper>();
         Root<UIHudInterface>();
         Root<UIHudController>();
-        Root<UIGameWorldRaycast>();
+        FullScreen(Root<UIGameWorldRaycast>());
         Root<DescriptionService>();
         Root<DescriptionSize>();
         Root<AudioPlayer>();

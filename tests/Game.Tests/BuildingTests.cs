@@ -46,10 +46,7 @@ namespace Game.Tests
         /// <summary>Holds the HUD's action button for a moment, then lets it go.</summary>
         private static void PressAction()
         {
-            var button = GameObject.Find("_actionButton").GetComponent<UISimpleButton>();
-            button.OnPointerDown(new PointerEventData(null));
-            Run("wait 0.2");
-            button.OnPointerUp(new PointerEventData(null));
+            Run("hold _actionButton 0.2");
             Run("wait 0.2");
         }
 
@@ -97,7 +94,7 @@ namespace Game.Tests
 
             Run("tap _replaceButton");
             Aim(chest.transform.position);
-            Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = Centre, pressPosition = Centre });
+            Run("tap " + chest.name);
             Aim(new Vector3(1f, 0f, 2f));
             Run("tap _replace");
             Run("wait 0.5");

@@ -53,10 +53,12 @@ namespace Game.Tests
             StartIn("Game");
             Run("tap _pauseButton");
             Run("tap _pause(Clone)/_vibrationOff");
-            Run("tap _pause(Clone)/_close");
+            Run("type _pause(Clone)/_volume 0.3");
+            Run("key Escape");
 
             Assert.DoesNotContain("_pause(Clone)", Run("screen"));
             Assert.True(Scene.Resolve<GameSettings>().Vibration);
+            Assert.Equal(0.3f, Scene.Resolve<GameSettings>().Volume);
             Assert.True(ProjectContext.Instance.Container.Resolve<IDataService>().Has("Settings.All"));
         }
 

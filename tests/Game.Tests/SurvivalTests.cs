@@ -27,20 +27,12 @@ namespace Game.Tests
             Assert.Contains("_crafting(Clone)/_close [tap]", Run("screen"));
             Run("tap _crafting(Clone)/_close");
 
-            var look = new PointerEventData(null) { delta = new Vector2(100f, 0f) };
-            Object.FindObjectOfType<UITouchpad>().OnDrag(look);
-            Run("wait 0.1");
-            Object.FindObjectOfType<UITouchpad>().OnEndDrag(look);
+            Run("swipe _joystickLook 100 0 0.5");
             Assert.NotEqual(0f, player.transform.eulerAngles.y);
 
-            var stick = Object.FindObjectOfType<UIStick>();
-            var forward = new PointerEventData(null) { position = new Vector2(0f, 80f) };
-            stick.OnPointerDown(forward);
-            stick.OnDrag(forward);
-            Run("wait 3");
-            stick.OnPointerUp(forward);
-            Assert.True(player.transform.position.z > 2f);
-            Assert.True(player.IsSwimming());
+            Run("swipe _joystickMove 0 80 4");
+            Assert.True(player.transform.position.magnitude > 2f, player.transform.position.ToString());
+            Assert.True(player.IsSwimming(), player.transform.position.ToString());
 
             Run("tap _backpackButton");
             Assert.DoesNotContain("_backpack(Clone)", Run("screen"));

@@ -34,6 +34,7 @@ namespace UnityPlayer
             OpenedUrls.Clear();
             QuitRequested = false;
             _quitSent = false;
+            Input.Press(KeyCode.None);
             UnityEngine.Random.InitState(0);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player's screen and touch input: console commands screen, tap, drag, type, wait, scene, quit.
+// Stand-in for the Unity player's screen and touch input: console commands screen, tap, hold, drag, swipe, type, key, wait, scene, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,16 +70,28 @@ namespace UnityPlayer
                     }
                     Guard(output, () => Run(seconds));
                     break;
+                case "key":
+                    if (!Enum.TryParse(rest, out KeyCode key))
+                    {
+                        output.WriteLine("error: key NAME (a KeyCode: Escape)");
+                        return;
+                    }
+                    Input.Press(key);
+                    Guard(output, Frame);
+                    Guard(output, Frame);
+                    break;
                 case "screen":
                 case "scene":
                 case "tap":
+                case "hold":
                 case "drag":
+                case "swipe":
                 case "type":
                     Guard(output, () => Command(command, rest, output));
                     Guard(output, Frame);
                     break;
                 default:
-                    output.WriteLine($"error: unknown command '{command}' (screen, tap PATH, drag PATH PATH, type PATH TEXT, wait SECONDS, scene, quit)");
+                    output.WriteLine($"error: unknown command '{command}' (screen, tap PATH, hold PATH SECONDS, drag PATH PATH, swipe PATH DX DY SECONDS, type PATH TEXT, key NAME, wait SECONDS, scene, quit)");
                     return;
             }
             for (int i = urls; i < OpenedUrls.Count; i++)
@@ -114,9 +126,31 @@ namespace UnityPlayer
             {
                 return;
             }
-            if (command == "tap")
+            Vector2 at = ScreenPosition(target);
+            if (IsWorld(target) && (at.x < 0f || at.y < 0f || at.x > Screen.width || at.y > Screen.height))
             {
-                Tap(target);
+                output.WriteLine($"error: {PathOf(target)} is not on the screen: turn to it first");
+            }
+            else if (command == "tap")
+            {
+                Tap(target, 0f);
+            }
+            else if (command == "hold" || command == "swipe")
+            {
+                float[] numbers = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+                    .Select(n => float.TryParse(n, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray();
+                if (numbers.Length != (command == "hold" ? 1 : 3) || numbers.Any(float.IsNaN))
+                {
+                    output.WriteLine(command == "hold" ? "error: hold PATH SECONDS" : "error: swipe PATH DX DY SECONDS");
+                }
+                else if (command == "hold")
+                {
+                    Tap(target, numbers[0]);
+                }
+                else
+                {
+                    Swipe(target, new Vector2(numbers[0], numbers[1]), numbers[2]);
+                }
             }
             else if (command == "drag")
             {
@@ -129,9 +163,15 @@ namespace UnityPlayer
             else
             {
                 InputField field = target.GetComponent<InputField>();
+                Slider slider = target.GetComponent<Slider>();
+                if (slider != null && float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+                {
+                    slider.value = value;
+                    return;
+                }
                 if (field == null)
                 {
-                    output.WriteLine($"error: no InputField at {PathOf(target)}");
+                    output.WriteLine($"error: no InputField or Slider at {PathOf(target)}");
                     return;
                 }
                 if (rest.Length >= 2 && rest.StartsWith("\"") && rest.EndsWith("\""))
@@ -224,17 +264,28 @@ namespace UnityPlayer
                 output.WriteLine("error: PATH missing");
                 return null;
             }
+            int index = -1;
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out index))
+            {
+                path = path.Substring(0, hash);
+            }
             List<GameObject> all = Roots().SelectMany(Active).ToList();
             List<GameObject> found = all.Where(g => PathOf(g) == path).ToList();
             if (found.Count == 0)
             {
                 found = all.Where(g => PathOf(g).EndsWith("/" + path)).ToList();
             }
-            if (found.Count == 1)
+            if (index >= 0 && index < found.Count)
+            {
+                return found[index];
+            }
+            if (found.Count == 1 && index < 0)
             {
                 return found[0];
             }
-            output.WriteLine(found.Count == 0 ? $"error: no active object at '{path}'" : $"error: '{path}' is not unique:");
+            output.WriteLine(found.Count == 0 ? $"error: no active object at '{path}'"
+                : index >= 0 ? $"error: '{path}' has {found.Count} matches, #{index} is not one:" : $"error: '{path}' is not unique (use PATH#N):");
             foreach (GameObject go in found)
             {
                 output.WriteLine("  " + PathOf(go));
@@ -258,11 +309,12 @@ namespace UnityPlayer
             {
                 line += c switch
                 {
-                    Text t => $" text=\"{Escape(t.text)}\"",
-                    TMP_Text t => $" text=\"{Escape(t.text)}\"",
-                    Image i when i.sprite != null && !string.IsNullOrEmpty(i.sprite.name) => $" sprite={i.sprite.name}",
+                    Text t when t.enabled => $" text=\"{Escape(t.text)}\"",
+                    TMP_Text t when t.enabled => $" text=\"{Escape(t.text)}\"",
+                    Image i when i.enabled && i.sprite != null && !string.IsNullOrEmpty(i.sprite.name) => $" sprite={i.sprite.name}",
                     Button b => b.interactable ? " [button]" : " [button disabled]",
                     Toggle t => t.isOn ? " [toggle on]" : " [toggle off]",
+                    Slider l => string.Format(CultureInfo.InvariantCulture, " [slider {0:0.##} of {1:0.##}..{2:0.##}]", l.value, l.minValue, l.maxValue),
                     InputField f => $" [input \"{Escape(f.text)}\"]",
                     _ => ""
                 };
@@ -293,21 +345,49 @@ namespace UnityPlayer
 
         private static string Escape(string s) => (s ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n");
 
+        // A world object is what the camera sees and a ray can hit: outside any RectTransform, with a collider.
+        private static bool IsWorld(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (t is RectTransform)
+                {
+                    return false;
+                }
+            }
+            return go.GetComponentsInChildren<Collider>(true).Length > 0;
+        }
+
+        private static bool IsFullScreen(GameObject go) =>
+            go.transform is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1f, 1f);
+
+        // Where the player touches: a world object's projection, the centre of a full-screen UI object, else its position.
         private static Vector2 ScreenPosition(GameObject go)
         {
             Vector3 p = go.transform.position;
             Camera camera = Camera.main;
-            bool ui = false;
-            for (Transform t = go.transform; t != null && !ui; t = t.parent)
+            if (IsFullScreen(go))
             {
-                ui = t is RectTransform;
+                p = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             }
-            if (!ui && camera != null)
+            else if (IsWorld(go) && camera != null)
             {
                 Vector3 s = camera.WorldToScreenPoint(p);
                 p = s.z > 0f ? s : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             }
             return new Vector2(p.x, p.y);
+        }
+
+        // A touch on a world object reaches the topmost full-screen UI raycast target above it, as Unity's event system sends it.
+        private static GameObject TouchTarget(GameObject go)
+        {
+            if (!IsWorld(go))
+            {
+                return go;
+            }
+            GameObject top = Roots().SelectMany(Active)
+                .LastOrDefault(g => IsFullScreen(g) && Own(g).Any(c => c is IPointerClickHandler || c is IPointerDownHandler));
+            return top ?? go;
         }
 
         private static GameObject Send<T>(GameObject go, Action<T> call) where T : class, IEventSystemHandler
@@ -327,14 +407,16 @@ namespace UnityPlayer
             return null;
         }
 
-        private static void Tap(GameObject go)
+        private static void Tap(GameObject touched, float seconds)
         {
-            Vector2 position = ScreenPosition(go);
+            Vector2 position = ScreenPosition(touched);
+            GameObject go = TouchTarget(touched);
             PointerEventData data = new PointerEventData(null) { position = position, pressPosition = position, pointerEnter = go };
             Input.mousePosition = position;
             Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
             data.pointerPress = Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             Messages.Send(go, "OnMouseDown");
+            Run(seconds);
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             Messages.Send(go, "OnMouseUp");
             Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
@@ -357,6 +439,29 @@ namespace UnityPlayer
             Send<IPointerUpHandler>(from, h => h.OnPointerUp(data));
             Send<IDropHandler>(to, h => h.OnDrop(data));
             Send<IEndDragHandler>(from, h => h.OnEndDrag(data));
+        }
+
+        // Presses on the object, moves the pointer by the offset over that many seconds (a drag event a frame), releases.
+        private static void Swipe(GameObject go, Vector2 offset, float seconds)
+        {
+            Vector2 start = ScreenPosition(go);
+            PointerEventData data = new PointerEventData(null) { position = start, pressPosition = start, pointerEnter = go };
+            Input.mousePosition = start;
+            data.pointerPress = Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            data.pointerDrag = Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
+            int frames = Math.Max(1, (int)Math.Ceiling(seconds / Time.Step - 1e-3));
+            for (int i = 1; i <= frames; i++)
+            {
+                Vector2 position = start + offset * ((float)i / frames);
+                data.delta = position - data.position;
+                data.position = position;
+                Input.mousePosition = position;
+                Send<IDragHandler>(go, h => h.OnDrag(data));
+                Frame();
+            }
+            data.delta = Vector2.zero;
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+            Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
         }
     }
 }
