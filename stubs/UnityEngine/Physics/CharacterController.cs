@@ -1,11 +1,19 @@
-// Stand-in for the Unity engine (UnityEngine.CharacterController): Move shifts the transform and lands it on top of solid colliders below.
+// Stand-in for the Unity engine (UnityEngine.CharacterController): Move shifts the transform and lands it on top of solid colliders below;
+// center is serialized as Unity's m_Center, so prefab data can give it.
 using System;
 
 namespace UnityEngine
 {
     public class CharacterController : Collider
     {
-        public Vector3 center { get; set; }
+        [SerializeField] private Vector3 m_Center;
+
+        public Vector3 center
+        {
+            get => m_Center;
+            set => m_Center = value;
+        }
+
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public bool isGrounded { get; private set; }
