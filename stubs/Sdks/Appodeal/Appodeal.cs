@@ -1,4 +1,5 @@
-// Stand-in for the Appodeal Unity plugin (AppodealAds.Unity.Api): ads load at once, shown ones report on the next frame.
+// Stand-in for the Appodeal Unity plugin (AppodealAds.Unity.Api): ads load at once and a listener hears so on the next frame
+// (after the game's providers subscribe); shown ones report on the next frame.
 using System.Collections.Generic;
 using AppodealAds.Unity.Common;
 
@@ -72,19 +73,25 @@ namespace AppodealAds.Unity.Api
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener)
         {
             _videoListener = listener;
-            if (_loaded.Contains(REWARDED_VIDEO))
+            AppodealFrames.NextFrame(() =>
             {
-                listener.onRewardedVideoLoaded(false);
-            }
+                if (_loaded.Contains(REWARDED_VIDEO))
+                {
+                    listener.onRewardedVideoLoaded(false);
+                }
+            });
         }
 
         public static void setInterstitialCallbacks(IInterstitialAdListener listener)
         {
             _interstitialListener = listener;
-            if (_loaded.Contains(INTERSTITIAL))
+            AppodealFrames.NextFrame(() =>
             {
-                listener.onInterstitialLoaded(false);
-            }
+                if (_loaded.Contains(INTERSTITIAL))
+                {
+                    listener.onInterstitialLoaded(false);
+                }
+            });
         }
 
         public static bool show(int adTypes)

@@ -71,5 +71,10 @@ namespace UnityEngine.Audio
             _values[name] = value;
             return true;
         }
+
+        public bool GetFloat(string name, out float value)
+        {
+            return _values.TryGetValue(name, out value);
+        }
     }
 }

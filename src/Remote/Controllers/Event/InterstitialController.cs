@@ -60,7 +60,20 @@ namespace Survival.Helpers
 
         public void Show()
         {
-            
+            if (!_tutorDone)
+            {
+                return;
+            }
+
+            _step++;
+            if (_step < STEPS_TO_NEXT_ADV || Time.time < _time)
+            {
+                return;
+            }
+
+            InitParameters();
+            _showCount++;
+            _advertise.ShowInterstitial("interstitial");
         }
 
         private void InitParameters()

@@ -12,7 +12,7 @@ namespace Advertising {
 			int autopreload = 0,
 			string key = "APP_KEY_PLACEHOLDER")
 		{
-			Controller = new AdSDKController(autopreload);
+			Controller = new AppodealController(key, autopreload);
 		}
 	}
 
