@@ -132,9 +132,8 @@ namespace Game.Tests
             Assert.True(loot.Sum(backpack.Count) > before);
         }
 
-        /// <summary>The redeeming video is handed to the platform plugin (AdvertiseShow.ShowVideo), which never reports back here.</summary>
         [Fact]
-        public void J35_AHookedDublonChestShowsTheDublonButtonForTwoMinutes()
+        public void J35_AHookedDublonChestShowsTheDublonButtonForTwoMinutesAndItsVideoGivesThreeDublons()
         {
             StartIn("Game");
 
@@ -144,6 +143,10 @@ namespace Game.Tests
             var screen = Run("screen");
             Assert.Contains("_buttonDubli [tap]", screen);
             Assert.Contains("_dublonTime text=\"01:5", screen);
+
+            Run("tap _buttonDubli");
+            Run("wait 0.5");
+            Assert.Equal(4, Resolve<Survival.Controllers.SaveGameManager>().GetPlayer().Dublon);
         }
 
         [Fact]

@@ -151,7 +151,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J25_AProcessSlotBoughtFromTheHudForDublonsRaisesTheMaximum()
+        public void J25_ProcessSlotsBoughtFromTheHudByVideoAndForDublonsRaiseTheMaximum()
         {
             StartIn("Game");
             Scene.Resolve<DublonSignals>().DublonAdd.Fire(5, "test");
@@ -159,13 +159,16 @@ namespace Game.Tests
             Run("tap _needMoreProcesses(Clone)/_ok");
             Assert.Contains("_buyMoreView(Clone)/_time2 text=\"1 day\"", Run("screen"));
 
-            Run("tap _buyMoreView(Clone)/_buy1"); // the video never plays: nothing is bought
-            Assert.Equal(3, Scene.Resolve<ProcessesManager>().GetMax());
+            Run("tap _buyMoreView(Clone)/_buy1");
+            Run("wait 0.1");
+            Assert.Equal(4, Scene.Resolve<ProcessesManager>().GetMax());
+            Run("tap _processesButton");
+            Run("tap _needMoreProcesses2(Clone)/_ok");
             Run("tap _buyMoreView(Clone)/_buy2");
             Run("wait 1");
 
             var screen = Run("screen");
-            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"4/4\"", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"5/5\"", screen);
             Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"3\"", screen);
             Assert.DoesNotContain("_buyMoreView(Clone)", screen);
         }
@@ -238,18 +241,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_CollectingFromACollectorNetPutsItsCatchIntoTheBackpack()
+        public void J28_ACollectorNetsCatchDoubledByVideoGoesIntoTheBackpack()
         {
             StartIn("Game");
             var station = Build("NetForCatching");
             Scene.Resolve<CollectItems>().Fire(station.Uid, Scene.Resolve<Items>().Get("Metal"), 3);
             Scene.Resolve<OpenStation>().Fire(station);
             Run("wait 1.5");
-            Assert.DoesNotContain("_collector(Clone)/_video ", Run("screen"));
+            Run("tap _collector(Clone)/_video");
+            Run("wait 0.1");
 
             Run("tap _collector(Clone)/_collect");
 
-            Assert.Equal(3, Count("Metal"));
+            Assert.Equal(6, Count("Metal"));
             Assert.True(Scene.Resolve<StationManager>().Current.StorageOutput.Cells.All(c => c.IsEmpty()));
         }
 

@@ -83,20 +83,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J50_VideosNeverPlayAndTheNoAdsWindowLeadsToTheBank()
+        public void J50_TheBanksVideoGivesFiveDublonsAndAnInterstitialOpensTheNoAdsWindow()
         {
             StartIn("Game");
             Run("tap _bankButton");
             Run("tap VideoCell/_showButton");
             Run("wait 1");
-            Assert.Equal(1, Dublons);
-            Assert.False(Resolve<AdvertiseShow>().IsVideoReady());
+            Assert.Equal(6, Dublons);
+            Assert.Contains("_purchasePopup(Clone)/_count text=\"5\"", Run("screen"));
 
+            Run("tap _purchasePopup(Clone)/_ok");
             Run("tap _bankView(Clone)/_close");
-            Resolve<AdvertiseShow.Transitions>().DisableAdv.Fire();
+            Resolve<AdvertiseShow>().ShowInterstitial("islandreturn");
+            Run("wait 0.1");
             Run("tap _infoWindowNoAdv(Clone)/_okButton");
             Assert.Contains("_bankView(Clone)", Run("screen"));
         }
+
         [Fact]
         public void J43_GlobalMapOpensFromTheHudAndACloudLeadsToTheRadar()
         {
@@ -158,7 +161,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J44_RaftSailsToANewAnchorAndTheCoinBoostEndsTheTrip()
+        public void J44_RaftSailsToANewAnchorAndTheVideoBoostEndsTheTrip()
         {
             StartIn("Game");
             Run("wait 1");
@@ -172,12 +175,11 @@ namespace Game.Tests
             Run("tap _backpackButton");
             Run("tap _backpack(Clone)/_close");
             Assert.Contains("_anchorSwim/_cost text=\"1\"", Run("screen"));
-            Run("tap _anchorSwim/_accVideoButton");
             Assert.Equal(Position.ToAnchor, Resolve<JourneyManager>().GetPlayerPosition());
 
-            Run("tap _anchorSwim/_accCoinButton");
+            Run("tap _anchorSwim/_accVideoButton");
             Run("wait 2");
-            Assert.Equal(0, Dublons);
+            Assert.Equal(1, Dublons);
             Assert.Equal(Position.Anchor, Resolve<JourneyManager>().GetPlayerPosition());
             Assert.Equal(2, Resolve<PlayerPositionManager>().GetAnchor());
             Assert.Contains(2, Resolve<JourneyManager>().GetVisitedAnchors());

@@ -126,13 +126,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DoubleAndCrackWaitForAVideoThatNeverComes()
+        public void J40_DoubleByVideoDoublesTheLootAndCrackOpensAClosedBox()
         {
             StartIn("Game");
             OpenBoxNextToPlayer(DropContainers.Type.Open);
             Run("tap _onDouble");
             Run("wait 0.5");
-            Assert.Contains("_dropContainer(Clone)/_inventory/_prefab(Clone)/_count text=\"1\"", Run("screen"));
+            var screen = Run("screen");
+            Assert.Contains("_dropContainer(Clone)/_inventory/_prefab(Clone)/_count text=\"2\"", screen);
+            Assert.DoesNotContain("_onDouble", screen);
             Run("tap _onTakeAll");
             Run("wait 0.5");
 
@@ -140,8 +142,8 @@ namespace Game.Tests
             Run("tap _onBreak");
             Run("wait 0.5");
 
-            Assert.Contains("_dropContainerClosed(Clone)/_onBreak", Run("screen"));
-            Assert.Equal(DropContainers.Type.Close, Resolve<DropContainerManager>().Current.Type);
+            Assert.DoesNotContain("_dropContainerClosed(Clone)", Run("screen"));
+            Assert.NotEqual(DropContainers.Type.Close, Resolve<DropContainerManager>().Current.Type);
         }
 
         [Fact]

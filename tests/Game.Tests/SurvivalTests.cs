@@ -113,7 +113,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RestoreHungerButtonShowsAtFiveButTheVideoNeverComes()
+        public void J13_RestoreHungerButtonShowsAtFiveAndItsVideoRestoresHunger()
         {
             StartIn("Game");
             var status = Resolve<PlayerStatus>();
@@ -124,7 +124,7 @@ namespace Game.Tests
             Run("tap _restoreHunger");
             Run("wait 1");
 
-            Assert.Equal(5, status.Hunger.Value);
+            Assert.Equal(8, status.Hunger.Value);
         }
     }
 }
