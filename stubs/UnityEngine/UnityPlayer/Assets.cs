@@ -72,7 +72,8 @@ namespace UnityPlayer
         }
 
         // A prefab is given in data by its name, components (full type names) and children:
-        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false, "layer": "Enemy", "tag": "Enemy", "position": {"x": 1} }.
+        // "prefab": { "name": "Shark", "components": ["UnityEngine.BoxCollider"], "children": [ ... ], "active": false, "layer": "Enemy", "tag": "Enemy", "position": {"x": 1} };
+        // inside a prefab, a field given as a name ("_button": "_showButton") is that object of the prefab.
         private sealed class PrefabData : JsonConverter
         {
             internal static readonly PrefabData Instance = new PrefabData();
@@ -86,6 +87,12 @@ namespace UnityPlayer
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
+                if (reader.TokenType == JsonToken.String && _owner != null && _owner.Find((string)reader.Value) is Transform named)
+                {
+                    // A name refers to an object already in the prefab, as a Unity prefab links two components of one object.
+                    Discard(existingValue);
+                    return objectType == typeof(GameObject) ? named.gameObject : (object)(named.GetComponent(objectType) ?? named.gameObject.AddComponent(objectType));
+                }
                 if (reader.TokenType != JsonToken.StartObject)
                 {
                     reader.Skip();
@@ -96,17 +103,22 @@ namespace UnityPlayer
                 {
                     GameObject go = Build(Newtonsoft.Json.Linq.JObject.Load(reader), serializer);
                     go.transform.SetParent(_owner, false);
-                    GameObject placeholder = existingValue is Component c ? c.gameObject : existingValue as GameObject;
-                    if (_owner != null && placeholder != null && placeholder.transform.parent == _owner)
-                    {
-                        placeholder.transform.SetParent(null, false);
-                        UnityEngine.Object.Destroy(placeholder);
-                    }
+                    Discard(existingValue);
                     return objectType == typeof(GameObject) ? go : (object)(go.GetComponent(objectType) ?? go.AddComponent(objectType));
                 }
                 finally
                 {
                     World.AssetMode--;
+                }
+            }
+
+            private static void Discard(object existingValue)
+            {
+                GameObject placeholder = existingValue is Component c ? c.gameObject : existingValue as GameObject;
+                if (_owner != null && placeholder != null && placeholder.transform.parent == _owner)
+                {
+                    placeholder.transform.SetParent(null, false);
+                    UnityEngine.Object.Destroy(placeholder);
                 }
             }
 
