@@ -136,6 +136,7 @@ namespace Game.Tests
         public void J35_AHookedDublonChestShowsTheDublonButtonForTwoMinutesAndItsVideoGivesThreeDublons()
         {
             StartIn("Game");
+            Assert.DoesNotContain("_buttonDubli", Run("screen"));
 
             Resolve<AddSpecialItem>().Fire("Dublon");
             Run("wait 0.1");

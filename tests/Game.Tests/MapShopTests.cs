@@ -90,7 +90,9 @@ namespace Game.Tests
             Run("tap VideoCell/_showButton");
             Run("wait 1");
             Assert.Equal(6, Dublons);
-            Assert.Contains("_purchasePopup(Clone)/_count text=\"5\"", Run("screen"));
+            var screen = Run("screen");
+            Assert.Contains("_purchasePopup(Clone)/_count text=\"5\"", screen);
+            Assert.DoesNotContain("VideoCell/_showButton", screen);
 
             Run("tap _purchasePopup(Clone)/_ok");
             Run("tap _bankView(Clone)/_close");
