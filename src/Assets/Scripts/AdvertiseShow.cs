@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Signals;
@@ -109,7 +110,7 @@ namespace DefaultNamespace
 
                 var count = _dataService.GetInt(ADV_COUNT_KEY) + 1;
                 _dataService.SetInt(ADV_COUNT_KEY, count);
-                _analyticsManager.Event("advertise.interstitial", new System.Collections.Generic.Dictionary<string, object> { { "place", place }, { "count", count } });
+                _analyticsManager.Event("advertise.interstitial", new Dictionary<string, object> { { "place", place }, { "count", count } });
                 onSuccess?.Invoke();
                 _transitions.DisableAdv.Fire();
             });
@@ -160,7 +161,7 @@ namespace DefaultNamespace
                 _analyticsRaft.ShowVideo5();
             }
 
-            _analyticsManager.Event("advertise.video", new System.Collections.Generic.Dictionary<string, object> { { "place", _placeShowVideo }, { "result", result.ToString() }, { "data", _addAnalyticsData } });
+            _analyticsManager.Event("advertise.video", new Dictionary<string, object> { { "place", _placeShowVideo }, { "result", result.ToString() }, { "data", _addAnalyticsData } });
             CompleteVideo(result);
         }
 
