@@ -256,6 +256,7 @@ namespace Game.Tests
 
             Assert.True(Object.FindObjectOfType<Movement>().transform.position.magnitude < 10);
             Assert.DoesNotContain(Object.FindObjectsOfType<DropContainerComponent>(), c => c.Type != DropContainers.Type.Enemy);
+            Assert.Contains("_infoWindowNoAdv(Clone)", Run("screen")); // after the interstitial on the way back
         }
 
         [Fact]
