@@ -164,7 +164,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MainBoxOpensPrizeByPrizeFreeThenForDublonsAndIsGoneWhenEmptied()
+        public void MainBoxOpensPrizeByPrizeFreeByVideoThenForDublonsAndIsGoneWhenEmptied()
         {
             StartIn("Game");
             var box = OpenBoxNextToPlayer(DropContainers.Type.Main);
