@@ -103,6 +103,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APaidPurchaseTurnsTheInterstitialsOff()
+        {
+            StartIn("Game");
+            Run("tap _bankButton");
+            Resolve<MarketController>().Paid = true;
+            BuyFirstPack();
+            Run("wait 1");
+            Run("tap _purchasePopup(Clone)/_ok");
+            Run("tap _bankView(Clone)/_close");
+
+            Resolve<AdvertiseShow>().ShowInterstitial("islandreturn");
+            Run("wait 0.1");
+            Assert.DoesNotContain("_infoWindowNoAdv(Clone)", Run("screen"));
+        }
+
+        [Fact]
         public void J43_GlobalMapOpensFromTheHudAndACloudLeadsToTheRadar()
         {
             StartIn("Game");
