@@ -200,6 +200,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<RecipesSaveLoadManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<Consumator>().AsSingle();
             Container.BindInterfacesAndSelfTo<Builder>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<BuilderHelper>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<BuilderPreviewManager>().AsSingle();
             Container.Bind<BuilderPreview>().FromComponentInHierarchy().AsSingle();
             Container.Bind<PreviewFactory>().AsSingle();
@@ -328,6 +329,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<UpgradeForDublonsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<UpgradeStationManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<UpgradeStationManager.Transitions>().AsSingle();
         }

@@ -4,11 +4,15 @@ namespace ZenExtensions
 {
     public static class TransformExtensions
     {
+        // Removes what was instantiated into the transform (clones); its own children, from its prefab, stay.
         public static void RemoveAll(this Transform transform)
         {
             for (var i = transform.childCount - 1; i >= 0; i--)
             {
-                Object.Destroy(transform.GetChild(i).gameObject);
+                if (transform.GetChild(i).name.EndsWith("(Clone)"))
+                {
+                    Object.Destroy(transform.GetChild(i).gameObject);
+                }
             }
         }
     }

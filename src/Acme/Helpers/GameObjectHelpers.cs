@@ -16,6 +16,11 @@ namespace Acme.Helpers
 
         public static void Activate(this Component component)
         {
+            if (component == null)
+            {
+                return;
+            }
+
             component.gameObject.SetActive(true);
         }
 

@@ -59,8 +59,8 @@ namespace Survival.Widgets
         public void SetCostBuy(int cost, bool firstBuy)
         {
             _buyCost.text = cost.ToString();
-            _buy.gameObject.SetActive(!firstBuy);
-            _firstBuy.gameObject.SetActive(firstBuy);
+            _buy.gameObject.SetActive(firstBuy && _closed.activeSelf);
+            _firstBuy.gameObject.SetActive(!firstBuy && _closed.activeSelf);
         }
 
         public void SetCostSpeedup(int cost)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.CharacterController): Move shifts the transform and lands it on top of solid colliders below.
+// Stand-in for the Unity engine (UnityEngine.CharacterController): Move shifts the transform and lands it on top of solid colliders below, skinWidth above them as Unity keeps it.
 using System;
 
 namespace UnityEngine
@@ -8,6 +8,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
+        public float skinWidth { get; set; } = 0.08f;
         public bool isGrounded { get; private set; }
 
         internal override Bounds WorldBounds() =>
@@ -30,7 +31,7 @@ namespace UnityEngine
                     }
                     Bounds b = other.WorldBounds();
                     bool overlapXz = own.min.x <= b.max.x && own.max.x >= b.min.x && own.min.z <= b.max.z && own.max.z >= b.min.z;
-                    if (overlapXz && own.min.y <= b.max.y && before >= b.max.y - 0.01f)
+                    if (overlapXz && own.min.y <= b.max.y + skinWidth && before >= b.max.y - 0.01f)
                     {
                         top = Math.Max(top, b.max.y);
                     }
@@ -38,7 +39,7 @@ namespace UnityEngine
                 if (!float.IsNegativeInfinity(top))
                 {
                     Vector3 p = transform.position;
-                    transform.position = new Vector3(p.x, p.y + (top - own.min.y), p.z);
+                    transform.position = new Vector3(p.x, p.y + (top + skinWidth - own.min.y), p.z);
                     isGrounded = true;
                 }
             }

@@ -43,7 +43,7 @@ namespace Acme.Gui.Controllers
             open?.Invoke(window);
             if (window is IRootWindow && _stack.Count > 0)
             {
-                _stack.Peek().Unlisten();
+                _stack.Root(_stack.Count - 1).Unlisten();
             }
 
             _stack.Push(window);
@@ -54,11 +54,12 @@ namespace Acme.Gui.Controllers
         {
             if (_stack.Count > 1)
             {
-                var top = _stack.Pop();
+                var index = _stack.Caller();
+                var top = _stack.RemoveAt(index);
                 top.Hide();
                 if (top is IRootWindow)
                 {
-                    _stack.Peek().Listen();
+                    _stack.Root(index - 1).Listen();
                 }
             }
         }

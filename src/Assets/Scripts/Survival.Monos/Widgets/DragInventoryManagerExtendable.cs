@@ -91,7 +91,7 @@ namespace Survival.Widgets
             _view.SetInventory(_inventory);
             _statusUid = string.Empty;
 
-            _inventoryNext.Listen(Next);
+            _inventoryNext.Listen(NextWithRefresh);
             _unloadLevel.Listen(OnUnloadLevel);
         }
 
@@ -104,7 +104,7 @@ namespace Survival.Widgets
 
         private void OnUnloadLevel()
         {
-            _inventoryNext.Unlisten(Next);
+            _inventoryNext.Unlisten(NextWithRefresh);
             _unloadLevel.Unlisten(OnUnloadLevel);
         }
         
@@ -228,7 +228,7 @@ namespace Survival.Widgets
                 return;
             }
 
-            _dublonSignals.DublonDelayedSubtract.Fire(_nextCost, OnEnoughDublons, Next, "backpack_extension");
+            _dublonSignals.DublonDelayedSubtract.Fire(_nextCost, OnEnoughDublons, NextWithRefresh, "backpack_extension");
         }
 
         private void OnEnoughDublons(Action onNext)

@@ -266,6 +266,7 @@ namespace Survival.Controllers
 		{
 			_playerStatus.Health.Maximum = _levels.Levels[_playerJson.Level].HitPoints;
 			_playerStatus.Health.SetValue(_playerStatus.Health.Maximum);
+			_playerStatus.Health.CurrentAlertStep = _playerStatus.Hunger.CurrentAlertStep = _playerStatus.Thirst.CurrentAlertStep = 0;
 			_playerStatus.Hunger.SetValue(3);
 			_playerStatus.Thirst.SetValue(3);
 			_playerStatus.Hunger.Timer = _playerStatus.Hunger.Delay;

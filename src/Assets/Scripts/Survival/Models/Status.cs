@@ -144,7 +144,7 @@ namespace Survival.Models
         
         public float CurrentAlertNormilized()
         {
-            return (float)_settings.Alerts[CurrentAlertStep] / 100;
+            return CurrentAlertStep < _settings.Alerts.Length ? (float)_settings.Alerts[CurrentAlertStep] / 100 : -1f;
         }
     }
 

@@ -83,6 +83,15 @@ namespace Survival.Windows.Panels
                 _transitions.HpAlertManager.Fire();
                 _screenState.Fire(ScreenState.Pause);
             }
+
+            foreach (var status in new[] { _statusPlayer.Thirst, _statusPlayer.Hunger })
+            {
+                if (CheckStatus(status))
+                {
+                    _transitions.ThirstHungerAlertManager.Fire(status);
+                    _screenState.Fire(ScreenState.Pause);
+                }
+            }
         }
 
         private void OnPause(bool cond) => _isPause = cond;
@@ -203,10 +212,12 @@ namespace Survival.Windows.Panels
         public class Transitions
         {
             public readonly OpenSignal<HpAlertManager> HpAlertManager;
+            public readonly OpenSignal<ThirstHungerAlertManager, Status> ThirstHungerAlertManager;
 
             public Transitions(Acme.Gui.Controllers.WindowsController window)
             {
                 HpAlertManager = window.Window<HpAlertManager>();
+                ThirstHungerAlertManager = window.Window<ThirstHungerAlertManager, Status>();
             }
         }
     }

@@ -22,6 +22,7 @@ namespace Survival.Windows
         private readonly StatisticsAdd _onStatisticsAdd;
         private readonly GameSettings _settings;
         private readonly UnloadLevel _unLoadLevel;
+        private readonly RegenerateManager _regenerate;
         private bool _isPause;
 
         public PlayerStatusManager(
@@ -32,7 +33,8 @@ namespace Survival.Windows
             Pause onPause,
             StatisticsAdd onStatisticsAdd,
             GameSettings settings,
-            UnloadLevel unLoadLevel
+            UnloadLevel unLoadLevel,
+            RegenerateManager regenerate
         ) {
             _status = status;
             _consume = consume;
@@ -42,6 +44,7 @@ namespace Survival.Windows
             _onStatisticsAdd = onStatisticsAdd;
             _settings = settings;
             _unLoadLevel = unLoadLevel;
+            _regenerate = regenerate;
             
             _damage.Listen(OnDamage);
             _onPause.Listen(OnPause);
@@ -70,6 +73,7 @@ namespace Survival.Windows
             _status.Thirst.Listen(_damage.Fire);
             _consume.Listen(OnConsume);
             _unLoadLevel.Listen(Dispose);
+            _regenerate.Register(_status.Health);
         }
 
         private void Dispose() {
@@ -92,6 +96,8 @@ namespace Survival.Windows
 
         private void OnConsume(Item item) {
             _status.Health.Change(item.OnConsume.Health);
+            _status.Hunger.Change(item.OnConsume.Hunger);
+            _status.Thirst.Change(item.OnConsume.Thirst);
         }
 
         public void Tick() {

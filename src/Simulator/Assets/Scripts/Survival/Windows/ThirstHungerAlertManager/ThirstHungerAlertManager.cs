@@ -61,7 +61,7 @@ namespace Survival.Windows
             _state = ScreenState.Backpack;
             _screenState.Fire(_state);
             _analytics.Event("ui.open", new System.Collections.Generic.Dictionary<string, object>{{"name", "backpack.open"}});
-            _transitions.Backpack.Fire("InventoryInfo");
+            _transitions.Backpack.Fire("InventoryInfoNEW");
             _lowStatus.Fire(true,_currentStatus.Uid);
         }
                
