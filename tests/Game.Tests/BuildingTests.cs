@@ -68,6 +68,21 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void J31_CraftingAFoundationTurnsThePlayerToAFreeSpotBesideTheRaft()
+        {
+            StartIn("Game");
+            var look = Camera.main.transform.forward;
+            Resolve<Survival.Windows.Panels.HudControlsManager>().OnCrafting("ThatchFoundation");
+            Run("wait 1");
+
+            Run("tap _buttonCraftEnabled");
+            Run("wait 1");
+
+            Assert.NotEqual(look, Camera.main.transform.forward);
+            Assert.True(Camera.main.transform.forward.y < 0f);
+        }
+
+        [Fact]
         public void J33_ThreeAxeHitsDismantleAFoundationForHalfItsIngredients()
         {
             StartIn("Game");
@@ -94,6 +109,10 @@ namespace Game.Tests
             PressAction();
             Run("wait 1");
             var chest = Object.FindObjectsOfType<ConstructionInstance>().Single(c => c.Element == "Chest");
+            var replace = Resolve<ObserverManager>().GetObserver<ReplaceCondition>("ReplaceCondition");
+            Run("tap _replaceButton");
+            Run("tap _panel(Clone)/_cancel"); // before any construction is chosen
+            Assert.Equal(ReplaceCondition.None, replace.Value);
 
             Run("tap _replaceButton");
             Aim(chest.transform.position);
@@ -104,7 +123,7 @@ namespace Game.Tests
 
             Assert.Equal(new Vector3(1f, 0f, 2f), chest.transform.position);
             Assert.True(chest.gameObject.activeSelf);
-            Assert.Equal(ReplaceCondition.None, Resolve<ObserverManager>().GetObserver<ReplaceCondition>("ReplaceCondition").Value);
+            Assert.Equal(ReplaceCondition.None, replace.Value);
         }
     
         /// <summary>A returning player turns to the first debris that floats by and taps its hook marker: the hook is thrown and pulled back with it.</summary>

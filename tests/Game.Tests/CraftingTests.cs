@@ -171,6 +171,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J25_AClosedStationSlotIsBoughtForDublons()
+        {
+            StartIn("Game");
+            Open("FishNet");
+            Assert.DoesNotContain("_slot1/_buy [tap]", Run("screen"));
+
+            Run("tap _slot2/_buy"); // the player's 1 dublon
+            Run("wait 1");
+            var screen = Run("screen");
+            Assert.DoesNotContain("_slot2/_buy [tap]", screen);
+            Assert.Contains("_slot3/_buyCost text=\"3\"", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"0\"", screen);
+
+            Run("tap _slot3/_buy"); // too few dublons
+            Assert.Contains("_slot3/_buy [tap]", Run("screen"));
+        }
+
+        [Fact]
+        public void J26_TheDisabledUpgradeOffersTheLevelForDublons()
+        {
+            StartIn("Game");
+            Scene.Resolve<DublonSignals>().DublonAdd.Fire(5, "test");
+            var fishNet = Build("FishNet");
+            Scene.Resolve<OpenStation>().Fire(fishNet);
+            Run("wait 1");
+
+            Run("tap _upgradeDisabled");
+            Run("tap _yesNoPopup(Clone)/_yesButton");
+            Run("tap _craftUpgradable(Clone)/_close");
+            Scene.Resolve<OpenStation>().Fire(fishNet);
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.Contains("_stationUpgradable(Clone)/_level text=\"Level 2\"", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"1\"", screen);
+        }
+
+        [Fact]
         public void J26_AFishNetUsedOnceUpgradesForItsIngredients()
         {
             StartIn("Game");

@@ -63,7 +63,7 @@ namespace Game.Tests
         public void J15_ExpandTheBackpackForDublons()
         {
             StartIn("Game");
-            Resolve<DublonSignals>().DublonAdd.Fire(10, "test");
+            Resolve<DublonSignals>().DublonAdd.Fire(15, "test");
             Run("tap _backpackButton");
             Assert.Contains("_cost text=\"5\"", Run("screen"));
 
@@ -72,7 +72,16 @@ namespace Game.Tests
 
             Assert.Equal(25, Storage("Backpack").Length);
             Run("wait 1");
-            Assert.Contains("_dublons text=\"6\"", Run("screen"));
+            var screen = Run("screen");
+            Assert.Contains("_dublons text=\"11\"", screen);
+            Assert.Contains("_cost text=\"10\"", screen);
+
+            Run("tap _buyCells"); // the second, with the backpack still open
+            Run("tap _extendButton");
+            Run("wait 1");
+
+            Assert.Equal(30, Storage("Backpack").Length);
+            Assert.Contains("_dublons text=\"1\"", Run("screen"));
         }
 
         [Fact]

@@ -58,19 +58,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBanksCloseClosesTheBankUnderTheCallAndTheHudGetsItsStatusBarBack()
+        {
+            StartIn("Game");
+            Run("tap _bankButton");
+            Run("wait 6"); // the captain calls while the bank is open
+
+            Run("tap _bankView(Clone)/_close");
+
+            var screen = Run("screen");
+            Assert.DoesNotContain("_bankView(Clone)", screen);
+            Assert.Contains("_telephone/_takeCall [tap]", screen);
+            Assert.Contains("_hudPanel(Clone)/_panels/_statusHealthBar(Clone)/_bankButton [tap]", screen);
+            Run("tap _telephone/_takeCall");
+            Assert.Contains("text=\"Hello! Can you hear me? Pick up that box.\"", Run("screen"));
+        }
+
+        [Fact]
         public void TappedBackpackItemShowsItsDescriptionCard()
         {
             StartIn("Game");
             Run("tap _backpackButton");
-            var cell = Object.FindObjectsOfType<Survival.Widgets.UIDragContainerDisplay>().Single(d => d.name == "_inventory").Cells[0];
-            var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerEnter = cell.gameObject };
-            cell.OnPointerDown(data);
-            cell.OnPointerUp(data);
-            cell.GetComponent<InteractableDescription.Views.ItemObjectDescription>().OnPointerClick(data);
+            var cells = Object.FindObjectsOfType<Survival.Widgets.UIDragContainerDisplay>().Single(d => d.name == "_inventory").Cells;
+            foreach (var (cell, title) in new[] { (cells[0], "WOOD"), (cells[1], "PLASTIC") }) // the card shows each time
+            {
+                var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerEnter = cell.gameObject };
+                cell.OnPointerDown(data);
+                cell.OnPointerUp(data);
+                cell.GetComponent<InteractableDescription.Views.ItemObjectDescription>().OnPointerClick(data);
 
-            Assert.Contains("_itemDescription/_title text=\"WOOD\"", Run("screen"));
-            Run("tap _itemDescription/_buttonClose");
-            Assert.DoesNotContain("_itemDescription/_title", Run("screen"));
+                Assert.Contains($"_itemDescription/_title text=\"{title}\"", Run("screen"));
+                Run("tap _itemDescription/_buttonClose");
+                Assert.DoesNotContain("_itemDescription/_title", Run("screen"));
+            }
         }
 
         [Fact]

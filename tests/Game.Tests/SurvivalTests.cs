@@ -70,7 +70,10 @@ namespace Game.Tests
         public void DeathShowsTheGameOverStatisticsAndNextRespawnsOnTheRaft()
         {
             StartIn("Game");
-            Resolve<Damage>().Fire("Shark", 100);
+            Resolve<Damage>().Fire("Shark", 90);
+            Run("wait 16"); // both HP alerts passed: the autosave still runs
+            Assert.Equal(10, Resolve<SaveGameManager>().GetPlayer().Health.Value);
+            Resolve<Damage>().Fire("Shark", 10);
             Run("wait 1");
             Assert.Equal("GameOver", Run("scene").Trim());
             Assert.Contains("_heading text=\"EATEN BY A SHARK\"", Run("screen"));
@@ -81,6 +84,7 @@ namespace Game.Tests
             Assert.Equal(100, status.Health.Value);
             Assert.Contains("_healthText text=\"100/100\"", Run("screen"));
             Assert.False(Resolve<SaveGameManager>().GetPlayer().IsDie);
+            Assert.Equal(0, status.Health.CurrentAlertStep);
         }
 
         [Fact]
@@ -95,9 +99,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EatingTheSelectedCoconutUsesUpOne()
+        public void EatingTheSelectedCoconutUsesUpOneAndRaisesHungerAndThirst()
         {
             StartIn("Game");
+            var status = Resolve<PlayerStatus>();
+            status.Hunger.SetValue(4);
+            status.Thirst.SetValue(4);
             Run("tap _backpackButton");
             var coconut = System.Array.Find(Object.FindObjectsOfType<UnityEngine.UI.Image>(), i => i.name == "_icon" && i.sprite != null && i.sprite.name == "Coconut");
             var cell = coconut.transform.parent.gameObject;
@@ -110,6 +117,8 @@ namespace Game.Tests
             Run("tap _foodDescription/_buttonUse");
 
             Assert.Equal(1, Resolve<StackContainer>().Count("Coconut"));
+            Assert.Equal(9, status.Hunger.Value);
+            Assert.Equal(9, status.Thirst.Value);
         }
 
         [Fact]
@@ -125,6 +134,37 @@ namespace Game.Tests
             Run("wait 1");
 
             Assert.Equal(5, status.Hunger.Value);
+        }
+
+        [Fact]
+        public void J9_TheThirstAlertOpensAtItsThresholdAndItsInventoryButtonOpensTheBackpack()
+        {
+            StartIn("Game");
+            Resolve<PlayerStatus>().Thirst.SetValue(3);
+            Run("wait 0.1");
+            Assert.Contains("_thirstHungerAlert(Clone)/_thirstText text=\"30\"", Run("screen"));
+
+            Run("tap _thirstHungerAlert(Clone)/_inventory");
+
+            var screen = Run("screen");
+            Assert.DoesNotContain("_thirstHungerAlert(Clone)", screen);
+            Assert.Contains("_backpack(Clone)/_secondary/_inventoryInfoNEW(Clone)", screen);
+        }
+
+        [Fact]
+        public void J9_HealthRegeneratesOnceTheCanopyIsBuilt()
+        {
+            StartIn("Game");
+            var health = Resolve<PlayerStatus>().Health;
+            health.SetValue(50);
+            Run("wait 6");
+            Assert.Equal(50, health.Value);
+
+            var canopy = Resolve<Construct.Model.Constructions>().Find("Canopy");
+            Resolve<Construct.Model.Builder>().Create(canopy, Construct.Model.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Run("wait 6"); // 1 HP each 5 s (Canopy level 1)
+
+            Assert.Equal(52, health.Value);
         }
     }
 }
