@@ -4,6 +4,7 @@ using Containers.Controllers;
 using Containers.Models;
 using Other;
 using Statistics.Signals;
+using Survival.Models;
 using Survival.Signals;
 using Things.Models;
 
@@ -20,14 +21,16 @@ namespace Survival.Windows
         private readonly Consume _consume;
         private readonly StatisticsInc _statisticsInc;
         private readonly EventMessage _eventMessage;
+        private readonly PlayerStatus _playerStatus;
 
         #endregion
 
         #region Constructors
 
         public Consumator(StackContainer container, Consume consume,
-            StatisticsInc statisticsInc, EventMessage eventMessage, AudioPlayer audioPlayer)
+            StatisticsInc statisticsInc, EventMessage eventMessage, AudioPlayer audioPlayer, PlayerStatus playerStatus)
         {
+            _playerStatus = playerStatus;
             _container = container;
             _consume = consume;
             _statisticsInc = statisticsInc;
@@ -94,6 +97,8 @@ namespace Survival.Windows
             }
 
             _consume.Fire(item);
+            _playerStatus.Hunger.Change(item.OnConsume.Hunger);
+            _playerStatus.Thirst.Change(item.OnConsume.Thirst);
             _audioPlayer.PlayConsume();
             return true;
         }
