@@ -17,6 +17,7 @@ namespace Survival.Windows.Panels
         private readonly QuestsDatabase _db;
         private readonly QuestSignals _signals;
         private readonly HashSet<string> _shown = new HashSet<string>();
+        private bool _listen;
 
         public HudQuestManager(UIHudQuestPanel view, QuestManager quests, QuestsDatabase db, QuestSignals signals)
         {
@@ -40,6 +41,8 @@ namespace Survival.Windows.Panels
 
         public void Listen()
         {
+            if (_listen) return;
+            _listen = true;
             _view.Listen(OnClick, Refresh);
             _signals.Change.Listen(OnChange);
             Refresh();
@@ -47,6 +50,8 @@ namespace Survival.Windows.Panels
 
         public void Unlisten()
         {
+            if (!_listen) return;
+            _listen = false;
             _view.Unlisten();
             _signals.Change.Unlisten(OnChange);
         }
