@@ -156,7 +156,9 @@ public static class Program
         Root<DescriptionSize>();
         Root<AudioPlayer>();
         Root<ExitFromScene>();
-        UnityPlayer.Assets.Populate(Root<DefaultNamespace.Tutorial.TutorialScene>());
+        var tutorial = Root<DefaultNamespace.Tutorial.TutorialScene>();
+        tutorial.transform.position = new Vector3(1f, 3f, 1f);
+        UnityPlayer.Assets.Populate(tutorial);
     }
 
     private static void Map()
