@@ -51,6 +51,25 @@ namespace Game.Tests
             Assert.Equal("Tutorial39", Resolve<QuestManager>().Started.Single().Uid);
         }
 
+        /// <summary>After the tutorial's swim the region quest line starts its first voyage; arriving at the anchor finishes it and its HUD button pays out.</summary>
+        [Fact]
+        public void J52_RegionQuestLineStartsAfterTheTutorialSwimAndPaysItsRewardFromTheHud()
+        {
+            StartTutorial();
+            var backpack = Resolve<StackContainer>();
+            var bottles = backpack.Count(new ThingType("Bottle1"));
+
+            Resolve<QuestSignals>().Done.Fire("Tutorial45_Swim");
+            Run("wait 5");
+            Assert.Contains(Resolve<QuestManager>().Started, q => q.Uid == "Quest_Swim_3");
+            Resolve<StatisticsInc>().Fire("Anchor.Swim.3");
+            Run("tap _quest3");
+            Run("wait 1");
+
+            Assert.DoesNotContain(Resolve<QuestManager>().Started, q => q.Uid == "Quest_Swim_3");
+            Assert.Equal(bottles + 2, backpack.Count(new ThingType("Bottle1")));
+        }
+
         [Fact]
         public void TutorialPhoneCallShowsTheCallerThenThePhrases()
         {
