@@ -230,6 +230,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J40_TappingABoxOnTheIslandWalksThePlayerToItAndOpensIt()
+        {
+            SwimTo(IslandsAtAnchorOne());
+            var box = Object.FindObjectsOfType<DropContainerComponent>().First(c => c.Type == DropContainers.Type.Open);
+
+            Run("tap " + box.name);
+            Run("wait 6");
+
+            Assert.Contains("_dropContainer(Clone)/_header text=\"Box\"", Run("screen"));
+        }
+
+        [Fact]
         public void J37_SwimmingToAnIslandNeedsABoatCostsFoodAndWaterAndCanBeSpedUp()
         {
             var island = IslandsAtAnchorOne();

@@ -162,7 +162,8 @@ namespace Survival.Views
                 return;
             }
 
-            var t = Mathf.Clamp01((Time.time - _turnStart) / _turnTime);
+            // The frame that starts a turn counts, so a turn started again each frame (auto-move) still closes in.
+            var t = Mathf.Clamp01((Time.time - _turnStart + Time.deltaTime) / _turnTime);
             _yaw = Mathf.Lerp(_turnFromYaw, _turnToYaw, t);
             _pitch = Mathf.Lerp(_turnFromPitch, _turnToPitch, t);
             _turning = t < 1f;
