@@ -102,6 +102,11 @@ namespace Game.Tests
             Run("wait 0.5");
             var toShark = sharkAt - Object.FindObjectOfType<Movement>().transform.position;
             Assert.True(Vector3.Angle(Object.FindObjectOfType<Movement>().transform.forward, new Vector3(toShark.x, 0f, toShark.z)) < 5f);
+
+            var bitten = shark.GetObject.GetComponent<DefaultNamespace.Survival.Ai.EnemyShark.SharkAttack>().GetNearObject();
+            Assert.True(bitten != null);
+            Run("wait 21");
+            Assert.True(bitten == null);
         }
 
         [Fact]

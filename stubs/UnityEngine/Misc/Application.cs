@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Application, NetworkReachability): data folder, version, log event; OpenURL and Quit are recorded for UnityPlayer.Player.
+// Stand-in for the Unity engine (UnityEngine.Application, NetworkReachability): data folder, version, log, quitting and focusChanged events (quitting raised on quit); OpenURL and Quit are recorded for UnityPlayer.Player.
 using System;
 using System.IO;
 
@@ -16,6 +16,10 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
+
+        public static event Action quitting;
+
+        public static event Action<bool> focusChanged;
 
         public static string version => "1.0.0";
         public static string productName => "Raft Survival";
@@ -43,6 +47,17 @@ namespace UnityEngine
         public static void Quit()
         {
             UnityPlayer.Player.QuitRequested = true;
+        }
+
+        internal static void RaiseQuitting()
+        {
+            quitting?.Invoke();
+        }
+
+        internal static void Reset()
+        {
+            quitting = null;
+            focusChanged = null;
         }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)

@@ -32,6 +32,7 @@ namespace UnityPlayer
             World.Reset();
             Assets.Clear();
             OpenedUrls.Clear();
+            Application.Reset();
             QuitRequested = false;
             _quitSent = false;
             UnityEngine.Random.InitState(0);

@@ -43,6 +43,7 @@ namespace UnityPlayer
                 {
                     Guard(output, () => Messages.Invoke(behaviour, "OnApplicationQuit", null));
                 }
+                Guard(output, Application.RaiseQuitting);
             }
         }
 

@@ -20,6 +20,14 @@ namespace Acme.Cloud.DataService
             _values = File.Exists(_path)
                 ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(_path))
                 : new Dictionary<string, string>();
+            Application.quitting += Save;
+            Application.focusChanged += focused =>
+            {
+                if (!focused)
+                {
+                    Save();
+                }
+            };
         }
 
         public bool Has(string key)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UPushlibrary;
 
 namespace Push.Local
 {
@@ -13,10 +14,12 @@ namespace Push.Local
 
 		public void SendPush(LocalPushIDs id, string title, string message, long delay)
 		{
+			SendPush((int)id, title, message, delay);
 		}
 
 		public void SendPush(int id, string title, string message, long delay)
 		{
+			UPush.SendPush(id, title, message, delay);
 		}
 
 		public void SendRepeatPush(LocalPushIDs id, string title, string message, long startDelay, long repeatDelay)
@@ -29,10 +32,12 @@ namespace Push.Local
 
 		public void CancelPush(LocalPushIDs id)
 		{
+			CancelPush((int)id);
 		}
 
 		public void CancelPush(int id)
 		{
+			UPush.CancelPush(id);
 		}
 
 		public void CancelAllPush()

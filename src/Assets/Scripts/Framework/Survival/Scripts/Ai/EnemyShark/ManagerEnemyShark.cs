@@ -202,6 +202,11 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
 
         private void RaftDestroy()
         {
+            var bitten = _obj.GetComponent<SharkAttack>().GetNearObject();
+            if (bitten != null)
+            {
+                _builder.RemoveObject(bitten.Uid);
+            }
             _statisticsInc.Fire("shark.destroyBuild");
             _eventMessage.Fire("SharkAttack",EventMessageType.Finish);
             _eventMessage.Fire("SharkDestroy",EventMessageType.Timer);

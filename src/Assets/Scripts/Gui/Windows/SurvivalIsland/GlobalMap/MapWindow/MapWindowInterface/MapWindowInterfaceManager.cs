@@ -126,6 +126,7 @@ namespace Survival.GlobalMap.MapView.MapWindowInterface
             _onBack.Fire();
             _mapWindowManager.OnClose();
             _onBack.Fire();
+            _hudControlsManager.ShowSwimAnchor(true);
         }
 
         private void OnCloudClick(int region)
