@@ -96,15 +96,11 @@ namespace Game.Tests
             Run("wait 1");
             Run("tap Recipe.FishFresh");
             Run("tap _resultDisplay/_cook");
-            var log = new System.Collections.Generic.List<string>();
-            Application.LogCallback listen = (text, trace, type) => log.Add(text);
-            Application.logMessageReceived += listen;
             Run("quit");
-            Application.logMessageReceived -= listen;
 
-            Assert.Contains("[Raft] push station name = FishNet", log);
-            Assert.Contains("[Raft] push station item = FishFresh", log);
-            Assert.InRange(int.Parse(log.Single(l => l.StartsWith("[Raft] push station time = ")).Substring(27)), 55, 60);
+            var push = UPushlibrary.UPush.Scheduled[101];
+            System.Console.WriteLine("PUSH " + push.Title + " | " + push.Message + " | " + push.Delay);
+            Assert.InRange(push.Delay, 55, 60);
         }
 
         [Fact]

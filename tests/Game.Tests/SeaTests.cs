@@ -131,15 +131,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DoubleAndCrackWaitForAVideoThatNeverComes()
+        public void DoubleOpensTheDoubleRewardWhoseVideoNeverComesAndCrackWaitsForOneToo()
         {
             StartIn("Game");
             OpenBoxNextToPlayer(DropContainers.Type.Open);
             Run("tap _onDouble");
+            Run("tap _doubleReward(Clone)/_videoButton");
             Run("wait 0.5");
-            Assert.Contains("_dropContainer(Clone)/_inventory/_prefab(Clone)/_count text=\"1\"", Run("screen"));
-            Run("tap _onTakeAll");
+            Assert.DoesNotContain("_dropContainer(Clone)", Run("screen"));
+            Assert.Contains("_doubleReward(Clone)/_inventory/_prefab(Clone)/_icon sprite=Spear", Run("screen"));
+            Run("tap _doubleReward(Clone)/_close");
             Run("wait 0.5");
+            Assert.DoesNotContain("_doubleReward(Clone)", Run("screen"));
+            Assert.Equal(1, Resolve<Containers.Controllers.StackContainer>().Count("Spear"));
 
             OpenBoxNextToPlayer(DropContainers.Type.Close);
             Run("tap _onBreak");

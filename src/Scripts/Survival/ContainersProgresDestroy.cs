@@ -24,10 +24,12 @@ namespace Survival.Windows.Panels
         public class Transitions
         {
             public readonly OnBack Back;
+            public readonly OpenSignal<DoubleRewardManager, Container> DoubleReward;
 
             public Transitions(WindowsController window, OnBack onBack)
             {
                 Back = onBack;
+                DoubleReward = window.Window<DoubleRewardManager, Container>();
             }
         }
 
@@ -119,7 +121,8 @@ namespace Survival.Windows.Panels
 
         private void OnDouble()
         {
-            _advertise.ShowVideo("container", OnCompleteVideo, null);
+            _transitions.Back.Fire();
+            _transitions.DoubleReward.Fire(_current);
         }
 
         private void OnCompleteVideo(Advertising.Enums.Result result)
