@@ -141,6 +141,8 @@ namespace Game.Tests
 
             Resolve<DublonSignals>().DublonAdd.Fire(10, "test");
             Run("tap _eventPanel(Clone)/_start");
+            Restart();
+            StartIn("Map");
             Run("wait 1");
             string screen = Run("screen");
             Assert.Equal(6, Dublons);
@@ -169,8 +171,6 @@ namespace Game.Tests
             Assert.Contains("_anchorSwimWindow(Clone)/_time text=\"00:01:00\"", Run("screen"));
 
             Run("tap _anchorSwimWindow(Clone)/_ok");
-            Run("tap _backpackButton");
-            Run("tap _backpack(Clone)/_close");
             Assert.Contains("_anchorSwim/_cost text=\"1\"", Run("screen"));
             Run("tap _anchorSwim/_accVideoButton");
             Assert.Equal(Position.ToAnchor, Resolve<JourneyManager>().GetPlayerPosition());

@@ -75,7 +75,8 @@ namespace Game.Tests
             Run("tap _privacyUpdate(Clone)/_accept");
 
             Assert.DoesNotContain("_privacyUpdate(Clone)", Run("screen"));
-            Assert.True(ProjectContext.Instance.Container.Resolve<IDataService>().GetBool("IsPermissionShow"));
+            Restart();
+            Assert.True(new LocalDataService().GetBool("IsPermissionShow"));
         }
 
         [Fact]
