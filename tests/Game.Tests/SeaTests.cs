@@ -131,12 +131,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DoubleOpensTheDoubleRewardWhoseVideoNeverComesAndCrackWaitsForOneToo()
+        public void DoubleOffersTheDoubleRewardWhoseCloseTakesTheLootOnceAndCrackWaitsForAVideo()
         {
             StartIn("Game");
             OpenBoxNextToPlayer(DropContainers.Type.Open);
             Run("tap _onDouble");
-            Run("tap _doubleReward(Clone)/_videoButton");
             Run("wait 0.5");
             Assert.DoesNotContain("_dropContainer(Clone)", Run("screen"));
             Assert.Contains("_doubleReward(Clone)/_inventory/_prefab(Clone)/_icon sprite=Spear", Run("screen"));
