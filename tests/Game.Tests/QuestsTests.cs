@@ -99,7 +99,8 @@ namespace Game.Tests
             Run("quit");
 
             var push = UPushlibrary.UPush.Scheduled[101];
-            System.Console.WriteLine("PUSH " + push.Title + " | " + push.Message + " | " + push.Delay);
+            Assert.Equal("Fish net", push.Title);
+            Assert.Equal("Fresh fish - and more", push.Message);
             Assert.InRange(push.Delay, 55, 60);
         }
 
