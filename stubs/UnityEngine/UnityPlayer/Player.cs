@@ -35,6 +35,7 @@ namespace UnityPlayer
             Application.Reset();
             QuitRequested = false;
             _quitSent = false;
+            Input.Press(KeyCode.None);
             UnityEngine.Random.InitState(0);
         }
     }
