@@ -151,7 +151,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J25_AProcessSlotBoughtFromTheHudForDublonsRaisesTheMaximum()
+        public void J25_ProcessSlotsBoughtFromTheHudByVideoAndForDublonsRaiseTheMaximum()
         {
             StartIn("Game");
             Scene.Resolve<DublonSignals>().DublonAdd.Fire(5, "test");
@@ -159,15 +159,56 @@ namespace Game.Tests
             Run("tap _needMoreProcesses(Clone)/_ok");
             Assert.Contains("_buyMoreView(Clone)/_time2 text=\"1 day\"", Run("screen"));
 
-            Run("tap _buyMoreView(Clone)/_buy1"); // the video never plays: nothing is bought
-            Assert.Equal(3, Scene.Resolve<ProcessesManager>().GetMax());
+            Run("tap _buyMoreView(Clone)/_buy1");
+            Run("wait 0.1");
+            Assert.Equal(4, Scene.Resolve<ProcessesManager>().GetMax());
+            Run("tap _processesButton");
+            Run("tap _needMoreProcesses2(Clone)/_ok");
             Run("tap _buyMoreView(Clone)/_buy2");
             Run("wait 1");
 
             var screen = Run("screen");
-            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"4/4\"", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"5/5\"", screen);
             Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"3\"", screen);
             Assert.DoesNotContain("_buyMoreView(Clone)", screen);
+        }
+
+        [Fact]
+        public void J25_AClosedStationSlotIsBoughtForDublons()
+        {
+            StartIn("Game");
+            Open("FishNet");
+            Assert.DoesNotContain("_slot1/_buy [tap]", Run("screen"));
+
+            Run("tap _slot2/_buy"); // the player's 1 dublon
+            Run("wait 1");
+            var screen = Run("screen");
+            Assert.DoesNotContain("_slot2/_buy [tap]", screen);
+            Assert.Contains("_slot3/_buyCost text=\"3\"", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"0\"", screen);
+
+            Run("tap _slot3/_buy"); // too few dublons
+            Assert.Contains("_slot3/_buy [tap]", Run("screen"));
+        }
+
+        [Fact]
+        public void J26_TheDisabledUpgradeOffersTheLevelForDublons()
+        {
+            StartIn("Game");
+            Scene.Resolve<DublonSignals>().DublonAdd.Fire(5, "test");
+            var fishNet = Build("FishNet");
+            Scene.Resolve<OpenStation>().Fire(fishNet);
+            Run("wait 1");
+
+            Run("tap _upgradeDisabled");
+            Run("tap _yesNoPopup(Clone)/_yesButton");
+            Run("tap _craftUpgradable(Clone)/_close");
+            Scene.Resolve<OpenStation>().Fire(fishNet);
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.Contains("_stationUpgradable(Clone)/_level text=\"Level 2\"", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"1\"", screen);
         }
 
         [Fact]
@@ -238,18 +279,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28_CollectingFromACollectorNetPutsItsCatchIntoTheBackpack()
+        public void J28_ACollectorNetsCatchDoubledByVideoGoesIntoTheBackpack()
         {
             StartIn("Game");
             var station = Build("NetForCatching");
             Scene.Resolve<CollectItems>().Fire(station.Uid, Scene.Resolve<Items>().Get("Metal"), 3);
             Scene.Resolve<OpenStation>().Fire(station);
             Run("wait 1.5");
-            Assert.DoesNotContain("_collector(Clone)/_video ", Run("screen"));
+            Run("tap _collector(Clone)/_video");
+            Run("wait 0.1");
 
             Run("tap _collector(Clone)/_collect");
 
-            Assert.Equal(3, Count("Metal"));
+            Assert.Equal(6, Count("Metal"));
             Assert.True(Scene.Resolve<StationManager>().Current.StorageOutput.Cells.All(c => c.IsEmpty()));
         }
 

@@ -131,7 +131,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DoubleOffersTheDoubleRewardWhoseCloseTakesTheLootOnceAndCrackWaitsForAVideo()
+        public void J40_DoubleOpensTheDoubleRewardWhoseVideoDoublesTheLootAndCrackOpensAClosedBox()
         {
             StartIn("Game");
             OpenBoxNextToPlayer(DropContainers.Type.Open);
@@ -139,17 +139,17 @@ namespace Game.Tests
             Run("wait 0.5");
             Assert.DoesNotContain("_dropContainer(Clone)", Run("screen"));
             Assert.Contains("_doubleReward(Clone)/_inventory/_prefab(Clone)/_icon sprite=Spear", Run("screen"));
-            Run("tap _doubleReward(Clone)/_close");
+            Run("tap _doubleReward(Clone)/_videoButton");
             Run("wait 0.5");
             Assert.DoesNotContain("_doubleReward(Clone)", Run("screen"));
-            Assert.Equal(1, Resolve<Containers.Controllers.StackContainer>().Count("Spear"));
+            Assert.Equal(2, Resolve<Containers.Controllers.StackContainer>().Count("Spear"));
 
             OpenBoxNextToPlayer(DropContainers.Type.Close);
             Run("tap _onBreak");
             Run("wait 0.5");
 
-            Assert.Contains("_dropContainerClosed(Clone)/_onBreak", Run("screen"));
-            Assert.Equal(DropContainers.Type.Close, Resolve<DropContainerManager>().Current.Type);
+            Assert.DoesNotContain("_dropContainerClosed(Clone)", Run("screen"));
+            Assert.NotEqual(DropContainers.Type.Close, Resolve<DropContainerManager>().Current.Type);
         }
 
         [Fact]
@@ -170,7 +170,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MainBoxOpensPrizeByPrizeFreeThenForDublonsAndIsGoneWhenEmptied()
+        public void MainBoxOpensPrizeByPrizeFreeByVideoThenForDublonsAndIsGoneWhenEmptied()
         {
             StartIn("Game");
             var box = OpenBoxNextToPlayer(DropContainers.Type.Main);
@@ -262,6 +262,7 @@ namespace Game.Tests
 
             Assert.True(Object.FindObjectOfType<Movement>().transform.position.magnitude < 10);
             Assert.DoesNotContain(Object.FindObjectsOfType<DropContainerComponent>(), c => c.Type != DropContainers.Type.Enemy);
+            Assert.Contains("_infoWindowNoAdv(Clone)", Run("screen")); // after the interstitial on the way back
         }
 
         [Fact]
