@@ -102,6 +102,11 @@ namespace Game.Tests
             Run("wait 0.5");
             var toShark = sharkAt - Object.FindObjectOfType<Movement>().transform.position;
             Assert.True(Vector3.Angle(Object.FindObjectOfType<Movement>().transform.forward, new Vector3(toShark.x, 0f, toShark.z)) < 5f);
+
+            var bitten = shark.GetObject.GetComponent<DefaultNamespace.Survival.Ai.EnemyShark.SharkAttack>().GetNearObject();
+            Assert.True(bitten != null);
+            Run("wait 21");
+            Assert.True(bitten == null);
         }
 
         [Fact]
@@ -126,17 +131,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J40_DoubleByVideoDoublesTheLootAndCrackOpensAClosedBox()
+        public void J40_DoubleOpensTheDoubleRewardWhoseVideoDoublesTheLootAndCrackOpensAClosedBox()
         {
             StartIn("Game");
             OpenBoxNextToPlayer(DropContainers.Type.Open);
             Run("tap _onDouble");
             Run("wait 0.5");
-            var screen = Run("screen");
-            Assert.Contains("_dropContainer(Clone)/_inventory/_prefab(Clone)/_count text=\"2\"", screen);
-            Assert.DoesNotContain("_onDouble", screen);
-            Run("tap _onTakeAll");
+            Assert.DoesNotContain("_dropContainer(Clone)", Run("screen"));
+            Assert.Contains("_doubleReward(Clone)/_inventory/_prefab(Clone)/_icon sprite=Spear", Run("screen"));
+            Run("tap _doubleReward(Clone)/_videoButton");
             Run("wait 0.5");
+            Assert.DoesNotContain("_doubleReward(Clone)", Run("screen"));
+            Assert.Equal(2, Resolve<Containers.Controllers.StackContainer>().Count("Spear"));
 
             OpenBoxNextToPlayer(DropContainers.Type.Close);
             Run("tap _onBreak");
