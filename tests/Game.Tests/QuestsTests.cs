@@ -116,11 +116,12 @@ namespace Game.Tests
             Run("wait 1");
             Run("tap Recipe.FishFresh");
             Run("tap _resultDisplay/_cook");
+            var texts = Resolve<Acme.Localization.Controllers.LocalizationManager>();
             Run("quit");
 
             var push = UPushlibrary.UPush.Scheduled[101];
-            Assert.Equal("Fish net", push.Title);
-            Assert.Equal("Fresh fish - and more", push.Message);
+            Assert.Equal(texts.Get("Station.Manufacture", "FishNet"), push.Title);
+            Assert.Equal(texts.Get("FishFresh", "Name") + " - " + texts.Get("StationPush.Other"), push.Message);
             Assert.InRange(push.Delay, 55, 60);
         }
 
