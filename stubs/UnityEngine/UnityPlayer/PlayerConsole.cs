@@ -362,7 +362,7 @@ namespace UnityPlayer
         private static bool IsFullScreen(GameObject go) =>
             go.transform is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1f, 1f);
 
-        // Where the player touches: a world object's projection, the centre of a full-screen UI object, else its position.
+        // Where the player touches: a world object's projection (off the screen behind the camera), the centre of a full-screen UI object, else its position.
         private static Vector2 ScreenPosition(GameObject go)
         {
             Vector3 p = go.transform.position;
@@ -374,7 +374,7 @@ namespace UnityPlayer
             else if (IsWorld(go) && camera != null)
             {
                 Vector3 s = camera.WorldToScreenPoint(p);
-                p = s.z > 0f ? s : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+                p = s.z > 0f ? s : new Vector3(-1f, -1f, 0f);
             }
             return new Vector2(p.x, p.y);
         }
