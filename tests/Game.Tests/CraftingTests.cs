@@ -249,6 +249,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J27_UpgradingTheCanopyRaisesHealthRegeneration()
+        {
+            StartIn("Game");
+            Open("Canopy");
+            Assert.Equal(1, Scene.Resolve<PlayerStatus>().Health.Regenerate);
+            Assert.Contains("_statusText text=\"Health\"", Run("screen"));
+
+            Run("tap _statusStorage(Clone)/_upgrade");
+
+            Assert.Equal(2, Scene.Resolve<PlayerStatus>().Health.Regenerate);
+            Assert.Equal(2, Count("Wood"));
+        }
+
+        [Fact]
         public void J27_TheBuildStoragePromptOpensCraftingOnTheStoragesRecipe()
         {
             StartIn("Game");
@@ -283,7 +297,11 @@ namespace Game.Tests
         {
             StartIn("Game");
             var station = Build("NetForCatching");
-            Scene.Resolve<CollectItems>().Fire(station.Uid, Scene.Resolve<Items>().Get("Metal"), 3);
+            Scene.Resolve<TestSpawnPickable>().Fire("Wood");
+            var drifting = Object.FindObjectsOfType<PickableComponent>().Single(p => p.gameObject.activeSelf);
+            drifting.transform.position = new Vector3(6f, 0f, 3f);
+            Run("wait 3"); // it drifts through the net stretched across the raft's stern
+            Assert.False(drifting.gameObject.activeSelf);
             Scene.Resolve<OpenStation>().Fire(station);
             Run("wait 1.5");
             Run("tap _collector(Clone)/_video");
@@ -291,7 +309,7 @@ namespace Game.Tests
 
             Run("tap _collector(Clone)/_collect");
 
-            Assert.Equal(6, Count("Metal"));
+            Assert.Equal(8, Count("Wood"));
             Assert.True(Scene.Resolve<StationManager>().Current.StorageOutput.Cells.All(c => c.IsEmpty()));
         }
 
