@@ -30,7 +30,13 @@ namespace Game.Tests
             Run("swipe _joystickLook 100 0 0.5");
             Assert.NotEqual(0f, player.transform.eulerAngles.y);
 
-            Run("swipe _joystickMove 0 80 4");
+            Run("swipe _joystickMove 0 80 2"); // the first launch's intro stops the first walk after two seconds
+            Run("wait 4");
+            Run("tap _telephone/_takeCall"); // then the captain calls
+            Run("tap _continue");
+            Run("tap _close");
+            Run("swipe _joystickMove 0 80 1");
+            Run("swipe _joystickMove 0 80 3");
             Assert.True(player.transform.position.magnitude > 2f, player.transform.position.ToString());
             Assert.True(player.IsSwimming(), player.transform.position.ToString());
 
