@@ -150,6 +150,7 @@ namespace Survival.Windows.Panels
 
             _statisticsInc.Fire("interface.backpack.exit");
             _statisticsInc.Fire("player.loot." + _current.Uid);
+            _statisticsInc.Fire("dropcontainers.get");
 
             _transitions.Back.Fire();
             _stateChange.Fire(Survival.Windows.ScreenState.None);
