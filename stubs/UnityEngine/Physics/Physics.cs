@@ -72,13 +72,26 @@ namespace UnityEngine
             }
             foreach ((Collider a, Collider b) in entered)
             {
-                Messages.Send(a.gameObject, "OnTriggerEnter", b);
-                Messages.Send(b.gameObject, "OnTriggerEnter", a);
+                SendTrigger(a, "OnTriggerEnter", b);
+                SendTrigger(b, "OnTriggerEnter", a);
             }
             foreach ((Collider a, Collider b) in exited)
             {
-                Messages.Send(a.gameObject, "OnTriggerExit", b);
-                Messages.Send(b.gameObject, "OnTriggerExit", a);
+                SendTrigger(a, "OnTriggerExit", b);
+                SendTrigger(b, "OnTriggerExit", a);
+            }
+        }
+
+        private static void SendTrigger(Collider to, string message, Collider other)
+        {
+            Messages.Send(to.gameObject, message, other);
+            for (Transform t = to.transform.parent; t != null; t = t.parent)
+            {
+                if (t.GetComponent<Rigidbody>() != null)
+                {
+                    Messages.Send(t.gameObject, message, other);
+                    return;
+                }
             }
         }
 
