@@ -110,6 +110,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASharkCrossingTheCatchingNetsReachSwimsOnToTheRaftAndBitesIt()
+        {
+            StartIn("Game");
+            var shark = Shark();
+            Resolve<Builder>().Create(Resolve<Constructions>().Find("NetForCatching"), Air.Center, new Vector3(1f, 0f, 2f), Quaternion.identity);
+            Run("wait 0.5");
+            DG.Tweening.ShortcutExtensions.DOKill(shark.GetObject.transform);
+            shark.GetObject.transform.position = new Vector3(-20f, 0f, 4f);
+
+            Resolve<EnemyActionDone>().Fire(shark.GetUid, DefaultNamespace.Survival.Ai.Enemy.TypeEndAction.Done);
+            Run("wait 8");
+
+            Assert.True(shark.GetObject.GetComponent<DefaultNamespace.Survival.Ai.EnemyShark.SharkAttack>().GetNearObject() != null);
+        }
+
+        [Fact]
         public void TakeAllFromASharkCorpseMovesItsLootToTheBackpack()
         {
             StartIn("Game");
@@ -196,13 +212,13 @@ namespace Game.Tests
             Assert.Contains("_inventory/_prefab(Clone)/_icon sprite=Spear", Run("screen"));
         }
 
-        private static Survival.Islands.IslandManager IslandsAtAnchorOne()
+        private static Survival.Islands.IslandManager IslandsAtAnchor(int anchor)
         {
             StartIn("Game");
             Resolve<Quests.TutorialManager>().GetJson().IsTutorialDone = true;
             Run("wait 1");
             var islands = Resolve<Survival.Islands.IslandsGenerator>();
-            islands.CreateIslandsForAnchor(1);
+            islands.CreateIslandsForAnchor(anchor);
             Object.FindObjectOfType<Movement>().transform.LookAt(islands.IslandManagers[0].GetModel().Position);
             Run("wait 0.5");
             return islands.IslandManagers[0];
@@ -222,7 +238,7 @@ namespace Game.Tests
         [Fact]
         public void J39_IslandsOfAnAnchorGetLootEnemiesAndResourcesOnArrival()
         {
-            var island = IslandsAtAnchorOne();
+            var island = IslandsAtAnchor(1);
             Assert.NotEmpty(island.GetModel().Containers);
             Assert.NotEmpty(island.GetModel().Enemies);
 
@@ -236,9 +252,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSecondAnchorsIslandCanBeReachedAndGetsItsBoxes()
+        {
+            var island = IslandsAtAnchor(2);
+            Resolve<Survival.GlobalMap.RadarManager>().SetRegionOpen("Region.2");
+            Resolve<Survival.GlobalMap.AvailablePlacesManager>().VisitAnchor(2);
+            Resolve<DublonSignals>().DublonAdd.Fire(1, "test"); // its 60 s trip costs two dublons to skip
+
+            SwimTo(island);
+
+            Assert.False(Object.FindObjectOfType<Movement>().IsSwimming());
+            Assert.Equal(island.GetModel().Containers.Count, Object.FindObjectsOfType<DropContainerComponent>().Count(c => c.Type != DropContainers.Type.Enemy));
+        }
+
+        [Fact]
         public void J40_TappingABoxOnTheIslandWalksThePlayerToItAndOpensIt()
         {
-            SwimTo(IslandsAtAnchorOne());
+            SwimTo(IslandsAtAnchor(1));
             var box = Object.FindObjectsOfType<DropContainerComponent>().First(c => c.Type == DropContainers.Type.Open);
 
             Run("tap " + box.name);
@@ -250,7 +280,7 @@ namespace Game.Tests
         [Fact]
         public void J37_SwimmingToAnIslandNeedsABoatCostsFoodAndWaterAndCanBeSpedUp()
         {
-            var island = IslandsAtAnchorOne();
+            var island = IslandsAtAnchor(1);
             Run("tap _marker(Clone)");
             Run("wait 0.5");
             Assert.Contains("_noBoatWindow(Clone)/_ok [tap]", Run("screen"));
@@ -269,7 +299,7 @@ namespace Game.Tests
         [Fact]
         public void J38_BackToRaftFromTheIslandPutsThePlayerOnTheRaft()
         {
-            SwimTo(IslandsAtAnchorOne());
+            SwimTo(IslandsAtAnchor(1));
             Resolve<Acme.Gui.Controllers.WindowsController>().Window<Survival.Windows.BackToRaftPopupManager>().Fire();
             Run("wait 0.5");
             Run("tap _backToRaftPopup(Clone)/_ok");
