@@ -147,8 +147,6 @@ namespace Survival.Windows
 				OnOpen();
 			else
 				_dublonSignals.DublonSubtract.Fire(_settings.Costs[_stepOpenPrize], OnOpen, null, "open_mainbox");
-
-			ShowButtons();
 		}
 
 		private void OnOpen()
@@ -161,6 +159,7 @@ namespace Survival.Windows
 			_prizeItems.Remove(prizeItem);
 			_container.ItemsToDrop.Cells[rand] = null;
 			_view.RemovePrize(rand);
+			ShowButtons();
 			
 			if (_stepOpenPrize < _settings.Costs.Length)
 				_transitions.OpenPrize.Fire(
