@@ -465,7 +465,7 @@ namespace Survival.Windows.Panels
 				return true;
 			}
 
-			status.SetValue((status.Value + cell.Quantity*count));
+			status.SetValue(Mathf.Min(status.Value + cell.Quantity*count, status.Maximum));
 			OnExtendBase(cell, index, count);
 			return true;
 		}
