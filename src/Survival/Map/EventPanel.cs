@@ -54,7 +54,8 @@ namespace Survival.Map
         public void SetEvent(string header, string description, EventData data, bool canStart, Action<Item> onItem)
         {
             _data = data;
-            _canStart = canStart;
+            // Events run one at a time: the end of this one's run frees the start.
+            _canStart = canStart || data.IsStarted;
             _content.SetActive(true);
             _name.text = header;
             _description.text = description;
