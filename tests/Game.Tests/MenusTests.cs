@@ -103,5 +103,27 @@ namespace Game.Tests
             Run("tap _map(Clone)/_exit");
             Assert.Contains("application quit", Run("tap _exitFromGame(Clone)/_ok"));
         }
+
+        [Fact]
+        public void OneBackPressClosesTheTopWindowOnlyAndTheExitComesWhenNoneIsOpen()
+        {
+            StartIn("Game");
+            Run("tap _backpackButton");
+            Run("key Escape");
+            Assert.DoesNotContain("_exitFromGame(Clone)", Run("screen"));
+
+            Restart();
+            StartIn("Map");
+            Run("wait 1");
+            Run("tap _crossPromo(Clone)/_close");
+            Run("tap _sidePanel(Clone)/_settings");
+            Run("key Escape");
+            var screen = Run("screen");
+            Assert.DoesNotContain("_pause(Clone)", screen);
+            Assert.DoesNotContain("_exitFromGame(Clone)", screen);
+
+            Run("key Escape");
+            Assert.Contains("_exitFromGame(Clone)/_ok", Run("screen"));
+        }
     }
 }
