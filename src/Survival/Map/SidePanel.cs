@@ -21,6 +21,7 @@ namespace Survival.Map
             foreach (var each in settings)
             {
                 var button = Instantiate(_socialPrefab, _socials, false);
+                button.gameObject.SetActive(true);
                 button.Set(each);
                 _buttons.Add(button);
             }
