@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Containers;
 using Containers.Controllers;
 using Dublons.Signals;
@@ -98,6 +99,24 @@ namespace Game.Tests
             Assert.DoesNotContain("_notEnoughSpacePopup", Run("screen"));
             Run("wait 0.2");
             Assert.Equal(300, Resolve<StackContainer>().Count("Wood"));
+        }
+
+        [Fact]
+        public void J16_ExtendedFromThePopupAfterTheBankTheBackpackTakesTheWaitingItemsAndShowsItsNewCells()
+        {
+            StartIn("Game");
+            Resolve<AddItem>().Fire("Wood", 314);
+            Run("wait 0.2");
+            Run("tap _notEnoughSpacePopup(Clone)/_extendButton");
+            Run("tap _yesNoPopup(Clone)/_yesButton");
+            Run("tap VideoCell/_showButton");
+            Run("wait 1");
+            Run("tap _bankView(Clone)/_close");
+            Run("tap _notEnoughSpacePopup(Clone)/_extendButton");
+
+            Assert.Equal(320, Resolve<StackContainer>().Count("Wood"));
+            Run("tap _backpackButton");
+            Assert.Equal(25, Regex.Matches(Run("screen"), @"_inventory/_prefab\(Clone\) \[tap\]").Count);
         }
 
         [Fact]

@@ -183,6 +183,7 @@ namespace Survival.Widgets
 
         public void Listen()
         {
+            _view.SetInventory(_inventory);
             _selection.Register(_inventory);
             _selection.Listen(Refresh);
         

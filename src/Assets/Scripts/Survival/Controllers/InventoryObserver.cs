@@ -85,7 +85,7 @@ namespace Survival.Controllers
 
         private void OnAddBufferedItems()
         {
-            if (_bufferedItems.Count == 0)
+            if (_bufferedItems.Count == 0 || _view.isActiveAndEnabled)
                 return;
 
             var dictClone = new Dictionary<string, int>(_bufferedItems);
