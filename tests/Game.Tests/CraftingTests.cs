@@ -238,7 +238,7 @@ namespace Game.Tests
             Run("wait 1");
             Run("tap _goToStatusStoragePopup(Clone)/_okButton");
             Run("wait 1");
-            Run("tap _statusStorage(Clone)/_upgrade");
+            Run("tap _statusStorage(Clone)/_upgradePanel/_upgrade");
 
             Assert.Equal(20, Scene.Resolve<PlayerStatus>().Hunger.Maximum);
             Assert.Equal(2, Count("Wood"));
@@ -256,10 +256,24 @@ namespace Game.Tests
             Assert.Equal(1, Scene.Resolve<PlayerStatus>().Health.Regenerate);
             Assert.Contains("_statusText text=\"Health\"", Run("screen"));
 
-            Run("tap _statusStorage(Clone)/_upgrade");
+            Run("tap _statusStorage(Clone)/_upgradePanel/_upgrade");
 
             Assert.Equal(2, Scene.Resolve<PlayerStatus>().Health.Regenerate);
             Assert.Equal(2, Count("Wood"));
+        }
+
+        [Fact]
+        public void J27_TheStoragesTopLevelOffersNoUpgrade()
+        {
+            StartIn("Game");
+            Open("FoodStorage");
+            Scene.Resolve<AddItem>().Fire("Wood", 4);
+            Run("tap _statusStorage(Clone)/_upgradePanel/_upgrade");
+            Run("tap _statusStorage(Clone)/_upgradePanel/_upgrade");
+
+            var screen = Run("screen");
+            Assert.Contains("_description2/_level text=\"Level 3\"", screen);
+            Assert.DoesNotContain("_statusStorage(Clone)/_upgrade", screen);
         }
 
         [Fact]
