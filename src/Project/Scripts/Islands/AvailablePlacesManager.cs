@@ -89,6 +89,7 @@ namespace Survival.GlobalMap
             
             int region = _islandsSystem.GetRegion(anchor);
 
+            Places.AddRegion(new PlaceInt(region, false));
             Places.VisitAnchor(anchor, region);
 
             var islands = _islandsSystem.GetIslandsFromAnchor(anchor);

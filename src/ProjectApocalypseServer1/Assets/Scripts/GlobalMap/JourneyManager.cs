@@ -60,6 +60,7 @@ namespace Survival.GlobalMap {
         public List<int> GetOpenRegions() => _availablePlacesManager.Places.GetOpenRegions();
 
         public void SetRegionOpen(int region) {
+            _availablePlacesManager.Places.AddRegion(new PlaceInt(region, false));
             _availablePlacesManager.Places.SetRegionOpen(region);
             var anchors = _islandsSystem.GetAnchorsFromRegion(region);
             foreach (var anchor in anchors) {
