@@ -202,5 +202,50 @@ namespace Game.Tests
             Assert.Equal(2, Resolve<PlayerPositionManager>().GetAnchor());
             Assert.Contains(2, Resolve<JourneyManager>().GetVisitedAnchors());
         }
+
+        /// <summary>J52/J45: the region line sails anchor by anchor to the last, each voyage claimed from the HUD; region 3's cloud leads to the Radar, which opens it.</summary>
+        [Fact]
+        public void RegionQuestLineSailsToTheLastAnchorAndTheRadarOpensRegion3()
+        {
+            StartIn("Game");
+            for (var i = 0; i < 12; i++)
+            {
+                Resolve<QuestSignals>().Done.Fire("Tutorial01"); // the HUD's map button and the Radar's speed-up come with the tutorial's steps
+            }
+            Run("wait 1");
+            Resolve<PlayerPositionManager>().StandToAnchor(1);
+            Resolve<RadarManager>().SetRegionOpen("Region.2");
+            Resolve<Construct.Model.Builder>().Create(Resolve<Construct.Model.Constructions>().Find("Radar"), Construct.Model.Air.Center, new UnityEngine.Vector3(1f, 0f, 1f), UnityEngine.Quaternion.identity);
+            Resolve<QuestSignals>().Done.Fire("Tutorial45_Swim");
+            var bottles = Resolve<StackContainer>().Count("Bottle1");
+            for (var anchor = 2; anchor <= 7; anchor++)
+            {
+                Run("wait 5");
+                Run("tap _mapButton");
+                Run("tap Anchor" + anchor);
+                Run("tap _anchorSwimWindow(Clone)/_ok");
+                Run("tap _anchorSwim/_accVideoButton");
+                Run("wait 3");
+                if (anchor > 2)
+                {
+                    Run("tap " + UnityEngine.Object.FindObjectsOfType<Survival.Widgets.UIQuestButton>().Single(b => b.Uid == "Quest_Swim_" + anchor).name);
+                }
+            }
+            Assert.Equal(7, Resolve<PlayerPositionManager>().GetAnchor());
+            Assert.Equal(bottles + 10, Resolve<StackContainer>().Count("Bottle1"));
+
+            Run("tap _mapButton");
+            Run("tap Region3/Cloud");
+            Run("tap Recipe.Region.3");
+            Run("tap _resultDisplay/_cook");
+            for (var video = 0; video < 2; video++)
+            {
+                Run("tap _slot1/_speedUp");
+                Run("tap _speedUpPopup(Clone)/_video");
+                Run("wait 1");
+            }
+            Run("tap _progressDisplay/_slot1/_take");
+            Assert.Contains(3, Resolve<GlobalMapManager>().GetOpenRegion());
+        }
     }
 }
