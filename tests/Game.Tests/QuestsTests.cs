@@ -2,6 +2,7 @@ using System.Linq;
 using Acme.Cloud.DataService.Interfaces;
 using Containers.Controllers;
 using Quests;
+using Quests.Enums;
 using Quests.Signals;
 using Statistics.Signals;
 using Survival.Signals;
@@ -18,6 +19,22 @@ namespace Game.Tests
         private static void StartTutorial()
         {
             StartIn("Game");
+            Run("wait 5");
+        }
+
+        private static Construct.Model.ConstructionInstance Build(string uid, Vector3 position)
+        {
+            var construction = Resolve<Construct.Model.Constructions>().Find(uid);
+            return Resolve<Construct.Model.Builder>().Create(construction, Construct.Model.Air.Center, position, Quaternion.identity);
+        }
+
+        /// <summary>Passes the tutorial's steps before the given one, which starts as the tutorial starts it.</summary>
+        private static void OnToTutorialStep(int index)
+        {
+            for (var i = 0; i < index; i++)
+            {
+                Resolve<QuestSignals>().Done.Fire("Tutorial01");
+            }
             Run("wait 5");
         }
 
@@ -68,6 +85,48 @@ namespace Game.Tests
 
             Assert.DoesNotContain(Resolve<QuestManager>().Started, q => q.Uid == "Quest_Swim_3");
             Assert.Equal(bottles + 2, backpack.Count(new ThingType("Bottle1")));
+        }
+
+        /// <summary>Tutorial08's hint: each thatch marker's tap hooks its thatch, past the boat that Tutorial33 built in front of the player.</summary>
+        [Fact]
+        public void J51_TheThatchMarkersHookTheThatchWithTheBoatBuiltInFrontOfThePlayer()
+        {
+            StartTutorial();
+            Build("Boat", new Vector3(0f, 0f, 2f));
+            GameObject.Find("Player").transform.position = new Vector3(0f, 1f, 1f); // where the return from the island leaves the player
+            OnToTutorialStep(10);
+
+            for (var i = 0; i < 3; i++)
+            {
+                Run("tap _hudMarker(Clone)/_marker(Clone)#0");
+                Run("wait 7");
+                Assert.DoesNotContain("_alertAttentionPopup", Run("screen"));
+            }
+
+            Assert.Equal(QuestState.Finished, Resolve<QuestManager>().Started.Single(q => q.Uid == "Tutorial08").State);
+        }
+
+        /// <summary>Tutorial44 finishes when the researched region is taken from the radar, with no other move of the player.</summary>
+        [Fact]
+        public void J51_TakingTheResearchedRegionFromTheRadarFinishesTutorial44()
+        {
+            StartTutorial();
+            var radar = Build("Radar", new Vector3(1f, 0f, 2f));
+            OnToTutorialStep(12);
+            Resolve<OpenStation>().Fire(radar.GetComponent<Survival.Components.UIStationComponent>());
+            Run("wait 1");
+            Run("tap Recipe.Region.2");
+            Run("tap _resultDisplay/_cook");
+            for (var i = 0; i < 2; i++)
+            {
+                Run("tap _slot1/_speedUp");
+                Run("tap _speedUpPopup(Clone)/_video");
+                Run("wait 1");
+            }
+
+            Run("tap _slot1/_take");
+
+            Assert.Equal(QuestState.Finished, Resolve<QuestManager>().Started.Single(q => q.Uid == "Tutorial44_Research").State);
         }
 
         [Fact]
