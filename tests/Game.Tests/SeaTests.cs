@@ -322,5 +322,51 @@ namespace Game.Tests
             Run("wait 0.5");
             Assert.Contains("_alertAttentionPopup(Clone)/_description text=\"No internet connection\"", Run("screen"));
         }
+
+        [Fact]
+        public void J35_AFloatingDublonDriftsByAfterTheTutorialAndHookingItGivesTheDublonButtonsThreeDublons()
+        {
+            StartIn("Game");
+            Resolve<Quests.TutorialManager>().GetJson().IsTutorialDone = true;
+            GameObject dublon = null;
+            while (dublon == null && Time.time < 300f)
+            {
+                Run("wait 1");
+                dublon = GameObject.Find("Dublon(Clone)ActiveSpawn");
+            }
+
+            Resolve<PlayerLookAt>().Fire(dublon.transform.position, 0.3f);
+            Run("wait 0.5");
+            Run("tap Dublon(Clone)ActiveSpawn");
+            Run("wait 5");
+            Assert.Contains("_buttonDubli [tap]", Run("screen"));
+            Run("tap _buttonDubli");
+            Run("wait 0.5");
+
+            Assert.Equal(4, Resolve<SaveGameManager>().GetPlayer().Dublon);
+        }
+
+        [Fact]
+        public void J35_ADublonChestOnAnIslandOpensItsWindowWhoseVideoAddsItsDublonsAndRemovesIt()
+        {
+            var island = IslandsAtAnchor(1);
+            var chest = Resolve<Survival.Islands.Data.Drop.DropPrefabs>().GetClosedChests().Single(c => c.name == "DublonStatic");
+            island.GetModel().Containers[0].Container = chest.GetComponent<DropContainerComponent>();
+            SwimTo(island);
+            var at = GameObject.Find("DublonStatic(Clone)").transform.position;
+            Object.FindObjectOfType<Movement>().transform.position = at + Vector3.right;
+            Resolve<PlayerLookAt>().Fire(at, 0.1f);
+            Run("wait 0.5");
+
+            Run("tap DublonStatic(Clone)");
+            Run("wait 1");
+            Assert.Contains("_dublonChestOpen(Clone)/_text text=\"3\"", Run("screen"));
+            Run("tap _dublonChestOpen(Clone)/_video");
+            Run("wait 1");
+
+            Assert.Equal(3, Resolve<SaveGameManager>().GetPlayer().Dublon);
+            Assert.Null(GameObject.Find("DublonStatic(Clone)"));
+            Assert.DoesNotContain(island.GetModel().Containers, c => c.Container.Uid == "DublonStatic");
+        }
     }
 }

@@ -130,6 +130,7 @@ namespace Survival.Controllers
                 var json = _tutorialManager.GetJson();
                 if (json == null || json.IsTutorialDone)
                 {
+                    SpawnSpecial(_generator.Get());
                     SpawnItem(true);
                     SpawnItem(false);
                 }
@@ -158,6 +159,18 @@ namespace Survival.Controllers
             while (item.Special);
             if (!InstantiateItem(item, forMining))
                 return;
+        }
+
+        private void SpawnSpecial(IPickable item)
+        {
+            if (item == null || !item.Special || _specialItems.Contains(item.Uid) || _spawnedSpecialItems.Contains(item.Uid)
+                || _specialSpawnTime.TryGetValue(item.Uid, out var time) && time > Time.time)
+                return;
+            if (InstantiateItem(item, true, () => _spawnedSpecialItems.Remove(item.Uid)))
+            {
+                _spawnedSpecialItems.Add(item.Uid);
+                _specialSpawnTime[item.Uid] = _settings.Next();
+            }
         }
 
         public void SpawnEditor()

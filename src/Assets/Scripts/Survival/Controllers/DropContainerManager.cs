@@ -48,6 +48,7 @@ namespace Survival.Controllers
         private readonly Survival.Signals.AutoMove _autoMove;
         private readonly Other.Opening _opening;
         private readonly AnalyticsRaft _analyticsRaft;
+        private readonly AddSpecialItem _addSpecialItem;
 
         private Dictionary<GameObject, Container> _containers = new Dictionary<GameObject, Container>();
         private GameObject _forOpen;
@@ -68,7 +69,8 @@ namespace Survival.Controllers
             Movement movement,
             AutoMove autoMove,
             Other.Opening opening,
-            AnalyticsRaft analyticsRaft)
+            AnalyticsRaft analyticsRaft,
+            AddSpecialItem addSpecialItem)
         {
             _transitions = transitions;
             _stateChange = stateChange;
@@ -81,6 +83,7 @@ namespace Survival.Controllers
             _autoMove = autoMove;
             _opening = opening;
             _analyticsRaft = analyticsRaft;
+            _addSpecialItem = addSpecialItem;
 
             _unloadLevel.Listen(OnUnloadLevel);
             _onPickupDropContainer.Listen(Open);
@@ -138,6 +141,13 @@ namespace Survival.Controllers
             if (!_containers.TryGetValue(_forOpen, out Container container)) return;
 
             _current = container;
+
+            var pickable = _forOpen.GetComponent<PickableComponent>();
+            if (pickable != null && pickable.Special)
+            {
+                _addSpecialItem.Fire(pickable.Uid);
+                return;
+            }
 
             _stateChange.Fire(ScreenState.Backpack);
 
