@@ -39,10 +39,15 @@ namespace Survival.Components
         public void Destroy()
         {
             IsPickable = false;
+            OnDisable();
+            gameObject.SetActive(false);
+        }
+
+        private void OnDisable()
+        {
             var onDestroy = OnDestroy;
             OnDestroy = null;
             onDestroy?.Invoke();
-            gameObject.SetActive(false);
         }
 
         private void SetColliders(bool enable)
