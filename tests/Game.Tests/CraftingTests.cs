@@ -11,7 +11,6 @@ using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Widgets;
-using Survival.Widgets;
 using Survival.Windows;
 using Survival.Views;
 using Survival.Windows.Panels;
