@@ -72,6 +72,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J20_ARecipeOfAToolThePlayerHoldsIsRefusedWithItsReason()
+        {
+            StartIn("Game");
+            Scene.Resolve<HudControlsManager>().OnCrafting("Axe");
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.Contains("_craft/_buttonCraftDisbaled [tap]", screen);
+            Assert.Contains("_craft/_alreadyHave text=\"You already have one\"", screen);
+        }
+
+        [Fact]
         public void J22_LookingAtABuiltCampfireAndTappingActionOpensItsManufacturePanel()
         {
             StartIn("Game");

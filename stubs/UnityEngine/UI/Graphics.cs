@@ -29,7 +29,15 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public virtual string text { get; set; } = "";
+        // Serialized as Unity's m_Text, so prefab data can give a label its text.
+        [SerializeField] private string m_Text = "";
+
+        public virtual string text
+        {
+            get => m_Text;
+            set => m_Text = value;
+        }
+
         public int fontSize { get; set; } = 14;
     }
 
