@@ -119,6 +119,7 @@ namespace Game.Tests
 
             Assert.Equal(1, Count("FishFried"));
             Assert.Equal(0, Count("FishFresh"));
+            Assert.Contains("_inventory/_prefab(Clone)/_icon sprite=FishFried", Run("screen"));
         }
 
         [Fact]

@@ -257,7 +257,7 @@ namespace Survival.Windows.Panels
 			{
 				if (cell.Thing == null)
 				{
-					return;
+					continue;
 				}
 
 				if (!_container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
