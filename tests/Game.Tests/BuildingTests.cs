@@ -148,6 +148,26 @@ namespace Game.Tests
             Assert.True(loot.Sum(backpack.Count) > before);
         }
 
+        /// <summary>A throw made at once after the axe is swapped for the hook (the hook still being drawn) flies and comes back, and the HUD opens afterwards.</summary>
+        [Fact]
+        public void J34_AHookThrownAtOnceAfterSelectingItFliesAndTheHudStaysOpen()
+        {
+            StartIn("Game");
+            Resolve<Quests.TutorialManager>().GetJson().IsTutorialDone = true;
+            Run("wait 1");
+            var throws = Resolve<Statistics.StatisticsManager>().GetEntry("hook.dropDistance")?.Count ?? 0;
+
+            Run("tap _hudBelt(Clone)/_belt/_prefab(Clone)#2");
+            Run("wait 1");
+            Run("tap _hudBelt(Clone)/_belt/_prefab(Clone)#0");
+            Run("hold _actionButton 1");
+            Run("wait 6");
+
+            Assert.Equal(throws + 1, Resolve<Statistics.StatisticsManager>().GetEntry("hook.dropDistance").Count);
+            Run("tap _backpackButton");
+            Assert.Contains("_backpack(Clone)/_close", Run("screen"));
+        }
+
         [Fact]
         public void J35_AHookedDublonChestShowsTheDublonButtonForTwoMinutesAndItsVideoGivesThreeDublons()
         {

@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine (Animator, AnimatorStateInfo, Animation, AnimationState): parameters and the current state are kept, nothing animates.
+// An Animation's clips are blank placeholders (no art), so each has a length of 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -95,6 +96,6 @@ namespace UnityEngine
 
         public string name { get; }
         public bool enabled { get; set; }
-        public float length => 1f;
+        public float length => 0f;
     }
 }
