@@ -98,7 +98,7 @@ namespace Survival.GlobalMap
 			Save();
 			if (_shading != null)
 			{
-				_shading.ShowShading(EndTrip);
+				_shading.ShowShading(EndTrip, false);
 			}
 			else
 			{
