@@ -87,7 +87,6 @@ namespace Containers.Controllers
             if (_storages.TryGetValue(uid, out storage))
             {
                 storage.Resize(size);
-                storage.Fire();
             }
         }
 

@@ -45,6 +45,7 @@ namespace Containers.Models
             }
 
             Cells = cells;
+            _changed();
         }
 
         public void ResizeOnDelta(int delta)

@@ -34,6 +34,8 @@ using Vector3 = System.Numerics.Vector3;
         private List<InteractableComponentInventory> _interactableList = new();
         private List<InteractableComponent> _inventorySimple = new();
 
+        public int Length => _inventory.Cells.Count;
+
         private void Awake()
         {
             _selecterInventory.transform.SetParent(transform, false);

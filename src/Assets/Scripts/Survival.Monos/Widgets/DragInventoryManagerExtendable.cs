@@ -191,6 +191,7 @@ namespace Survival.Widgets
             _selection.Deselect();
             _lowStatus.Listen(Blink);
             _onConsume.Listen(OnConsume);
+            _inventory.Listen(OnResize);
 
             RefreshNext();
             Refresh();
@@ -204,6 +205,7 @@ namespace Survival.Widgets
             _view.Unlisten();
             _lowStatus.Unlisten(Blink);
             _onConsume.Unlisten(OnConsume);
+            _inventory.Unlisten(OnResize);
         }
 
         private void RefreshNext()
@@ -229,7 +231,7 @@ namespace Survival.Widgets
                 return;
             }
 
-            _dublonSignals.DublonDelayedSubtract.Fire(_nextCost, OnEnoughDublons, NextWithRefresh, "backpack_extension");
+            _dublonSignals.DublonDelayedSubtract.Fire(_nextCost, OnEnoughDublons, Refresh, "backpack_extension");
         }
 
         private void OnEnoughDublons(Action onNext)
@@ -246,6 +248,15 @@ namespace Survival.Widgets
         private void NextWithRefresh()
         {
             Next();
+            RefreshNext();
+            Refresh();
+        }
+
+        private void OnResize()
+        {
+            if (_view.Length >= _inventory.Length) return;
+            _view.SetInventory(_inventory);
+            _view.Listen(OnInventoryClick, OnInventoryDrag, OnBuy, _dragItem);
             RefreshNext();
             Refresh();
         }
