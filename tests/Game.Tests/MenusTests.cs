@@ -43,6 +43,7 @@ namespace Game.Tests
 
             Run("tap _sidePanel(Clone)/_settings");
             Assert.Contains("_pause(Clone)/_close", Run("screen"));
+            Run("tap _pause(Clone)/_close");
 
             Assert.Contains("open url: https://facebook.com", Run("tap _sidePanel(Clone)/_socials/Social.Facebook"));
         }
@@ -60,6 +61,13 @@ namespace Game.Tests
             Assert.True(Scene.Resolve<GameSettings>().Vibration);
             Assert.Equal(0.3f, Scene.Resolve<GameSettings>().Volume);
             Assert.True(ProjectContext.Instance.Container.Resolve<IDataService>().Has("Settings.All"));
+
+            var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
+            var start = player.position;
+            Run("swipe _joystickMove 0 80 1");
+            Assert.NotEqual(start, player.position);
+            Run("key Escape");
+            Assert.Contains("_exitFromGame(Clone)/_ok", Run("screen"));
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace Survival.Windows
         Backpack,
         Crafting,
         Station,
-        Raft,
+        Raft = None,
         World
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Acme.Analytics;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
+using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using DefaultNamespace;
 using DG.Tweening;
@@ -13,7 +14,7 @@ using Zenject;
 
 namespace Survival.Windows
 {
-    public class PauseManager : AbstractWindowManager {
+    public class PauseManager : AbstractWindowManager, IRootWindow {
         private readonly UIPauseView _view;
         private readonly OnBack _onBack;
         private readonly GameSettings _settings;
