@@ -198,6 +198,11 @@ namespace Game.Tests
             Run("tap _dublonChestOpen(Clone)/_close");
             Run("wait 0.1");
             Assert.DoesNotContain("_dublonChestOpen(Clone)", Run("screen"));
+
+            var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
+            var start = player.position;
+            Run("swipe _joystickMove 0 80 1");
+            Assert.NotEqual(start, player.position); // the closed window gives the sticks back
         }
     }
 }

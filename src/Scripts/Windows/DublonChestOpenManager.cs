@@ -88,6 +88,7 @@ namespace Survival.Windows
 
         private void OnClose()
         {
+            _stateChange.Fire(ScreenState.None);
             _interstitialController.Show();
             _transitions.Back.Fire();
         }
