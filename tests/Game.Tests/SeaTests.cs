@@ -146,6 +146,74 @@ namespace Game.Tests
             Assert.Contains("_inventory/_prefab(Clone)/_icon sprite=Hat", Run("screen"));
         }
 
+        /// <summary>J16/J15: a box's Take All into a full backpack asks for space; the extension bought there shows at once in the open backpack, whose new cells take drags.</summary>
+        [Fact]
+        public void TheBackpackExtendedFromThePopupOverItShowsItsNewCellsAndCost()
+        {
+            StartIn("Game");
+            Resolve<DublonSignals>().DublonAdd.Fire(10, "test");
+            Resolve<AddItem>().Fire("Wood", 294); // 300 wood fill the free cells
+            Run("wait 0.5");
+            OpenBoxNextToPlayer(DropContainers.Type.Open);
+            Run("tap _onTakeAll");
+            Run("tap _notEnoughSpacePopup(Clone)/_extendButton");
+            Run("wait 0.5");
+
+            var screen = Run("screen");
+            Assert.Equal(25, System.Text.RegularExpressions.Regex.Matches(screen, @"_inventoryExtendable\(Clone\)/_inventory/_prefab\(Clone\) \[tap\]").Count);
+            Assert.Contains("_inventoryExtendable(Clone)/_cost text=\"10\"", screen);
+            Run("drag _inventoryExtendable(Clone)/_inventory/_prefab(Clone)#0 _inventoryExtendable(Clone)/_inventory/_prefab(Clone)#22");
+            Assert.Null(Resolve<Containers.Controllers.ContainersFactory>().Container("Backpack", 0).Cells[0].Thing);
+        }
+
+        /// <summary>J44/J37: after an island trip and the way back, an anchor voyage's arrival leaves no swim window behind.</summary>
+        [Fact]
+        public void AnAnchorVoyageAfterAnIslandTripEndsWithoutTheSwimWindow()
+        {
+            SwimTo(IslandsAtAnchor(1));
+            Run("tap _telephone/_takeCall"); // the first launch's call comes meanwhile
+            Run("tap _continue");
+            Run("tap _close");
+            Resolve<Acme.Gui.Controllers.WindowsController>().Window<Survival.Windows.BackToRaftPopupManager>().Fire();
+            Run("wait 0.5");
+            Run("tap _backToRaftPopup(Clone)/_ok");
+            Run("wait 2");
+            Run("tap _infoWindowNoAdv(Clone)/_closeButton");
+            Resolve<Survival.GlobalMap.PlayerPositionManager>().StandToAnchor(1);
+            Resolve<Survival.GlobalMap.RadarManager>().SetRegionOpen("Region.2");
+            Resolve<Survival.Windows.Panels.HudControlsManager.Transitions>().MapWindow.Fire();
+            Run("tap Anchor2");
+            Run("tap _anchorSwimWindow(Clone)/_ok");
+            Run("tap _anchorSwim/_accVideoButton");
+            Run("wait 5");
+
+            Assert.Equal(2, Resolve<Survival.GlobalMap.PlayerPositionManager>().GetAnchor());
+            Assert.DoesNotContain("_swimIslandWindow(Clone)", Run("screen"));
+        }
+
+        /// <summary>J37/J4: a trip paused from the HUD goes on from where it stopped once the pause window is closed.</summary>
+        [Fact]
+        public void AnIslandTripPausedAndResumedReachesTheIsland()
+        {
+            var island = IslandsAtAnchor(1);
+            Resolve<Builder>().Create(Resolve<Constructions>().Find("Boat"), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Run("tap _marker(Clone)");
+            Run("wait 0.5");
+            Run("tap _swimToIslandWindow(Clone)/_ok");
+            Run("wait 4");
+            Run("tap _pauseButton");
+            Assert.DoesNotContain("_swimIslandWindow(Clone)", Run("screen"));
+            Run("tap _pause(Clone)/_close");
+            Assert.Contains("_swimIslandWindow(Clone)/_time", Run("screen"));
+            var status = Resolve<Survival.Models.PlayerStatus>();
+            status.Hunger.SetValue(10); // the trip's food and water are spent, and the wait is long
+            status.Thirst.SetValue(10);
+            Run("wait 70");
+
+            Assert.True(Vector3.Distance(Object.FindObjectOfType<Movement>().transform.position, island.GetModel().Position) < 15);
+            Assert.False(Object.FindObjectOfType<Movement>().IsSwimming());
+        }
+
         [Fact]
         public void J40_DoubleOpensTheDoubleRewardWhoseVideoDoublesTheLootAndCrackOpensAClosedBox()
         {

@@ -78,7 +78,8 @@ namespace UnityPlayer
         {
             internal static readonly PrefabData Instance = new PrefabData();
 
-            // A prefab given in a component's field inside a prefab is that component's child, as a placeholder is.
+            // A prefab given in a component's field inside a prefab is that component's child, as a placeholder is,
+            // unless it is marked "asset": true, a prefab of the project that the field refers to, outside the hierarchy.
             private static Transform _owner;
 
             public override bool CanWrite => false;
@@ -101,8 +102,12 @@ namespace UnityPlayer
                 World.AssetMode++;
                 try
                 {
-                    GameObject go = Build(Newtonsoft.Json.Linq.JObject.Load(reader), serializer);
-                    go.transform.SetParent(_owner, false);
+                    var data = Newtonsoft.Json.Linq.JObject.Load(reader);
+                    GameObject go = Build(data, serializer);
+                    if ((bool?)data["asset"] != true)
+                    {
+                        go.transform.SetParent(_owner, false);
+                    }
                     Discard(existingValue);
                     return objectType == typeof(GameObject) ? go : (object)(go.GetComponent(objectType) ?? go.AddComponent(objectType));
                 }
