@@ -345,16 +345,24 @@ namespace Game.Tests
             StartIn("Game");
             Open("Chest");
             Drag("_inventoryExtendable(Clone)", 0, "_chestExtendable(Clone)", 2);
-            Scene.Resolve<DublonSignals>().DublonAdd.Fire(10, "test");
+            Scene.Resolve<DublonSignals>().DublonAdd.Fire(15, "test");
+            Run("tap _chestExtendable(Clone)/_buyCells");
+            Run("tap _extendButton");
+            Assert.Contains("_chestExtendable(Clone)/_cost text=\"10\"", Run("screen"));
+            Drag("_inventoryExtendable(Clone)", 1, "_chestExtendable(Clone)", 12);
             Run("tap _chestExtendable(Clone)/_buyCells");
             Run("tap _extendButton");
 
             var chest = Scene.Resolve<StationManager>().Current.StorageInput;
-            Assert.Equal(15, chest.Length);
+            Assert.Equal(20, chest.Length);
             Assert.Equal("Wood", chest.Cells[2].Thing.Uid.Uid);
+            Assert.False(chest.Cells[12].IsEmpty());
             Assert.Equal(0, Count("Wood"));
+            var screen = Run("screen");
+            Assert.Contains("_chestExtendable(Clone)/_inventory/_prefab(Clone)/_icon sprite=Wood", screen);
+            Assert.DoesNotContain("_chestExtendable(Clone)/_buyCells", screen);
             Run("wait 1");
-            Assert.Contains("_dublons text=\"6\"", Run("screen"));
+            Assert.Contains("_dublons text=\"1\"", Run("screen"));
         }
 
         [Fact]

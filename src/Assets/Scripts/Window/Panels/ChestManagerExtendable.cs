@@ -116,6 +116,9 @@ namespace Survival.Windows.Panels
 		{
 			_containersFactory.ResizeStorage(_storage.Uid, _nextSize);
 			_view.SetInventory(_storage);
+			_view.Listen(OnInventoryClick, OnInventoryDrag, OnBuy, _dragItem);
+			RefreshNext();
+			Refresh();
 		}
 
 		private void Refresh()
