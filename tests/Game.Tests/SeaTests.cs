@@ -345,6 +345,24 @@ namespace Game.Tests
             Assert.Contains("_dropContainer(Clone)/_header text=\"Box\"", Run("screen"));
         }
 
+        /// <summary>J40/J51: a box emptied by Double is looted as one taken by Take All: counted and gone from the island.</summary>
+        [Fact]
+        public void J40_ABoxTakenByDoubleIsCountedAndGoneFromTheIsland()
+        {
+            var island = IslandsAtAnchor(1);
+            SwimTo(island);
+            var boxes = island.GetModel().Containers.Count;
+            Run("tap " + Object.FindObjectsOfType<DropContainerComponent>().First(c => c.Type == DropContainers.Type.Open).name);
+            Run("wait 6");
+            Run("tap _dropContainer(Clone)/_onDouble");
+            Run("wait 0.5");
+            Run("tap _doubleReward(Clone)/_videoButton");
+            Run("wait 1");
+
+            Assert.Equal(boxes - 1, island.GetModel().Containers.Count);
+            Assert.Equal(1, Resolve<Statistics.StatisticsManager>().GetEntry("dropcontainers.get")?.Count ?? 0);
+        }
+
         [Fact]
         public void J37_SwimmingToAnIslandNeedsABoatCostsFoodAndWaterAndCanBeSpedUp()
         {

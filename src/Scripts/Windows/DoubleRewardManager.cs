@@ -9,6 +9,7 @@ using Acme.Gui.Signals;
 using Containers.Models;
 using DefaultNamespace;
 using DropContainers.Models;
+using Installers;
 using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Helpers;
@@ -38,6 +39,7 @@ namespace Survival.Windows
         private readonly AdvertiseShow _advertise;
         private readonly AddItem _addItem;
         private readonly TestAdvSwitch _advSwitch;
+        private readonly RemoveDropContainer _removeDropContainer;
         private Container _container;
 
         #endregion
@@ -53,7 +55,8 @@ namespace Survival.Windows
             AddItem addItem,
             AnalyticsManager analytics,
             AdvertiseShow advertise,
-            StatisticsInc statisticsInc
+            StatisticsInc statisticsInc,
+            RemoveDropContainer removeDropContainer
         ) : base(view)
         {
             _view = view;
@@ -65,6 +68,7 @@ namespace Survival.Windows
             _containerManager = containerManager;
             _advertise = advertise;
             _addItem = addItem;
+            _removeDropContainer = removeDropContainer;
         }
 
         #endregion
@@ -132,8 +136,10 @@ namespace Survival.Windows
 
         private void CloseWindow()
         {
+            _removeDropContainer.Fire();
             _statisticsInc.Fire("interface.backpack.exit");
             _statisticsInc.Fire("player.loot." + _container.Uid);
+            _statisticsInc.Fire("dropcontainers.get");
             _interstitialController.Show();
             _transitions.Back.Fire();
             _stateChange.Fire(ScreenState.None);
