@@ -214,6 +214,35 @@ namespace Game.Tests
             Assert.False(Object.FindObjectOfType<Movement>().IsSwimming());
         }
 
+        /// <summary>J37/J44: a trip to an island quit on the way goes on at the next launch and arrives, its food and water charged once.</summary>
+        [Fact]
+        public void AnIslandTripQuitOnTheWayResumesAtTheNextLaunchAndReachesTheIsland()
+        {
+            var island = IslandsAtAnchor(1);
+            Resolve<Builder>().Create(Resolve<Constructions>().Find("Boat"), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+            Run("tap _marker(Clone)");
+            Run("wait 0.5");
+            Run("tap _swimToIslandWindow(Clone)/_ok");
+            Run("wait 4");
+            var hunger = Resolve<Survival.Models.PlayerStatus>().Hunger.Value;
+            Restart();
+            StartIn("Map");
+            Run("tap Raft(Clone)/_button");
+            Run("wait 2");
+
+            Run("tap _thirstHungerAlert(Clone)/_close"); // the trip spent the food and water
+            Run("wait 1");
+
+            Assert.Contains("_swimIslandWindow(Clone)/_time text=\"00:2", Run("screen"));
+            var status = Resolve<Survival.Models.PlayerStatus>();
+            Assert.InRange(status.Hunger.Value, hunger - 1, hunger);
+            status.Hunger.SetValue(10); // the wait is long
+            status.Thirst.SetValue(10);
+            Run("wait 70");
+            Assert.True(Vector3.Distance(Object.FindObjectOfType<Movement>().transform.position, island.GetModel().Position) < 15);
+            Assert.False(Object.FindObjectOfType<Movement>().IsSwimming());
+        }
+
         [Fact]
         public void J40_DoubleOpensTheDoubleRewardWhoseVideoDoublesTheLootAndCrackOpensAClosedBox()
         {

@@ -55,6 +55,7 @@ namespace Survival.GlobalMap {
                 _tripManager.Load();
             }
             
+            _islandsGenerator.CheckSwimToIsland();
         }
 
         public List<int> GetOpenRegions() => _availablePlacesManager.Places.GetOpenRegions();

@@ -291,7 +291,7 @@ namespace Survival.Islands
          }
       }
 
-      private void CheckSwimToIsland()
+      public void CheckSwimToIsland()
       {
          foreach (var islandManager in _islandManagers)
          {
