@@ -145,6 +145,23 @@ namespace Game.Tests
             Assert.Equal("Hammer", Storage("Belt").Selected.Thing.Uid.Uid);
         }
 
+        /// <summary>J17/J7: back with the rename popup over the backpack closes neither; with the popup closed it closes the backpack.</summary>
+        [Fact]
+        public void J17_BackWithTheRenamePopupOverTheBackpackLeavesBoth()
+        {
+            StartIn("Game");
+            Run("tap _backpackButton");
+            Run("tap _nameButton");
+            Run("key Escape");
+
+            var screen = Run("screen");
+            Assert.Contains("_changeNamePopup(Clone)/_accept", screen);
+            Assert.Contains("_backpack(Clone)/_close", screen);
+            Run("tap _changeNamePopup(Clone)/_close");
+            Run("key Escape");
+            Assert.DoesNotContain("_backpack(Clone)", Run("screen"));
+        }
+
         [Fact]
         public void J18_InspectTheBackpackCard()
         {

@@ -36,7 +36,7 @@ namespace Acme.Gui.Abstractions
         private void Update()
         {
             if (_onClose != null && Input.GetKeyUp(KeyCode.Escape)
-                && FindObjectsOfType<AbstractWindowPrefab>().All(w => w._onClose == null || w._order <= _order))
+                && FindObjectsOfType<AbstractWindowPrefab>().All(w => w._order <= _order))
             {
                 StartCoroutine(Close());
             }
