@@ -174,6 +174,22 @@ namespace Game.Tests
             Assert.Contains("_backpackInfoPanel(Clone)/_cost text=\"5\"", screen);
         }
 
+        /// <summary>J18/J14: the card of a tapped backpack item goes with the backpack, closed by its button or by back.</summary>
+        [Fact]
+        public void J18_TheItemCardGoesWithTheBackpack()
+        {
+            StartIn("Game");
+            foreach (var close in new[] { "tap _backpack(Clone)/_close", "key Escape" })
+            {
+                Run("tap _backpackButton");
+                Run("tap _inventory/_prefab(Clone)#1");
+                Assert.Contains("_itemDescription/_title text=\"PLASTIC\"", Run("screen"));
+                Run(close);
+
+                Assert.DoesNotContain("_itemDescription/_title", Run("screen"));
+            }
+        }
+
         [Fact]
         public void J19_ReceivedItemsShowInTheFeed()
         {

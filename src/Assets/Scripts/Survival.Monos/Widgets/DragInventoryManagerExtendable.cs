@@ -199,6 +199,7 @@ namespace Survival.Widgets
 
         public void Unlisten()
         {
+            _selection.Deselect();
             _selection.Unlisten(Refresh);
             _selection.Unregister(_inventory);
         
