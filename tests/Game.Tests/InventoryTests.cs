@@ -153,12 +153,11 @@ namespace Game.Tests
             Run("tap _backpackButton");
             Run("tap _nameButton");
             Run("key Escape");
-
             var screen = Run("screen");
-            Assert.Contains("_changeNamePopup(Clone)/_accept", screen);
-            Assert.Contains("_backpack(Clone)/_close", screen);
             Run("tap _changeNamePopup(Clone)/_close");
             Run("key Escape");
+
+            Assert.Matches("_backpack\\(Clone\\)/_close(.|\n)*_changeNamePopup\\(Clone\\)/_accept", screen);
             Assert.DoesNotContain("_backpack(Clone)", Run("screen"));
         }
 

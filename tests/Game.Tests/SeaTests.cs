@@ -196,10 +196,7 @@ namespace Game.Tests
         public void AnIslandTripPausedAndResumedReachesTheIsland()
         {
             var island = IslandsAtAnchor(1);
-            Resolve<Builder>().Create(Resolve<Constructions>().Find("Boat"), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
-            Run("tap _marker(Clone)");
-            Run("wait 0.5");
-            Run("tap _swimToIslandWindow(Clone)/_ok");
+            SetOff();
             Run("wait 4");
             Run("tap _pauseButton");
             Assert.DoesNotContain("_swimIslandWindow(Clone)", Run("screen"));
@@ -219,10 +216,7 @@ namespace Game.Tests
         public void AnIslandTripQuitOnTheWayResumesAtTheNextLaunchAndReachesTheIsland()
         {
             var island = IslandsAtAnchor(1);
-            Resolve<Builder>().Create(Resolve<Constructions>().Find("Boat"), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
-            Run("tap _marker(Clone)");
-            Run("wait 0.5");
-            Run("tap _swimToIslandWindow(Clone)/_ok");
+            SetOff();
             Run("wait 4");
             var hunger = Resolve<Survival.Models.PlayerStatus>().Hunger.Value;
             Restart();
@@ -321,12 +315,18 @@ namespace Game.Tests
             return islands.IslandManagers[0];
         }
 
-        private static void SwimTo(Survival.Islands.IslandManager island)
+        /// <summary>Builds the boat and sets off for the island's marker.</summary>
+        private static void SetOff()
         {
             Resolve<Builder>().Create(Resolve<Constructions>().Find("Boat"), Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
             Run("tap _marker(Clone)");
             Run("wait 0.5");
             Run("tap _swimToIslandWindow(Clone)/_ok");
+        }
+
+        private static void SwimTo(Survival.Islands.IslandManager island)
+        {
+            SetOff();
             Run("wait 3");
             Run("tap _swimIslandWindow(Clone)/_coinsAcc");
             Run("wait 2");
