@@ -187,6 +187,7 @@ namespace Survival.Windows.Panels
                         var study = _player.RecipeTimers[_recipeIndex] <= DateTime.Now.Ticks;
                         if (!study)
                         {
+                            SetStudyInProgress();
                             return;
                         }
                     }
@@ -202,6 +203,7 @@ namespace Survival.Windows.Panels
                 var study = _player.RecipeTimers[_recipeIndex] <= DateTime.Now.Ticks;
                 if (!study)
                 {
+                    SetStudyInProgress();
                     return;
                 }
             }
