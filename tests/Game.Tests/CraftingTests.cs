@@ -71,6 +71,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J20_ABuildingPlacedCostsItsOwnRecipeNotTheOneLookedAtBeforePlacing()
+        {
+            StartIn("Game");
+            Scene.Resolve<AddItem>().Fire("Wood", 4);
+            var wood = Count("Wood");
+            var plastic = Count("Plastic");
+            var rope = Count("Rope");
+            Scene.Resolve<HudControlsManager>().OnCrafting("Campfire");
+            Run("wait 1");
+            Run("tap _buttonCraftEnabled");
+            Run("wait 1");
+            Scene.Resolve<HudControlsManager>().OnCrafting("Hat"); // only looked at
+            Run("wait 1");
+            Run("tap _crafting(Clone)/_close");
+            GameObject.Find("Player").transform.position = new Vector3(1f, 1.5f, 1f);
+            Run("wait 0.5");
+            Camera.main.transform.rotation = Quaternion.LookRotation(new Vector3(2f, 0f, 1f) - Camera.main.transform.position);
+            Run("wait 0.1");
+
+            Run("hold _actionButton 0.5");
+
+            Assert.Single(Object.FindObjectsOfType<UIStationComponent>(), s => s.Station == "Campfire");
+            Assert.Equal(wood - 4, Count("Wood"));
+            Assert.Equal(plastic - 2, Count("Plastic"));
+            Assert.Equal(rope, Count("Rope"));
+        }
+
+        [Fact]
         public void J20_ARecipeOfAToolThePlayerHoldsIsRefusedWithItsReason()
         {
             StartIn("Game");

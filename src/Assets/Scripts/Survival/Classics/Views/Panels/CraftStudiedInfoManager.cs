@@ -284,7 +284,8 @@ namespace Survival.Windows.Panels
                     _analyticsRaft.OnCraftBuilding(cell.Thing.Uid.Uid);
                     _onBack.Fire();
                     _findConstructionPlace.Fire(cell.Thing.Uid.Uid);
-                    _craftBuilding.Fire(cell, OnBuildSucces, OnBuildCancel);
+                    var recipe = _recipe;
+                    _craftBuilding.Fire(cell, () => OnBuildSucces(recipe), () => OnBuildCancel(recipe));
                 }
                 else
                 {
@@ -297,31 +298,31 @@ namespace Survival.Windows.Panels
             }
         }
 
-        private void OnBuildSucces()
+        private void OnBuildSucces(Recipe recipe)
         {
             Debug.Log("[CraftStudiedInfoManager] OnBuildSucces");
-            RemoveIngridients();
-            _statisticsInc.Fire($"craft.item.{_recipe.Uid}");
+            RemoveIngridients(recipe);
+            _statisticsInc.Fire($"craft.item.{recipe.Uid}");
         }
 
-        private void OnBuildCancel()
+        private void OnBuildCancel(Recipe recipe)
         {
             Debug.Log("[CraftStudiedInfoManager] OnBuildCancel");
-            _transitions.Crafting.Fire(_recipe.Uid);
+            _transitions.Crafting.Fire(recipe.Uid);
         }
 
         private void OnCraftSuccess()
         {
-            RemoveIngridients();
+            RemoveIngridients(_recipe);
             _view.ShowHint(_recipe.Result.Amount, _recipe.Icon);
             _statisticsInc.Fire($"craft.item.{_recipe.Uid}");
             SetRecipe(_recipe);
             _beltManager.OnBelt(_recipe.Result.Item);
         }
 
-        private void RemoveIngridients()
+        private void RemoveIngridients(Recipe recipe)
         {
-            foreach (var ingr in _recipe.Ingredients)
+            foreach (var ingr in recipe.Ingredients)
             {
                 if (ingr.Item == null)
                 {
