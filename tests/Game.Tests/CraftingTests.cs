@@ -191,6 +191,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J25_ASlotThatFinishedUnderTheSpeedUpPopupStaysReadyAndFreesItsProcess()
+        {
+            StartIn("Game");
+            for (var i = 0; i < 8; i++)
+            {
+                Scene.Resolve<QuestSignals>().Done.Fire("Tutorial01"); // speed-up waits for tutorial step 8
+            }
+            Scene.Resolve<Stations>().Find("FishNet").Recipes.First(r => r.Result[0].Item.Uid.Uid == "FishFresh").Duration = 2;
+            Open("FishNet");
+            Run("tap Recipe.FishFresh");
+            Run("tap _resultDisplay/_cook");
+            Run("wait 0.5");
+            Run("tap _slot1/_speedUp");
+            Thread.Sleep(3000); // the slot counts wall-clock seconds; it ends while the popup is open
+
+            Run("tap _speedUpPopup(Clone)/_dublons");
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.Contains("_slot1/_take [tap]", screen);
+            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"3/3\"", screen);
+        }
+
+        [Fact]
         public void J25_ProcessSlotsBoughtFromTheHudByVideoAndForDublonsRaiseTheMaximum()
         {
             StartIn("Game");

@@ -651,7 +651,7 @@ namespace Survival.Windows.Panels
 		{
 			_dublonSignals.DublonSubtract.Fire(_speedUpCost[_index], () =>
 			{
-				var seconds = ((_cellDurations[_index].Value - (DateTime.Now.Ticks - _cellTimestamps[_index].Value)));				
+				var seconds = (long)Math.Ceiling((_cellDurations[_index].Value - (DateTime.Now.Ticks - _cellTimestamps[_index].Value))/10000000d);				
 				OnEnoughOnSpeedUp(seconds);
 			}, null, _instance.Name+".speedup_craft_cell");	
 		}
