@@ -215,6 +215,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J25_AProcessEndsWithItsStationsSlotOverAQuitAndRelaunch()
+        {
+            StartIn("Game");
+            Scene.Resolve<Stations>().Find("FishNet").Recipes.First(r => r.Result[0].Item.Uid.Uid == "FishFresh").Duration = 4;
+            Open("FishNet");
+            Run("tap Recipe.FishFresh");
+            Run("tap _resultDisplay/_cook");
+            Assert.Contains("_processes text=\"2/3\"", Run("screen"));
+            Restart();
+            Thread.Sleep(4500); // the game is closed while the slot's wall-clock seconds run out
+
+            StartIn("Map");
+            Run("tap Raft(Clone)/_button");
+            Run("wait 1");
+
+            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"3/3\"", Run("screen"));
+        }
+
+        [Fact]
         public void J25_ProcessSlotsBoughtFromTheHudByVideoAndForDublonsRaiseTheMaximum()
         {
             StartIn("Game");

@@ -38,7 +38,7 @@ namespace Acme.Utils
 
         public int Start(float seconds, bool useStop = true, bool useTick = true)
         {
-            var timer = new Timer { Id = ++_data.LastId, Duration = seconds, UseStop = useStop };
+            var timer = new Timer { Id = ++_data.LastId, Duration = seconds, UseStop = useStop, UseTick = useTick, Started = DateTime.Now.Ticks };
             _data.Timers.Add(timer);
             Store();
             return timer.Id;
@@ -119,7 +119,8 @@ namespace Acme.Utils
                     continue;
                 }
 
-                timer.Elapsed += delta;
+                // a timer that does not tick follows the real clock, over a quit too, as the stations' slots do
+                timer.Elapsed = timer.UseTick ? timer.Elapsed + delta : (double)(DateTime.Now.Ticks - timer.Started) / TimeSpan.TicksPerSecond;
                 if (timer.Elapsed >= timer.Duration)
                 {
                     timers.RemoveAt(i);
@@ -158,6 +159,8 @@ namespace Acme.Utils
             public double Duration;
             public double Elapsed;
             public bool UseStop;
+            public bool UseTick = true;
+            public long Started;
         }
     }
 }

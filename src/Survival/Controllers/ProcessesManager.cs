@@ -56,6 +56,9 @@ namespace Survival.Controllers
             _onBack = onBack;
             _bankManager = bankManager;
             Load();
+            // timers that ended before the Game scene loaded (in the Splash or on the Map) had no listener
+            _data.ProcessesIds.FindAll(id => _gameTimer.GetRemainingTime(id) <= 0).ForEach(OnEndTimer);
+            _data.PurchasedIds.FindAll(p => _gameTimer.GetRemainingTime(p.TimerId) <= 0).ForEach(p => OnEndTimer(p.TimerId));
 
             _endGameTimer.Listen(OnEndTimer);
             _sharkAttacked.Listen(OnSharkAttacked);
