@@ -168,6 +168,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J24_AResearchRefusedAtTheProcessLimitLeavesItsRegionFree()
+        {
+            StartIn("Game");
+            for (var i = 0; i < 3; i++)
+            {
+                Scene.Resolve<ProcessesManager>().StartProcess(300);
+            }
+            var radar = Build("Radar");
+            Scene.Resolve<OpenStation>().Fire(radar);
+            Run("wait 1");
+            Run("tap Recipe.Region.2");
+            Run("tap _resultDisplay/_cook");
+            Assert.Contains("_noProcesses text=\"All processes are busy\"", Run("screen"));
+            Run("tap _needMoreProcesses(Clone)/_ok");
+            Run("tap _buyMoreView(Clone)/_buy1");
+            Run("wait 1");
+
+            Scene.Resolve<OpenStation>().Fire(radar);
+            Run("wait 1");
+            Run("tap Recipe.Region.2");
+            Run("tap _resultDisplay/_cook");
+            Run("wait 1");
+
+            var screen = Run("screen");
+            Assert.DoesNotContain("This region is being researched", screen);
+            Assert.Contains("_slot1/_timer text=\"01:5", screen);
+        }
+
+        [Fact]
         public void J25_ASlotSpedUpForADublonIsReadyToTake()
         {
             StartIn("Game");

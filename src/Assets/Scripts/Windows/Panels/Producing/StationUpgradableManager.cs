@@ -542,6 +542,12 @@ namespace Survival.Windows.Panels
 
 				var recipe = _instance.Manufacture.Recipe;
 
+				if (ProcessesCount() == 0 && _processesManager.IsLimit())
+				{
+					_processesManager.ShowNeedMore();
+					return;
+				}
+
 				if (recipe.Result[0].Item.Kind == ThingClass.Region)
 				{
 					if (_radarManager.RegionInProgress(recipe.Result[0].Item.Uid.Uid))
@@ -549,12 +555,6 @@ namespace Survival.Windows.Panels
 						_transitions.Alert.Fire("RegionInProgress");
 						return;
 					}
-				}
-				
-				if (ProcessesCount() == 0 && _processesManager.IsLimit())
-				{
-					_processesManager.ShowNeedMore();
-					return;
 				}
 
 				_processCount.Value++;
