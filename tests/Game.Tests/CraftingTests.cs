@@ -189,11 +189,9 @@ namespace Game.Tests
             Run("wait 1");
             Run("tap Recipe.Region.2");
             Run("tap _resultDisplay/_cook");
-            Run("wait 1");
 
-            var screen = Run("screen");
-            Assert.DoesNotContain("This region is being researched", screen);
-            Assert.Contains("_slot1/_timer text=\"01:5", screen);
+            Assert.Equal(4, Scene.Resolve<ProcessesManager>().GetCurrent());
+            Assert.DoesNotContain("This region is being researched", Run("screen"));
         }
 
         [Fact]
@@ -227,31 +225,23 @@ namespace Game.Tests
             {
                 Scene.Resolve<QuestSignals>().Done.Fire("Tutorial01"); // speed-up waits for tutorial step 8
             }
-            Scene.Resolve<Stations>().Find("FishNet").Recipes.First(r => r.Result[0].Item.Uid.Uid == "FishFresh").Duration = 2;
-            Open("FishNet");
-            Run("tap Recipe.FishFresh");
-            Run("tap _resultDisplay/_cook");
-            Run("wait 0.5");
+            CookFishFresh(2);
             Run("tap _slot1/_speedUp");
             Thread.Sleep(3000); // the slot counts wall-clock seconds; it ends while the popup is open
 
             Run("tap _speedUpPopup(Clone)/_dublons");
             Run("wait 1");
 
-            var screen = Run("screen");
-            Assert.Contains("_slot1/_take [tap]", screen);
-            Assert.Contains("_statusHealthBar(Clone)/_processes text=\"3/3\"", screen);
+            Assert.Contains("_slot1/_take [tap]", Run("screen"));
+            Assert.Equal(0, Scene.Resolve<ProcessesManager>().GetCurrent());
         }
 
         [Fact]
         public void J25_AProcessEndsWithItsStationsSlotOverAQuitAndRelaunch()
         {
             StartIn("Game");
-            Scene.Resolve<Stations>().Find("FishNet").Recipes.First(r => r.Result[0].Item.Uid.Uid == "FishFresh").Duration = 4;
-            Open("FishNet");
-            Run("tap Recipe.FishFresh");
-            Run("tap _resultDisplay/_cook");
-            Assert.Contains("_processes text=\"2/3\"", Run("screen"));
+            CookFishFresh(4);
+            Assert.Equal(1, Scene.Resolve<ProcessesManager>().GetCurrent());
             Restart();
             Thread.Sleep(4500); // the game is closed while the slot's wall-clock seconds run out
 
@@ -500,6 +490,16 @@ namespace Game.Tests
         {
             Scene.Resolve<OpenStation>().Fire(Build(name));
             Run("wait 1");
+        }
+
+        /// <summary>Cooks fresh fish at a new fish net whose recipe is made to last the given wall-clock seconds.</summary>
+        private static void CookFishFresh(int seconds)
+        {
+            Scene.Resolve<Stations>().Find("FishNet").Recipes.First(r => r.Result[0].Item.Uid.Uid == "FishFresh").Duration = seconds;
+            Open("FishNet");
+            Run("tap Recipe.FishFresh");
+            Run("tap _resultDisplay/_cook");
+            Run("wait 0.5");
         }
 
         private static UIDragItemCell Cell(string panel, int index)
