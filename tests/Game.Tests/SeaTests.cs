@@ -202,13 +202,7 @@ namespace Game.Tests
             Assert.DoesNotContain("_swimIslandWindow(Clone)", Run("screen"));
             Run("tap _pause(Clone)/_close");
             Assert.Contains("_swimIslandWindow(Clone)/_time", Run("screen"));
-            var status = Resolve<Survival.Models.PlayerStatus>();
-            status.Hunger.SetValue(10); // the trip's food and water are spent, and the wait is long
-            status.Thirst.SetValue(10);
-            Run("wait 70");
-
-            Assert.True(Vector3.Distance(Object.FindObjectOfType<Movement>().transform.position, island.GetModel().Position) < 15);
-            Assert.False(Object.FindObjectOfType<Movement>().IsSwimming());
+            AssertArrivesAfterTheWait(island);
         }
 
         /// <summary>J37/J44: a trip to an island quit on the way goes on at the next launch and arrives, its food and water charged once.</summary>
@@ -228,13 +222,8 @@ namespace Game.Tests
             Run("wait 1");
 
             Assert.Contains("_swimIslandWindow(Clone)/_time text=\"00:2", Run("screen"));
-            var status = Resolve<Survival.Models.PlayerStatus>();
-            Assert.InRange(status.Hunger.Value, hunger - 1, hunger);
-            status.Hunger.SetValue(10); // the wait is long
-            status.Thirst.SetValue(10);
-            Run("wait 70");
-            Assert.True(Vector3.Distance(Object.FindObjectOfType<Movement>().transform.position, island.GetModel().Position) < 15);
-            Assert.False(Object.FindObjectOfType<Movement>().IsSwimming());
+            Assert.InRange(Resolve<Survival.Models.PlayerStatus>().Hunger.Value, hunger - 1, hunger);
+            AssertArrivesAfterTheWait(island);
         }
 
         [Fact]
@@ -322,6 +311,17 @@ namespace Game.Tests
             Run("tap _marker(Clone)");
             Run("wait 0.5");
             Run("tap _swimToIslandWindow(Clone)/_ok");
+        }
+
+        /// <summary>Feeds the player for the long wait of a trip, waits it out and checks the arrival.</summary>
+        private static void AssertArrivesAfterTheWait(Survival.Islands.IslandManager island)
+        {
+            var status = Resolve<Survival.Models.PlayerStatus>();
+            status.Hunger.SetValue(10);
+            status.Thirst.SetValue(10);
+            Run("wait 70");
+            Assert.True(Vector3.Distance(Object.FindObjectOfType<Movement>().transform.position, island.GetModel().Position) < 15);
+            Assert.False(Object.FindObjectOfType<Movement>().IsSwimming());
         }
 
         private static void SwimTo(Survival.Islands.IslandManager island)
