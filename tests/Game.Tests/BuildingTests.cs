@@ -123,6 +123,37 @@ namespace Game.Tests
             Assert.Equal(ReplaceCondition.None, replace.Value);
         }
     
+        /// <summary>J32/J4: the pause or the bank window opened during replace mode ends it; the chosen Chest stands back and opens on a tap.</summary>
+        [Fact]
+        public void J32_APauseOrBankWindowOverTheHudEndsReplaceMode()
+        {
+            StartIn("Game");
+            Hold("Chest", new Vector3(2f, 0f, 1f));
+            PressAction();
+            Run("wait 1");
+            var chest = Object.FindObjectsOfType<ConstructionInstance>().Single(c => c.Element == "Chest");
+            var replace = Resolve<ObserverManager>().GetObserver<ReplaceCondition>("ReplaceCondition");
+            Run("tap _replaceButton");
+            Aim(chest.transform.position);
+            Run("tap " + chest.name);
+            Assert.Equal(ReplaceCondition.Choose, replace.Value);
+            Run("tap _pauseButton");
+            Run("key Escape");
+            Run("wait 0.5");
+
+            Assert.Equal(ReplaceCondition.None, replace.Value);
+            Aim(chest.transform.position);
+            Run("tap " + chest.name);
+            Run("wait 0.5");
+            Assert.Contains("_chestExtendable(Clone)", Run("screen"));
+            Run("tap _backpack(Clone)/_close");
+
+            Run("tap _replaceButton");
+            Run("tap _bankButton");
+            Run("tap _bankView(Clone)/_close");
+            Assert.Equal(ReplaceCondition.None, replace.Value);
+        }
+
         /// <summary>A returning player turns to the first debris that floats by and taps its hook marker: the hook is thrown and pulled back with it.</summary>
         [Fact]
         public void J34_TappingFloatingDebrisHooksItIntoTheBackpack()

@@ -292,6 +292,23 @@ namespace Game.Tests
             Assert.Contains("_inventory/_prefab(Clone)/_icon sprite=Spear", Run("screen"));
         }
 
+        /// <summary>J40/J41: after the main box's or the army box's window closes, the player walks again.</summary>
+        [Fact]
+        public void ThePlayerWalksAfterTheMainOrArmyBoxWindowCloses()
+        {
+            StartIn("Game");
+            var player = Object.FindObjectOfType<Movement>().transform;
+            foreach (var box in new[] { "_mainBoxOpen", "_armyBoxOpen" })
+            {
+                OpenBoxNextToPlayer(box == "_mainBoxOpen" ? DropContainers.Type.Main : DropContainers.Type.Close2);
+                Run($"tap {box}(Clone)/_close");
+                Run("wait 0.5");
+                var before = player.position;
+                Run("swipe _joystickMove 0 80 0.5");
+                Assert.NotEqual(before, player.position);
+            }
+        }
+
         private static Survival.Islands.IslandManager IslandsAtAnchor(int anchor)
         {
             StartIn("Game");

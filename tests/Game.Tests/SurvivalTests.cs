@@ -149,6 +149,29 @@ namespace Game.Tests
             Assert.Contains("_backpack(Clone)/_secondary/_inventoryInfoNEW(Clone)", screen);
         }
 
+        /// <summary>J9: the player walks again after the thirst alert is closed by its button and the low-HP alert by back.</summary>
+        [Fact]
+        public void J9_ThePlayerWalksAfterTheThirstOrHpAlertIsClosed()
+        {
+            StartIn("Game");
+            var player = Object.FindObjectOfType<Movement>().transform;
+            Resolve<PlayerStatus>().Thirst.SetValue(3);
+            Run("wait 0.1");
+            Run("tap _thirstHungerAlert(Clone)/_close");
+            var before = player.position;
+            Run("swipe _joystickMove 0 80 1");
+            Assert.NotEqual(before, player.position);
+
+            Resolve<Damage>().Fire("Shark", 70);
+            Run("wait 0.1");
+            Run("key Escape");
+            Run("wait 0.1");
+            Assert.DoesNotContain("_hpAlertView(Clone)", Run("screen"));
+            before = player.position;
+            Run("swipe _joystickMove 0 -80 1");
+            Assert.NotEqual(before, player.position);
+        }
+
         [Fact]
         public void J9_HealthRegeneratesOnceTheCanopyIsBuilt()
         {

@@ -46,6 +46,7 @@ namespace Survival.Windows
         private void OnClose()
         {
             _onBack.Fire();
+            _screenState.Fire(ScreenState.None);
         }
 
         private void OnInventory()

@@ -36,6 +36,7 @@ namespace Survival.Windows
         private readonly RemoveDropContainer _removeDropContainer;
         private readonly DestroyDropContainer _destroyDropContainer;
         private readonly OnBack _onBack;
+        private readonly ScreenStateChange _stateChange;
 
         public ArmyBoxOpenManager(
             UIArmyBoxOpenView view, 
@@ -43,7 +44,8 @@ namespace Survival.Windows
             DublonSignals dublonSignals,
             Settings settings,
             Survival.Models.DropContainers dropContainers,
-            Items items, AddItem addItem, RemoveDropContainer removeDropContainer, DestroyDropContainer destroyDropContainer, OnBack onBack) : base(view)
+            Items items, AddItem addItem, RemoveDropContainer removeDropContainer, DestroyDropContainer destroyDropContainer, OnBack onBack,
+            ScreenStateChange stateChange) : base(view)
         {
             _view = view;
             _advertise = advertise;
@@ -55,6 +57,7 @@ namespace Survival.Windows
             _removeDropContainer = removeDropContainer;
             _destroyDropContainer = destroyDropContainer;
             _onBack = onBack;
+            _stateChange = stateChange;
         }
         
         public override void Show()
@@ -95,6 +98,7 @@ namespace Survival.Windows
                 _destroyDropContainer.Fire();
             }
             _onBack.Fire();
+            _stateChange.Fire(ScreenState.None);
         }
         
         private void OnVideo()

@@ -178,6 +178,11 @@ namespace Survival.Windows.Panels
             
             if(!_listen) return;
             
+            if (_isReplace)
+            {
+                _replaceSignals.ResetReplace.Fire();
+            }
+            
             try
             {
                 if (_currentLerp != null)

@@ -29,6 +29,7 @@ namespace Survival.Windows
 		private readonly AddItem _addItem;
 		private readonly DestroyDropContainer _destroyDropContainer;
 		private readonly RemoveDropContainer _removeDropContainer;
+		private readonly ScreenStateChange _stateChange;
 		private int _stepOpenPrize;
 		private List<PrizeItem> _prizeItems;
 		private Container _container;
@@ -36,7 +37,7 @@ namespace Survival.Windows
 
 		public MainBoxOpenManager(UIMainBoxOpenView view, AdvertiseShow advertise, Transitions transitions, 
 			DublonSignals dublonSignals, Settings settings, AddItem addItem, DestroyDropContainer destroyDropContainer,
-			RemoveDropContainer removeDropContainer) : base(view)
+			RemoveDropContainer removeDropContainer, ScreenStateChange stateChange) : base(view)
 		{
 			_view = view;
 			_advertise = advertise;
@@ -46,6 +47,7 @@ namespace Survival.Windows
 			_addItem = addItem;
 			_destroyDropContainer = destroyDropContainer;
 			_removeDropContainer = removeDropContainer;
+			_stateChange = stateChange;
 		}
 
 		public override void Show()
@@ -115,6 +117,7 @@ namespace Survival.Windows
 			}
 			
 			_transitions.Back.Fire();
+			_stateChange.Fire(ScreenState.None);
 		}
 
 		

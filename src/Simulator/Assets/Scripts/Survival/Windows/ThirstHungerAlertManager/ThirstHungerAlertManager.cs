@@ -54,6 +54,7 @@ namespace Survival.Windows
 
         private void OnClose() {
             _onBack.Fire();
+            _screenState.Fire(ScreenState.None);
         }
 
         private void OnInventory() {
