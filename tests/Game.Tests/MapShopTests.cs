@@ -203,6 +203,57 @@ namespace Game.Tests
             Assert.Contains(2, Resolve<JourneyManager>().GetVisitedAnchors());
         }
 
+        /// <summary>Sets off from anchor 1 for anchor 2 through the map, as J44 does.</summary>
+        private static void SetOffForAnchor2()
+        {
+            StartIn("Game");
+            Run("wait 1");
+            Resolve<PlayerPositionManager>().StandToAnchor(1);
+            Resolve<RadarManager>().SetRegionOpen("Region.2");
+            Resolve<HudControlsManager.Transitions>().MapWindow.Fire();
+            Run("tap Anchor2");
+            Run("tap _anchorSwimWindow(Clone)/_ok");
+        }
+
+        private static void Relaunch()
+        {
+            Restart();
+            StartIn("Map");
+            Run("tap Raft(Clone)/_button");
+            Run("wait 2");
+        }
+
+        /// <summary>J44/J43: a voyage quit on the way is still under way at the next launch: the map offers no new one, and it arrives.</summary>
+        [Fact]
+        public void J44_AVoyageQuitOnTheWayGoesOnAtTheNextLaunch()
+        {
+            SetOffForAnchor2();
+            Relaunch();
+
+            Assert.True(Resolve<PlayerPositionManager>().InTrip());
+            Run("tap _mapButton");
+            Run("tap Anchor2");
+            Assert.DoesNotContain("_anchorSwimWindow(Clone)", Run("screen"));
+            Run("tap _interfaceView(Clone)/_homeButton");
+            Run("tap _anchorSwim/_accCoinButton");
+            Run("wait 2");
+            Assert.Equal(2, Resolve<PlayerPositionManager>().GetAnchor());
+            Assert.Equal(Position.Anchor, Resolve<JourneyManager>().GetPlayerPosition());
+        }
+
+        /// <summary>J44: a voyage boosted and quit before its arrival's shading ends arrives at the next launch.</summary>
+        [Fact]
+        public void J44_AVoyageQuitAtItsEndArrivesAtTheNextLaunch()
+        {
+            SetOffForAnchor2();
+            Run("tap _anchorSwim/_accCoinButton");
+            Relaunch();
+
+            Assert.Equal(Position.Anchor, Resolve<JourneyManager>().GetPlayerPosition());
+            Assert.Equal(2, Resolve<PlayerPositionManager>().GetAnchor());
+            Assert.Contains(2, Resolve<JourneyManager>().GetVisitedAnchors());
+        }
+
         /// <summary>J52/J45: the region line sails anchor by anchor to the last, each voyage claimed from the HUD; region 3's cloud leads to the Radar, which opens it.</summary>
         [Fact]
         public void RegionQuestLineSailsToTheLastAnchorAndTheRadarOpensRegion3()

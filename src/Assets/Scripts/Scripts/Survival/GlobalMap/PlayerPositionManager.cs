@@ -61,6 +61,10 @@ namespace Survival.GlobalMap
 				{
 					StandToAnchor(_playerPosition.Anchor);
 				}
+				else if (_playerPosition.State == Position.ToAnchor)
+				{
+					StartTrip();
+				}
 			}
 			else
 			{

@@ -54,6 +54,10 @@ namespace Survival.GlobalMap
 			if (_dataService.Has(SAVE_KEY))
 			{
 				_trip = _dataService.GetObject<Trip>(SAVE_KEY);
+				if (_trip.IdTimer == 0 && _playerPositionManager.InTrip())
+				{
+					EndTrip();
+				}
 			}
 			else
 			{

@@ -32,10 +32,10 @@ namespace Survival.GlobalMap.MapView.PopWindows {
         private int _costAcceleration;
 
         public void Show(bool show) {
+            if (show) Listen();
             if (_journeyManager.GetTripRemainingTime() <= 0 && show) return;
             gameObject.SetActive(show);
-            if (show) Listen();
-            else Unlisten();
+            if (!show) Unlisten();
         }
 
         private void Listen() {
