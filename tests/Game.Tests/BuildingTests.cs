@@ -50,6 +50,14 @@ namespace Game.Tests
             Run("wait 0.2");
         }
 
+        private static ConstructionInstance BuildChest()
+        {
+            Hold("Chest", new Vector3(2f, 0f, 1f));
+            PressAction();
+            Run("wait 1");
+            return Object.FindObjectsOfType<ConstructionInstance>().Single(c => c.Element == "Chest");
+        }
+
         [Fact]
         public void J31_BuildsAFoundationBesideTheRaftFromTheBelt()
         {
@@ -102,10 +110,7 @@ namespace Game.Tests
         public void J32_MovesAChestToAnotherPlaceOnTheRaft()
         {
             StartIn("Game");
-            Hold("Chest", new Vector3(2f, 0f, 1f));
-            PressAction();
-            Run("wait 1");
-            var chest = Object.FindObjectsOfType<ConstructionInstance>().Single(c => c.Element == "Chest");
+            var chest = BuildChest();
             var replace = Resolve<ObserverManager>().GetObserver<ReplaceCondition>("ReplaceCondition");
             Run("tap _replaceButton");
             Run("tap _panel(Clone)/_cancel"); // before any construction is chosen
@@ -128,10 +133,7 @@ namespace Game.Tests
         public void J32_APauseOrBankWindowOverTheHudEndsReplaceMode()
         {
             StartIn("Game");
-            Hold("Chest", new Vector3(2f, 0f, 1f));
-            PressAction();
-            Run("wait 1");
-            var chest = Object.FindObjectsOfType<ConstructionInstance>().Single(c => c.Element == "Chest");
+            var chest = BuildChest();
             var replace = Resolve<ObserverManager>().GetObserver<ReplaceCondition>("ReplaceCondition");
             Run("tap _replaceButton");
             Aim(chest.transform.position);

@@ -183,12 +183,7 @@ namespace Game.Tests
         [Fact]
         public void J44_RaftSailsToANewAnchorAndTheVideoBoostEndsTheTrip()
         {
-            StartIn("Game");
-            Run("wait 1");
-            Resolve<PlayerPositionManager>().StandToAnchor(1);
-            Resolve<RadarManager>().SetRegionOpen("Region.2");
-            Resolve<HudControlsManager.Transitions>().MapWindow.Fire();
-            Run("tap Anchor2");
+            TapAnchor2OnTheMap();
             Assert.Contains("_anchorSwimWindow(Clone)/_time text=\"00:01:00\"", Run("screen"));
 
             Run("tap _anchorSwimWindow(Clone)/_ok");
@@ -203,8 +198,8 @@ namespace Game.Tests
             Assert.Contains(2, Resolve<JourneyManager>().GetVisitedAnchors());
         }
 
-        /// <summary>Sets off from anchor 1 for anchor 2 through the map, as J44 does.</summary>
-        private static void SetOffForAnchor2()
+        /// <summary>Stands the raft at anchor 1 with region 2 open and taps anchor 2 on the map.</summary>
+        private static void TapAnchor2OnTheMap()
         {
             StartIn("Game");
             Run("wait 1");
@@ -212,6 +207,11 @@ namespace Game.Tests
             Resolve<RadarManager>().SetRegionOpen("Region.2");
             Resolve<HudControlsManager.Transitions>().MapWindow.Fire();
             Run("tap Anchor2");
+        }
+
+        private static void SetOffForAnchor2()
+        {
+            TapAnchor2OnTheMap();
             Run("tap _anchorSwimWindow(Clone)/_ok");
         }
 
