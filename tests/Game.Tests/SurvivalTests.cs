@@ -1,5 +1,8 @@
+using System.Linq;
 using Acme.Joys;
 using Containers.Controllers;
+using DamageSystem;
+using Survival.Ai.Enemy;
 using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
@@ -83,6 +86,45 @@ namespace Game.Tests
             Assert.Contains("_healthText text=\"100/100\"", Run("screen"));
             Assert.False(Resolve<SaveGameManager>().GetPlayer().IsDie);
             Assert.Equal(0, status.Health.CurrentAlertStep);
+        }
+
+        /// <summary>J10: the GameOver window counts the enemies killed in this life.</summary>
+        [Fact]
+        public void J10_TheGameOverWindowCountsTheEnemiesKilled()
+        {
+            StartIn("Game");
+            var shark = Resolve<EnemyFabric>().GetManagers().Values.Single(m => m.GetTruncateUid == "Shark");
+            Resolve<DamageManager>().DoDamage(shark.GetObject, 1000);
+            Run("wait 2");
+            Resolve<Damage>().Fire("Shark", 100);
+            Run("wait 1");
+
+            Assert.Contains("_statistics(Clone)/_sharkKills text=\"1\"", Run("screen"));
+        }
+
+        /// <summary>J10/J9: a launch after a quit at the GameOver window respawns with no regeneration, or the Canopy's.</summary>
+        [Fact]
+        public void J10_ARelaunchAtTheGameOverWindowRegeneratesOnlyWithACanopy()
+        {
+            StartIn("Game");
+            for (var regenerate = 0; regenerate < 2; regenerate++)
+            {
+                if (regenerate == 1)
+                {
+                    var canopy = Resolve<Construct.Model.Constructions>().Find("Canopy");
+                    Resolve<Construct.Model.Builder>().Create(canopy, Construct.Model.Air.Center, new Vector3(1f, 0f, 1f), Quaternion.identity);
+                }
+                Resolve<Damage>().Fire("Shark", 100);
+                Run("wait 1");
+                Assert.Equal("GameOver", Run("scene").Trim());
+                Restart();
+                StartIn("Map");
+                Run("tap Raft(Clone)/_button");
+                Run("wait 2");
+
+                Assert.Equal(100, Resolve<PlayerStatus>().Health.Value);
+                Assert.Contains($"_amountHealthBonus text=\"+{regenerate}\"", Run("screen"));
+            }
         }
 
         [Fact]

@@ -265,6 +265,7 @@ namespace Survival.Controllers
 		private void Respawn()
 		{
 			_playerStatus.Health.Maximum = _levels.Levels[_playerJson.Level].HitPoints;
+			_playerStatus.Health.Regenerate = 0;
 			_playerStatus.Health.SetValue(_playerStatus.Health.Maximum);
 			_playerStatus.Health.CurrentAlertStep = _playerStatus.Hunger.CurrentAlertStep = _playerStatus.Thirst.CurrentAlertStep = 0;
 			_playerStatus.Hunger.SetValue(3);

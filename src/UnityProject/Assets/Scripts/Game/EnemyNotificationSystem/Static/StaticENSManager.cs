@@ -192,6 +192,7 @@ namespace EnemyNotificationSystem.Static
 				_analyticsRaft.OnTutorialEvent( "island.spider.killed" );
 			
 			_statisticsInc.Fire("player.kill." + manager.GetTruncateUid);
+			_statisticsInc.Fire("player.enemyKills");
 			
 			int index = _enemyList.FindIndex( i => i == manager );
 
