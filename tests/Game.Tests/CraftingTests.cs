@@ -258,6 +258,7 @@ namespace Game.Tests
             StartIn("Game");
             Scene.Resolve<DublonSignals>().DublonAdd.Fire(5, "test");
             Run("tap _processesButton");
+            Assert.Contains("_noProcesses text=\"Free processes: 3\"", Run("screen"));
             Run("tap _needMoreProcesses(Clone)/_ok");
             Assert.Contains("_buyMoreView(Clone)/_time2 text=\"1 day\"", Run("screen"));
 
@@ -459,24 +460,54 @@ namespace Game.Tests
         public void J30_DecoratedChristmasTreeGivesItsFreeGift()
         {
             StartIn("Game");
-            Scene.Resolve<AddItem>().Fire("ChristmasToyStar", 1);
-            Scene.Resolve<AddItem>().Fire("ChristmasToyRed", 1);
             Open("ChristmasTreeStation");
-            Drag("_inventoryExtendable(Clone)", 6, "_christmas(Clone)", 0);
-            Drag("_inventoryExtendable(Clone)", 7, "_christmas(Clone)", 1);
+            DecorateTheTree();
             Assert.True(Object.FindObjectOfType<ChristmasTreeView>().transform.Find("Star").gameObject.activeSelf);
 
-            Run("tap _christmas(Clone)/_collect");
+            Run("tap _christmas(Clone)/_makeGiftsPanel/_collect");
             var gifts = Scene.Resolve<StationManager>().Current.StorageOutput.Cells;
             var free = gifts[0].Thing.Uid.Uid;
             var expected = Count(free) + gifts[0].Quantity;
             var video = gifts[1].Thing.Uid.Uid;
-            Run("tap _christmas(Clone)/_takeGiftsAndClose");
+            Run("tap _christmas(Clone)/_takeGiftsPanel/_takeGiftsAndClose");
 
             Assert.Equal(expected, Count(free));
             Assert.Equal(0, Count("ChristmasToyStar"));
             Assert.Equal(video, gifts[1].Thing.Uid.Uid);
             Assert.Equal(1, Scene.Resolve<SaveGameManager>().GetPlayer().Dublon);
+        }
+
+        /// <summary>J30: the tree's window shows its gifts side only while gifts wait, as when it opens again after a collect.</summary>
+        [Fact]
+        public void J30_TheTreeShowsItsGiftsSideOnlyWhileGiftsWait()
+        {
+            StartIn("Game");
+            var tree = Build("ChristmasTreeStation");
+            Scene.Resolve<OpenStation>().Fire(tree);
+            Run("wait 1");
+            var screen = Run("screen");
+            Assert.Contains("_christmas(Clone)/_makeGiftsPanel/_gridInput", screen);
+            Assert.DoesNotContain("_takeGiftsAndClose", screen);
+
+            DecorateTheTree();
+            Run("tap _christmas(Clone)/_makeGiftsPanel/_collect");
+            Run("tap _backpack(Clone)/_close");
+            Scene.Resolve<OpenStation>().Fire(tree);
+            Run("wait 1");
+
+            screen = Run("screen");
+            Assert.Contains("_christmas(Clone)/_takeGiftsPanel/_takeGiftsAndClose [tap]", screen);
+            Assert.DoesNotContain("_gridInput", screen);
+        }
+
+        /// <summary>Puts a star and a red toy, added to the backpack, on the open tree.</summary>
+        private static void DecorateTheTree()
+        {
+            Scene.Resolve<AddItem>().Fire("ChristmasToyStar", 1);
+            Scene.Resolve<AddItem>().Fire("ChristmasToyRed", 1);
+            Run("wait 0.1");
+            Drag("_inventoryExtendable(Clone)", 6, "_makeGiftsPanel", 0);
+            Drag("_inventoryExtendable(Clone)", 7, "_makeGiftsPanel", 1);
         }
 
         private static UIStationComponent Build(string name)

@@ -292,19 +292,24 @@ namespace Game.Tests
             Assert.Contains("_inventory/_prefab(Clone)/_icon sprite=Spear", Run("screen"));
         }
 
-        /// <summary>J40/J41: after the main box's or the army box's window closes, the player walks again.</summary>
+        /// <summary>J40/J41: after the main box's or the army box's window, or the main box's prize window, closes, the player walks again.</summary>
         [Fact]
         public void ThePlayerWalksAfterTheMainOrArmyBoxWindowCloses()
         {
             StartIn("Game");
             var player = Object.FindObjectOfType<Movement>().transform;
-            foreach (var box in new[] { "_mainBoxOpen", "_armyBoxOpen" })
+            foreach (var window in new[] { "_mainBoxOpen", "_armyBoxOpen", "_mainBoxPrizeOpen" })
             {
-                OpenBoxNextToPlayer(box == "_mainBoxOpen" ? DropContainers.Type.Main : DropContainers.Type.Close2);
-                Run($"tap {box}(Clone)/_close");
+                OpenBoxNextToPlayer(window == "_armyBoxOpen" ? DropContainers.Type.Close2 : DropContainers.Type.Main);
+                if (window == "_mainBoxPrizeOpen")
+                {
+                    Run("tap _open");
+                    Run("wait 0.5");
+                }
+                Run($"tap {window}(Clone)/_close");
                 Run("wait 0.5");
                 var before = player.position;
-                Run("swipe _joystickMove 0 80 0.5");
+                Run("swipe _joystickMove 0 80 0.2");
                 Assert.NotEqual(before, player.position);
             }
         }

@@ -3,6 +3,7 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
+using Survival.Signals;
 using Survival.Views.UIView;
 using Things.Models;
 
@@ -14,15 +15,17 @@ namespace Survival.Windows
         private readonly LocalizationManager _localization;
         private readonly MainBoxOpenManager.Settings _settings;
         private readonly OnBack _onBack;
+        private readonly ScreenStateChange _stateChange;
         
         
         public MainBoxPrizeOpenManager(UIMainBoxPrizeOpen view, LocalizationManager localization, 
-            MainBoxOpenManager.Settings settings, OnBack onBack) : base(view)
+            MainBoxOpenManager.Settings settings, OnBack onBack, ScreenStateChange stateChange) : base(view)
         {
             _view = view;
             _localization = localization;
             _settings = settings;
             _onBack = onBack;
+            _stateChange = stateChange;
         }
 
         public override void Listen()
@@ -34,6 +37,7 @@ namespace Survival.Windows
         {
             _onBack.Fire();
             _onBack.Fire();
+            _stateChange.Fire(ScreenState.None);
         }
 
         private void OnAgain()
