@@ -488,6 +488,7 @@ namespace Game.Tests
             var screen = Run("screen");
             Assert.Contains("_christmas(Clone)/_makeGiftsPanel/_gridInput", screen);
             Assert.DoesNotContain("_takeGiftsAndClose", screen);
+            Assert.DoesNotContain("_christmas(Clone)/_video", screen);
 
             DecorateTheTree();
             Run("tap _christmas(Clone)/_makeGiftsPanel/_collect");
