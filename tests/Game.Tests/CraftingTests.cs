@@ -161,7 +161,7 @@ namespace Game.Tests
             Run("wait 1");
 
             var screen = Run("screen");
-            Assert.Contains("_slot1/_timer text=\"01:5", screen);
+            Assert.Contains("_slot1/_progress/_timer text=\"01:5", screen);
             Assert.Contains("_statusHealthBar(Clone)/_processes text=\"2/3\"", screen);
             Assert.Equal(3, Count("Plastic"));
             Assert.True(Scene.Resolve<RadarManager>().RegionInProgress("Region.2"));
@@ -206,6 +206,7 @@ namespace Game.Tests
             Run("tap Recipe.FishFresh");
             Run("tap _resultDisplay/_cook");
             Run("wait 1");
+            Assert.DoesNotContain("TAKE", Run("screen")); // only with the take button
 
             Run("tap _slot1/_speedUp");
             Assert.Contains("_dudlonsCost text=\"1\"", Run("screen"));
@@ -213,7 +214,7 @@ namespace Game.Tests
             Run("wait 1");
 
             var screen = Run("screen");
-            Assert.Contains("_slot1/_take [tap]", screen);
+            Assert.Contains("_slot1/_take/_buttonText text=\"TAKE\"", screen);
             Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"0\"", screen);
         }
 
@@ -281,13 +282,13 @@ namespace Game.Tests
         {
             StartIn("Game");
             Open("FishNet");
-            Assert.DoesNotContain("_slot1/_buy [tap]", Run("screen"));
+            Assert.DoesNotContain("_slot1/_buy", Run("screen")); // neither the button nor its price
 
             Run("tap _slot2/_buy"); // the player's 1 dublon
             Run("wait 1");
             var screen = Run("screen");
-            Assert.DoesNotContain("_slot2/_buy [tap]", screen);
-            Assert.Contains("_slot3/_buyCost text=\"3\"", screen);
+            Assert.DoesNotContain("_slot2/_buy", screen);
+            Assert.Contains("_slot3/_buy/_buyCost text=\"3\"", screen);
             Assert.Contains("_statusHealthBar(Clone)/_dublons text=\"0\"", screen);
 
             Run("tap _slot3/_buy"); // too few dublons

@@ -248,12 +248,35 @@ namespace Game.Tests
             Assert.NotEqual(DropContainers.Type.Close, Resolve<DropContainerManager>().Current.Type);
         }
 
+        /// <summary>J40/J54: a loot cell tapped in a box's window, a locked one broken open too, opens the item's card.</summary>
+        [Fact]
+        public void J40_ALootCellTappedInABoxWindowOpensTheItemsCard()
+        {
+            StartIn("Game");
+            foreach (var type in new[] { DropContainers.Type.Open, DropContainers.Type.Close })
+            {
+                OpenBoxNextToPlayer(type);
+                if (type == DropContainers.Type.Close)
+                {
+                    Run("tap _onBreak");
+                    Run("wait 0.5");
+                }
+                var first = System.Text.RegularExpressions.Regex.Match(Run("screen"), @"_dropContainer\(Clone\)/_inventory/_prefab\(Clone\)/_icon sprite=(\w+)");
+                Run("tap _dropContainer(Clone)/_inventory/_prefab(Clone)#0");
+                Run("wait 0.5");
+                Assert.Contains("_itemFindDescription/_icon sprite=" + first.Groups[1].Value, Run("screen"));
+                Run("tap _itemFindDescription/_buttonClose");
+                Run("tap _backpack(Clone)/_close");
+                Run("wait 0.5");
+            }
+        }
+
         [Fact]
         public void ArmyBoxOpensForADublonAndIsGoneWhenClosed()
         {
             StartIn("Game");
             var box = OpenBoxNextToPlayer(DropContainers.Type.Close2);
-            Assert.Contains("_armyBoxOpen(Clone)/_cost text=\"1\"", Run("screen"));
+            Assert.Contains("_armyBoxOpen(Clone)/_open/_forCoins/_cost text=\"1\"", Run("screen"));
 
             Run("tap _open");
             Run("wait 0.5");
@@ -274,10 +297,12 @@ namespace Game.Tests
             Run("wait 0.5");
             Assert.Contains("_againText text=\"Open again 1/3\"", Run("screen"));
             Run("tap _againButton");
+            Assert.DoesNotContain("_cost text=", Run("screen")); // the second open is by video
             Run("tap _open");
             Run("wait 0.5");
             Assert.Contains("_againText text=\"Open again 2/3\"", Run("screen"));
             Run("tap _againButton");
+            Assert.Contains("_mainBoxOpen(Clone)/_open/_forCoins/_cost text=\"2\"", Run("screen"));
             Resolve<DublonSignals>().DublonAdd.Fire(2, "test");
             Run("tap _open");
             Run("wait 0.5");
