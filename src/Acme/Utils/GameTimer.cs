@@ -46,7 +46,7 @@ namespace Acme.Utils
 
         public int StartWithoutSave(float seconds, bool useStop = false, bool useTick = true)
         {
-            var timer = new Timer { Id = ++_data.LastId, Duration = seconds, UseStop = useStop };
+            var timer = new Timer { Id = ++_data.LastId, Duration = seconds, UseStop = useStop, UseTick = useTick, Started = DateTime.Now.Ticks };
             _unsaved.Add(timer);
             return timer.Id;
         }
