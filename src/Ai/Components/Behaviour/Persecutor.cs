@@ -45,7 +45,7 @@ namespace Survival.Ai.Components.Behaviour
                 var distance = current.sqrMagnitude;
                 if (_sqrStopDistance < distance)
                 {
-                    var point = playerPos - ((current / distance) * _sqrStopDistance);
+                    var point = playerPos - (current.normalized * _stopDistance);
                     _controller.Point = point;
                 }
             }
