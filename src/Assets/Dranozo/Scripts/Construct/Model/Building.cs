@@ -80,7 +80,7 @@ namespace Construct.Model
             foreach (var pos in checkOrientation)
                 if (_sections.ContainsKey(pos.Z))
                 {
-                    var s = _sections[pos.Z].FindAll(z => (z.X == pos.X) && (z.Y == pos.Y) && (z.Z == pos.Z) && (z.Orientation == orientation));
+                    var s = _sections[pos.Z].FindAll(z => (z.X == pos.X) && (z.Y == pos.Y) && (z.Z == pos.Z));
 
                     if (s.FindAll(z => (z.Orientation == Air.Ground)).Count > 0)
                         connected = true;
