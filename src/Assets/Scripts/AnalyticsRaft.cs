@@ -349,6 +349,7 @@ namespace Adrvertise
             {
                 _analyticsManager.Event("tracking_retention_3");
                 _lastSendEvents.LastSendEvents.Add("tracking_retention_3");
+                SaveEvents();
             }
         }
 
@@ -370,6 +371,7 @@ namespace Adrvertise
             {
                 _analyticsManager.Event("tracking_ad_coins_spent_20");
                 _lastSendEvents.LastSendEvents.Add("tracking_ad_coins_spent_20");
+                SaveEvents();
             }
         }
 
