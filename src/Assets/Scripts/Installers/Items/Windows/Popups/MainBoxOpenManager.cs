@@ -105,7 +105,7 @@ namespace Survival.Windows
 			Item item = _container.ItemsToDrop.Cells[index].Thing;
 			int count = _container.ItemsToDrop.Cells[index].Quantity;
 			_view.AddPrizeForShow(item, count);
-			return new PrizeItem(item, count);
+			return new PrizeItem(item, count) { Index = index };
 		}
 		
 		private void OnClose()
@@ -160,7 +160,7 @@ namespace Survival.Windows
 			_addItem.Fire(prizeItem.Item.Uid.Uid, prizeItem.Count);
 
 			_prizeItems.Remove(prizeItem);
-			_container.ItemsToDrop.Cells[rand] = null;
+			_container.ItemsToDrop.Cells[prizeItem.Index] = null;
 			_view.RemovePrize(rand);
 			ShowButtons();
 			
@@ -192,6 +192,7 @@ namespace Survival.Windows
 		{
 			public Item Item;
 			public int Count;
+			public int Index;
 
 			public PrizeItem(Item item, int count)
 			{
