@@ -77,7 +77,7 @@ namespace Survival.Windows
                 _inventoryNext.Fire();
 
             _onExtend();
-            OnClose();
+            _onBack.Fire();
         }
 
 
