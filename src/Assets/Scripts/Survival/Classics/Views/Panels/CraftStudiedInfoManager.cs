@@ -200,6 +200,12 @@ namespace Survival.Windows.Panels
             }
             else if (_recipeIndex > -1)
             {
+                if (_player.RecipeTimers[_recipeIndex] == long.MaxValue)
+                {
+                    _view.SetStudy(recipe.Time);
+                    return;
+                }
+
                 var study = _player.RecipeTimers[_recipeIndex] <= DateTime.Now.Ticks;
                 if (!study)
                 {
