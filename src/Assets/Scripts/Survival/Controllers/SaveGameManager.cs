@@ -132,6 +132,7 @@ namespace Survival.Controllers
 		private void Dispose() {
 			Save();
 			_unLoadLevel.Unlisten(Dispose);
+			Installers.SurvivalInstaller.OnQuit -= SurvivalInstallerOnOnQuit;
 		}
 
 		private void SurvivalInstallerOnOnQuit()
