@@ -236,6 +236,10 @@ namespace Survival.Models
 			switch (_station.Kind)
 			{
 				case "Manufacture":
+					if (StorageInput is null || StorageOutput is null) return;
+					StorageInput.Unlisten(OnPutItem);
+					StorageOutput.Unlisten(CheckFill);
+					break;
 				case "StationBonfire":
 				case "StationUpgradable":
 					if (StorageInput is null || StorageOutput is null) return;
