@@ -32,9 +32,14 @@ namespace Survival.Views.UIPanels
 			_inventory.Initialize(storage);
 			for (int i = 0; i < storage.Cells.Length; i++)
 			{
-				var component = _inventory.Cells[i].gameObject.AddComponent<ItemObjectFindDescription>();
+				var cellObject = _inventory.Cells[i].gameObject;
+				var component = cellObject.GetComponent<ItemObjectFindDescription>();
+				var added = component == null;
+				if (added)
+					component = cellObject.AddComponent<ItemObjectFindDescription>();
 				component.SetItem(storage.Cells[i].Thing);
-				_di.Inject(component);
+				if (added)
+					_di.Inject(component);
 			}
 		}
 
