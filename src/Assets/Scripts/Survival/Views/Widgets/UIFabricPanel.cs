@@ -183,7 +183,7 @@ namespace Survival.Windows.Panels
             {
                 if (item.Thing == null)
                 {
-                    return;
+                    continue;
                 }
 
                 if (!_container.IsEnoughSpace(item.Thing.Uid, item.Quantity))
