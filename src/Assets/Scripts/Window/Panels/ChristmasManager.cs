@@ -232,7 +232,7 @@ namespace Survival.Windows.Panels
 			}
 
 			cell = _instance.StorageOutput.Cells[1];
-			if (!_view.IsVideoButtonEnable(1))
+			if (!_view.IsVideoButtonEnable(1) && cell.Thing != null)
 			{
 				if (_container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
 				{
