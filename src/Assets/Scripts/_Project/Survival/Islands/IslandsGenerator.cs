@@ -216,7 +216,7 @@ namespace Survival.Islands
             }
          }
 
-         if (name.Equals("Tutorial38_ReturnToRaft"))
+         if (name.Equals("Tutorial38_ReturnToRaft") && !_islandManagers.IsEmpty())
          {
             _islandManagers[0].CreateBoatMarker();
          }
