@@ -47,6 +47,7 @@ namespace Survival.Views.UIPanels
         public void Unlisten()
         {
             if(_routine != null) StopCoroutine(_routine);
+            _routine = null;
             foreach (var item in _objects) item.gameObject.SetActive(false);
         }
     }
