@@ -165,7 +165,8 @@ namespace Survival.Activities
 			else
 			{
 				if (_hookDrop != null) _hookDrop();
-				_routine = _unityHelper.StartRoutine(DoAction());
+				if (_conditionObserver.Value == ReplaceCondition.Finish)
+					_routine = _unityHelper.StartRoutine(DoAction());
 			}
 			return 0f;
 		}
