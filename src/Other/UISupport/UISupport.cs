@@ -8,7 +8,7 @@ namespace Other.UISupport
     {
         public static Sprite GetSprite(string name)
         {
-            return new Sprite { name = name };
+            return Resources.Load<Sprite>(name);
         }
 
         public static void SetSprite(this Image image, string name)
