@@ -100,7 +100,7 @@ namespace Survival.Ai.Components
 
         private void OnTriggerEnter(Collider other)
         {
-            if(!other.CompareTag("Player"))
+            if(_end || !other.CompareTag("Player"))
                 return;
             _damage.Fire(_parent.Uid, _currentDamage);
             _damageWithPosition.Fire(_parent.ToString(), _currentDamage, transform.position);
