@@ -115,7 +115,7 @@ namespace Manufactures
 				}
 
 				int delta = o.Item.StackSize - outputCell.Quantity;
-				int step = Mathf.Min(o.Amount, delta);
+				int step = delta / o.Amount;
 
 				arr[i] = step;
 			}
@@ -152,7 +152,7 @@ namespace Manufactures
 				Ingredient ingredient = Recipe.Result[random];
 				Cell outputCell = GetOutputOrEmpty(ingredient.Thing.Uid);
 
-				int quantity = count * ingredient.Amount;
+				int quantity = ingredient.Amount;
 				if (outputCell.IsEmpty())
 				{
 					outputCell.Set(ingredient.Item, quantity, 0);
