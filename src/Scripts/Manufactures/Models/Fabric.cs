@@ -93,7 +93,7 @@ namespace Manufactures
 				}
 
 				int delta = o.Item.StackSize - outputCell.Quantity;
-				int step = Mathf.Min(o.Amount, delta);
+				int step = delta / o.Amount;
 
 				arr[i] = step;
 			}
