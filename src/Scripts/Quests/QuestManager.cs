@@ -452,8 +452,7 @@ namespace Quests
 				Debug.LogError(e.Message);
 
 				quest = _quests.Find(f => f.Uid == uid);
-				_quests.Clear();
-				_quests.Add(quest);
+				_quests.RemoveAll(f => f.Uid == uid && f != quest);
 			}
 			
 
@@ -475,9 +474,11 @@ namespace Quests
 			{
 				var conditionEntry = entry.Conditions.SingleOrDefault(f => f.Key == condition.Key);
 
-				if (conditionEntry == null)
+				if (conditionEntry == null && !condition.InInventory)
 				{
 					steps[i] = new StepProgress(condition.Key, 0, (int)condition.Value, false);
+					i++;
+					continue;
 				}
 
 				if (!condition.InInventory)
