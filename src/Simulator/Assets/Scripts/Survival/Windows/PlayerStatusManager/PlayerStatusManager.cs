@@ -80,6 +80,8 @@ namespace Survival.Windows
             _status.Hunger.Unlisten();
             _status.Thirst.Unlisten();
             _consume.Unlisten(OnConsume);
+            _damage.Unlisten(OnDamage);
+            _onPause.Unlisten(OnPause);
             _unLoadLevel.Unlisten(Dispose);
         }
 
