@@ -19,7 +19,7 @@ namespace Survival.Ai.Vehicles
         {
             var prefab = _vehicles.Get(uid);
             var raft = prefab != null ? _container.InstantiatePrefab(prefab) : new GameObject(uid);
-            return raft.GetComponent<VehicleManager>() ?? raft.AddComponent<VehicleManager>();
+            return raft.GetComponent<VehicleManager>() != null ? raft.GetComponent<VehicleManager>() : raft.AddComponent<VehicleManager>();
         }
 
         public enum VehicleChanges
