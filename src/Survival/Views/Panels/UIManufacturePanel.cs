@@ -51,6 +51,12 @@ namespace Survival.Views.Panels
                 _recipeSlots[i].name = "Recipe." + item.Uid.Uid;
                 _recipeSlots[i].Set(_localization.Get(item.Uid.Uid, "Name"), item.Icon);
                 _recipeSlots[i].Listen(i, onRecipeSelect);
+                _recipeSlots[i].gameObject.SetActive(true);
+            }
+
+            for (var i = recipes.Length; i < _recipeSlots.Count; i++)
+            {
+                _recipeSlots[i].gameObject.SetActive(false);
             }
         }
 
