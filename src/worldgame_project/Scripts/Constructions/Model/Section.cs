@@ -74,7 +74,7 @@ namespace Construct.Model
 
             var z = Z + 2;
 
-            if (Angle == 0)
+            if (Angle % 180 == 0)
             {
                 childs = new[]
                 {
@@ -111,7 +111,7 @@ namespace Construct.Model
                 {
                     childs[k++] = GroundChild(startX, endX, z);
 
-                    if (j > 0)
+                    if (j < 4)
                     {
                         startX += 2;
                     }
@@ -142,7 +142,7 @@ namespace Construct.Model
                 {
                     childs[count++] = CenterChild(startX, startY, height);
 
-                    if (j > 0)
+                    if (j < 4)
                     {
                         startX += 2;
                     }
@@ -183,7 +183,7 @@ namespace Construct.Model
         public SectionChild[] SupportWall()
         {
             SectionChild[] childs = null;
-            if (Angle == 0)
+            if (Angle % 180 == 0)
             {
                 childs = new[]
                 {
