@@ -132,6 +132,7 @@ namespace Survival.Controllers
 		private void Dispose() {
 			Save();
 			_unLoadLevel.Unlisten(Dispose);
+			_pause.Unlisten(OnPause);
 			Installers.SurvivalInstaller.OnQuit -= SurvivalInstallerOnOnQuit;
 		}
 

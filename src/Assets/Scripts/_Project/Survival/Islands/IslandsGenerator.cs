@@ -20,7 +20,7 @@ using Zenject;
 
 namespace Survival.Islands
 {
-   public class IslandsGenerator : IInitializable
+   public class IslandsGenerator : IInitializable, IDisposable
    {
       public static string ISLANDS_SAVE_KEY = "islands.save.copy";
 
@@ -281,6 +281,11 @@ namespace Survival.Islands
 
          _dataService.SetObject(ISLANDS_SAVE_KEY, islands);
          _dataService.Save();
+      }
+
+      public void Dispose()
+      {
+         _pause.Unlisten(OnPause);
       }
 
       private void OnPause(bool isPause)
