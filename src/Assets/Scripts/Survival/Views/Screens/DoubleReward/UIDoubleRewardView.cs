@@ -45,10 +45,14 @@ namespace Survival.Views.UIView
                 for(int i = 0; i < storage.Cells.Length; i++) {
                     var cell = container.Cells[i];
                     cell.gameObject.GetComponent<InteractableDescription.Views.ItemObjectDescription>().enabled = false;
-                    InteractableDescription.Views.ItemObjectFindDescription description = cell.gameObject.AddComponent<
+                    InteractableDescription.Views.ItemObjectFindDescription description = cell.gameObject.GetComponent<
                         InteractableDescription.Views.ItemObjectFindDescription>();
+                    var added = description == null;
+                    if (added)
+                        description = cell.gameObject.AddComponent<InteractableDescription.Views.ItemObjectFindDescription>();
                     description.SetItem(storage.Cells[i].Thing);
-                    _di.Inject(description);
+                    if (added)
+                        _di.Inject(description);
                 }
             }
         }
