@@ -201,6 +201,26 @@ namespace Game.Tests
             Assert.Contains("_backpack(Clone)/_close", Run("screen"));
         }
 
+        /// <summary>The action button pressed in replace mode throws nothing, and the hook throws again once replace mode is left.</summary>
+        [Fact]
+        public void J34_AHookPressedInReplaceModeThrowsAgainAfterIt()
+        {
+            StartIn("Game");
+            Resolve<Quests.TutorialManager>().GetJson().IsTutorialDone = true;
+            Run("wait 1");
+            var throws = Resolve<Statistics.StatisticsManager>().GetEntry("hook.dropDistance")?.Count ?? 0;
+            Run("tap _hudBelt(Clone)/_belt/_prefab(Clone)#0");
+            Run("tap _replaceButton");
+            Run("hold _actionButton 1");
+            Run("tap _replaceButton");
+            Run("wait 2");
+
+            Run("hold _actionButton 0.5");
+            Run("wait 6");
+
+            Assert.Equal(throws + 1, Resolve<Statistics.StatisticsManager>().GetEntry("hook.dropDistance").Count);
+        }
+
         [Fact]
         public void J35_AHookedDublonChestShowsTheDublonButtonForTwoMinutesAndItsVideoGivesThreeDublons()
         {

@@ -70,6 +70,26 @@ namespace Game.Tests
             Assert.Contains("_dublons text=\"0\"", screen);
         }
 
+        /// <summary>A recipe bought before its level is offered for study once the level is reached, not shown as studying for ever.</summary>
+        [Fact]
+        public void J21_ARecipeBoughtBeforeItsLevelIsStudiedOnceTheLevelIsReached()
+        {
+            StartIn("Game");
+            Scene.Resolve<DublonSignals>().DublonAdd.Fire(10, "test");
+            Scene.Resolve<HudControlsManager>().OnCrafting("FishNet");
+            Run("wait 1");
+            Run("tap _notEnoughLevel/_unlockButton");
+            Run("wait 1");
+            Run("tap _crafting(Clone)/_close");
+            Scene.Resolve<AddExpirience>().Fire(60);
+            Run("wait 1");
+
+            Scene.Resolve<HudControlsManager>().OnCrafting("FishNet");
+            Run("wait 1");
+
+            Assert.Contains("_study/_timer text=\"00:01:00\"", Run("screen"));
+        }
+
         [Fact]
         public void J20_ABuildingPlacedCostsItsOwnRecipeNotTheOneLookedAtBeforePlacing()
         {

@@ -138,6 +138,21 @@ namespace Game.Tests
             Assert.Contains("_healthText text=\"100/110\"", screen);
         }
 
+        /// <summary>Experience gained after the backpack was opened and closed while a gain was still showing shows its own gain.</summary>
+        [Fact]
+        public void ExperienceGainedAfterTheBackpackClosedMidPopupIsShown()
+        {
+            StartIn("Game");
+            Resolve<AddExpirience>().Fire(7);
+            Run("wait 0.1");
+            Run("tap _backpackButton");
+            Run("tap _backpack(Clone)/_close");
+            Resolve<AddExpirience>().Fire(9);
+            Run("wait 0.5");
+
+            Assert.Contains("+ 9", Run("screen"));
+        }
+
         [Fact]
         public void EatingTheSelectedCoconutUsesUpOneAndRaisesHungerAndThirst()
         {
