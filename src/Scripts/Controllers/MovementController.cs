@@ -311,12 +311,4 @@ namespace Survival.Controllers
             }
         }
     }
-
-    [CreateAssetMenu(menuName = "Survival/MovementControllerSettings", fileName = "MovementControllerSettings")]
-    public class MovementControllerSettings : ScriptableObject
-    {
-        [SerializeField] private MovementController.Settings _settings;
-
-        public MovementController.Settings Settings => _settings;
-    }
 }

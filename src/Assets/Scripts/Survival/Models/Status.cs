@@ -147,12 +147,4 @@ namespace Survival.Models
             return CurrentAlertStep < _settings.Alerts.Length ? (float)_settings.Alerts[CurrentAlertStep] / 100 : -1f;
         }
     }
-
-    [CreateAssetMenu(menuName = "Survival/StatusesSettings", fileName = "StatusesSettings")]
-    public class StatusesSettings : ScriptableObject
-    {
-        [SerializeField] private Status.Settings[] _settings;
-
-        public Status.Settings[] Settings => _settings;
-    }
 }
