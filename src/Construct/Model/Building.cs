@@ -105,7 +105,7 @@ namespace Construct.Model
 
         public bool IsEmpty(SectionChild child, SectionChild section)
         {
-            var hasSpace = false;
+            var hasSpace = true;
 
             if (_sections.ContainsKey(child.Z))
                 return (_sections[child.Z].Find(s => s.X == child.X && s.Y == child.Y && s.Z == child.Z && s.Orientation == child.Orientation) == null);
